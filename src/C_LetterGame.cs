@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class C_LetterGame : MonoBehaviour
+{
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+using SelbeRio.Events;
+
+public class Can_MouseEventSystem : GenericMouseEvent<CanHolder> {
+	
+}

@@ -1,0 +1,6 @@
+using SelbeRio.GameUtil;
+using UnityEngine;
+
+public class CandyCrushGrid : GridRepGenereic<CandyCrushCell, CandyCrushCellArray>
+{
+}

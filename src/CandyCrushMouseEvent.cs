@@ -1,0 +1,7 @@
+using SelbeRio.Events;
+using UnityEngine;
+
+public class CandyCrushMouseEvent : GenericMouseEvent<CandyCrushCell>
+{
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using SelbeRio.Events;
+
+namespace Games.Game18
+{
+	public class WayCellMouseEventSystem : GenericMouseEvent<WayCell>
+	{
+	}
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class GroupDefinition
+{
+    public int[] group;
+}

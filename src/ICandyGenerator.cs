@@ -1,0 +1,3 @@
+public abstract class ICandyGenerator : UnityEngine.MonoBehaviour {
+    public abstract CandyCrushElement getElement();
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+using SelbeRio.Events;
+
+public class I_ArrowMouseEventSystem : GenericMouseEvent<I_ArrowSequence> {
+	
+}

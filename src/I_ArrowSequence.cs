@@ -1,0 +1,9 @@
+using SelbeRio.Visual;
+
+public class I_ArrowSequence : ObjectSequence
+{
+	public int _currentChildIndex { 
+		get {return CurrentChildIndex;} 
+		set { setCurrentChildIndex(value);}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Scripts.Games
+{
+    public class RelistenButton : MonoBehaviour
+    {
+        public void Start()
+        {
+        }
+    }
+}

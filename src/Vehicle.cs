@@ -1,0 +1,6 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class Vehicle : MonoBehaviour {
+    public string vehicleName = string.Empty;
+}

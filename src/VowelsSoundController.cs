@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class VowelsSoundController : MonoBehaviour 
+{
+	void Start () 
+	{
+		
+	}
+
+	void Update () 
+	{
+		
+	}
+}
