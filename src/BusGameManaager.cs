@@ -203,7 +203,7 @@ public class BusGameManaager : MainGameScript {
 
         this.busSoundClips[qIndex].Play();
         this.bus.ResetBus();
-        this.bus.MoveBus(stationX);
+        this.bus.MoveBus(stationX, reload);
         Debug.Log(this.questions[qIndex]);
     }
 

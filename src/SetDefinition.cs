@@ -44,7 +44,7 @@ public class SetDefinition : MonoBehaviour
 
             shape.OnShapeClickAction += ShapeClicked;
             shape.OnCorrectShapeClicked += CorrectShapeClickEvent;
-            shape.DoFxIntegration(shapeReadyFX: 0.0f);
+            shape.DoFxIntegration(side: 0.0f);
         }
 
         GoodPlaceRandomizer = new Randomizer(placeNameArray);
@@ -94,7 +94,7 @@ public class SetDefinition : MonoBehaviour
         {
             if (shape.gameObject.activeSelf)
             {
-                shape.DoFxIntegration(shapeReadyFX: 1.0f);
+                shape.DoFxIntegration(side: 1.0f);
             }
         }
 
@@ -144,7 +144,7 @@ public class SetDefinition : MonoBehaviour
                 {
                     if (otherShape.gameObject.activeSelf)
                     {
-                        otherShape.DoFxIntegration(shapeReadyFX: 1.0f);
+                        otherShape.DoFxIntegration(side: 1.0f);
                     }
                 }
 

@@ -16,6 +16,7 @@ namespace Scripts.InterfaceCaiet3
 		private int totalAskedQuestions;
 		private List<AnswerType> badAnswers;
 		protected bool gameIsDead;
+		protected const int WIN = 1, LOSE = 0;
 
 		public virtual void die(int state)
 		{
