@@ -2,7 +2,6 @@ using DG.Tweening;
 using SelbeRio.Events;
 using UnityEngine;
 using UnityEngine.Events;
-using _2DxFX.Scripts._2D;
 
 /// <summary>
 /// An ingredient
