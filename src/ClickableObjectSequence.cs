@@ -87,7 +87,7 @@ public class ClickableObjectSequence : ObjectSequence {
 
             if (isOverChar()) return;
 
-            eventClickSender?.Invoke(target.CurrentChildIndex, this);
+            eventClickSender?.Invoke((int)target.CurrentChildIndex, this);
 
             if (overlay.activeSelf) overlay.SetActive(false);
         }

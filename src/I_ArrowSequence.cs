@@ -3,7 +3,7 @@ using SelbeRio.Visual;
 public class I_ArrowSequence : ObjectSequence
 {
 	public int _currentChildIndex { 
-		get {return CurrentChildIndex;} 
+		get {return (int)CurrentChildIndex;} 
 		set { setCurrentChildIndex(value);}
 	}
 }

@@ -35,12 +35,12 @@ public class S_CrateController : MonoBehaviour
 
 		if (mainElement.CurrentChildIndex != this._requiredLetterIndex)
 		{
-			_crates[rand1.getRandom ()].AssignLetter(mainElement.CurrentChildIndex);
+			_crates[rand1.getRandom ()].AssignLetter((int)mainElement.CurrentChildIndex);
 		}
 		
 		Randomizer letterRadom = new Randomizer(Crates[0].CrateLettersArray);
 		letterRadom.randomRule.addBlock(this._requiredLetterIndex);
-		letterRadom.randomRule.addBlock(mainElement.CurrentChildIndex);
+		letterRadom.randomRule.addBlock((int)mainElement.CurrentChildIndex);
 		
 		for (int index = 0; index < Crates.Length; index++)
 		{

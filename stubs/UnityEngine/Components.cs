@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: built-in components (renderers keep their state but draw nothing,
-// orthographic Camera, 2D colliders with point picking and trigger messages, Rigidbody2D, audio timing).
+// orthographic Camera, 2D colliders with point picking, trigger and collision messages, Rigidbody2D, audio timing).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -232,7 +232,8 @@ namespace UnityEngine
             foreach (Rigidbody2D rb in Object.FindObjectsOfType<Rigidbody2D>()) rb.Simulate(dt);
         }
 
-        /// <summary>OnTriggerEnter2D/Exit2D to both sides of each pair of overlapping colliders of which one is a trigger and one has a Rigidbody2D.</summary>
+        /// <summary>OnTriggerEnter2D/Exit2D to both sides of each pair of overlapping colliders of which one is a trigger and one has a Rigidbody2D;
+        /// OnCollisionEnter2D/Exit2D when neither is a trigger.</summary>
         internal static void SendTriggers()
         {
             Collider2D[] all = Live().ToArray();
@@ -241,23 +242,24 @@ namespace UnityEngine
                 for (int j = i + 1; j < all.Length; j++)
                 {
                     Collider2D a = all[i], b = all[j];
-                    if (!(a.isTrigger || b.isTrigger) || (a.attachedRigidbody == null && b.attachedRigidbody == null)) continue;
+                    if (a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
                     if (a.attachedRigidbody != null && a.attachedRigidbody == b.attachedRigidbody) continue;
                     if (!a.bounds.Intersects(b.bounds)) continue;
                     var key = a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
                     now.Add(key);
-                    if (!s_Touching.Contains(key)) Notify(key, "OnTriggerEnter2D");
+                    if (!s_Touching.Contains(key)) Notify(key, key.Item1.isTrigger || key.Item2.isTrigger ? "OnTriggerEnter2D" : "OnCollisionEnter2D");
                 }
             foreach (var gone in s_Touching.Where(p => !now.Contains(p)).ToArray())
-                if (gone.Item1 && gone.Item2) Notify(gone, "OnTriggerExit2D");
+                if (gone.Item1 && gone.Item2) Notify(gone, gone.Item1.isTrigger || gone.Item2.isTrigger ? "OnTriggerExit2D" : "OnCollisionExit2D");
             s_Touching.Clear();
             s_Touching.UnionWith(now);
         }
 
         static void Notify((Collider2D, Collider2D) pair, string message)
         {
-            foreach (MonoBehaviour mb in pair.Item1.GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) Player.Send(mb, message, pair.Item2);
-            foreach (MonoBehaviour mb in pair.Item2.GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) Player.Send(mb, message, pair.Item1);
+            bool collision = message.StartsWith("OnCollision");
+            foreach (MonoBehaviour mb in pair.Item1.GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) Player.Send(mb, message, collision ? new Collision2D(pair.Item2, pair.Item1) : (object)pair.Item2);
+            foreach (MonoBehaviour mb in pair.Item2.GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) Player.Send(mb, message, collision ? new Collision2D(pair.Item1, pair.Item2) : (object)pair.Item1);
         }
     }
 

@@ -43,7 +43,11 @@ namespace UnityEngine
         /// <summary>Destroys everything and starts again at time 0 in the named scene.</summary>
         public static void Reset(string sceneName = "Init")
         {
-            foreach (GameObject go in GameObject.s_All.ToArray()) go.m_Destroyed = true;
+            foreach (GameObject go in GameObject.s_All.ToArray())
+            {
+                go.m_Destroyed = true;
+                foreach (Component c in go.m_Components) c.m_Destroyed = true;
+            }
             GameObject.s_All.Clear();
             s_Behaviours.Clear();
             s_Coroutines.Clear();
