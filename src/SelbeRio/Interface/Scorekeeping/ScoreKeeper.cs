@@ -77,7 +77,7 @@ namespace SelbeRio.Interface.Scorekeeping
 
         public float[] getScoresForCap(int cap, int expected)
         {
-            return getScoresStartingWith("cap" + cap, expected);
+            return getScoresStartingWith("cap" + cap + "game", expected);
         }
 
         public float[] getScoresStartingWith(string startWith, int expectedCount)

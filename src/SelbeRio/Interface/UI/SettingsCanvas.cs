@@ -20,7 +20,7 @@ namespace SelbeRio.Interface.UI
         public Slider sfxVolumeSlider;
         public Slider voiceVolumeSlider;
 
-        private Data.ISettings settings;
+        private SelbeRio.Data.ISettings settings;
 
         private bool initDone = false;
 
@@ -28,7 +28,7 @@ namespace SelbeRio.Interface.UI
 
         protected void Init()
         {
-            settings = Data.SettingsFactory.Settings;
+            settings = SelbeRio.Data.SettingsFactory.Settings;
             Awake();
             initDone = true;
             qualityButtons[0].onClick.AddListener(delegate
