@@ -157,14 +157,15 @@ namespace UnityEngine
     }
 
     public class Texture : Object { public int width = 1, height = 1; }
-    public class Texture2D : Texture { }
+    public class Texture2D : Texture { public static Texture2D whiteTexture { get; } = new Texture2D { width = 4, height = 4 }; }
 
     public class Sprite : Object
     {
         public Rect rect = new Rect(0, 0, 100, 100);
         public float pixelsPerUnit = 100f;
         public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)); } }
-        public Texture2D texture { get; } = new Texture2D();
+        public Texture2D texture { get; private set; } = new Texture2D();
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit }; }
     }
 
     public class Font : Object { }
