@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 using SelbeRio.GameUtil;
+using RandomizerRules = SelbeRio.GameUtil.RandomizerRules;
 using Scripts.Interface;
 using SelbeRio.Common;
 using SelbeRio.Events;

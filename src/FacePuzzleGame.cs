@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using Scripts.Interface;
 using SelbeRio.GameUtil;
+using RandomizerRules = SelbeRio.GameUtil.RandomizerRules;
 using SelbeRio.Sound;
 using SelbeRio.Common;
 using SelbeRio.Events;

@@ -10,6 +10,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using SelbeRio.GameUtil;
+using RandomizerRules = SelbeRio.GameUtil.RandomizerRules;
 
 namespace MathUtil{
 	public class SimpleCalcGenerator : MonoBehaviour {

@@ -1,0 +1,13 @@
+/*
+ * The operations of a SimpleCalc, in the order of its operator characters + - * /.
+ */
+namespace MathUtil
+{
+	public enum MathOperation
+	{
+		ADDITION,
+		SUBTRACTION,
+		MULTIPLICATION,
+		DIVISION
+	}
+}

@@ -1,0 +1,25 @@
+/*
+ * A cell's place in a GridRepGenereic: its row and column. Two points are equal when both match.
+ */
+using System;
+
+namespace SelbeRio.GameUtil
+{
+	[Serializable]
+	public class GridPoint
+	{
+		public int row;
+		public int col;
+
+		public override bool Equals(object obj)
+		{
+			GridPoint p = obj as GridPoint;
+			return p != null && p.row == row && p.col == col;
+		}
+
+		public override int GetHashCode()
+		{
+			return row * 31 + col;
+		}
+	}
+}
