@@ -1,6 +1,6 @@
 using SelbeRio.Sound;
 using SelbeRio.Visual;
-using Scripts.Interface;
+using SelbeRio.Interface;
 using System.Linq;
 using UnityEngine;
 

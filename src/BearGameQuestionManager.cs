@@ -1,4 +1,4 @@
-using Scripts.Interface;
+using SelbeRio.Interface;
 using SelbeRio.GameUtil;
 using System.Collections;
 using UnityEngine;

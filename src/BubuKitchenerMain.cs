@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Scripts.Interface;
+using SelbeRio.Interface;
 using SelbeRio.Common;
 using SelbeRio.Events;
 using SelbeRio.GameUtil;

@@ -10,7 +10,7 @@ using SelbeRio.Common;
 using SelbeRio.Visual;
 using SelbeRio.Localization;
 using SelbeRio.Sound;
-using Scripts.Interface;
+using SelbeRio.Interface;
 
 public class BusGameManaager : MainGameScript {
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using System.Collections;
 using System.Collections.Generic;
-using Scripts.Interface;
+using SelbeRio.Interface;
 using SelbeRio.Common;
 using SelbeRio.Visual;
 using DG.Tweening;

@@ -1,7 +1,7 @@
 using SelbeRio.Common;
 using SelbeRio.GameUtil;
 using SelbeRio.Visual;
-using Scripts.Interface;
+using SelbeRio.Interface;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,6 +1,6 @@
 using SelbeRio.GameUtil;
 using SelbeRio.Sound;
-using Scripts.Interface;
+using SelbeRio.Interface;
 using System.Collections;
 using UnityEngine;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 using SelbeRio.GameUtil;
-using Scripts.Interface;
+using SelbeRio.Interface;
 using SelbeRio.Common;
 using SelbeRio.Events;
 using SelbeRio.Visual;

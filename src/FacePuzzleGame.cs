@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using Scripts.Interface;
+using SelbeRio.Interface;
 using SelbeRio.GameUtil;
 using SelbeRio.Sound;
 using SelbeRio.Common;

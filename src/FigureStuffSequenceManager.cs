@@ -1,5 +1,5 @@
 using UnityEngine;
-using Scripts.Interface;
+using SelbeRio.Interface;
 using SelbeRio.GameUtil;
 using SelbeRio.Sound;
 using SelbeRio.Visual;

@@ -1,4 +1,4 @@
-using Scripts.Interface;
+using SelbeRio.Interface;
 using SelbeRio.Visual;
 using UnityEngine;
 using DG.Tweening;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using SelbeRio.Events;
-using Scripts.Interface;
+using SelbeRio.Interface;
 using SelbeRio.Sound;
 using SelbeRio.GameUtil;
 using DG.Tweening;

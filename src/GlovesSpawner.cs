@@ -4,7 +4,7 @@ using SelbeRio.Events;
 using SelbeRio.GameUtil;
 using SelbeRio.Sound;
 using SelbeRio.Visual;
-using Scripts.Interface;
+using SelbeRio.Interface;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-using Scripts.Interface;
+using SelbeRio.Interface;
 using System.Collections;
 using UnityEngine;
 using SelbeRio.Sound;

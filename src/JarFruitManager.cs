@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Scripts.Interface;
+using SelbeRio.Interface;
 using UnityEngine;
 using SelbeRio.GameUtil;
 using SelbeRio.Visual;

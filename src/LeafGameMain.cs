@@ -1,5 +1,5 @@
 using System.Collections;
-using Scripts.Interface;
+using SelbeRio.Interface;
 using Scripts.Model;
 using UnityEngine;
 using SelbeRio.Events;

@@ -3,7 +3,7 @@ using SelbeRio.GameUtil;
 using SelbeRio.Sound;
 
 using SelbeRio.Events;
-using Scripts.Interface;
+using SelbeRio.Interface;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -9,7 +9,7 @@ using SelbeRio.GameUtil;
 using SelbeRio.Events;
 using SelbeRio.Common;
 using SelbeRio.Visual;
-using Scripts.Interface;
+using SelbeRio.Interface;
 using SelbeRio.Sound;
 
 public class OznGame : MainGameScript {

@@ -7,7 +7,7 @@ using SelbeRio.Visual;
 using SelbeRio.Sound;
 using SelbeRio.Organizer;
 using SelbeRio.Events;
-using Scripts.Interface;
+using SelbeRio.Interface;
 using TMPro;
 using UnityEngine.Events;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Scripts.Interface;
+using SelbeRio.Interface;
 using SelbeRio.Events;
 using System.Linq;
 using SelbeRio.GameUtil;

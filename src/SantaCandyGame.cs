@@ -4,7 +4,7 @@ using UnityEngine;
 using DG.Tweening;
 using SelbeRio.Visual;
 
-public class SantaCandyGame : Scripts.Interface.MainGameScript
+public class SantaCandyGame : SelbeRio.Interface.MainGameScript
 {
     public Transform bag;
     public Transform spawnPoint;

@@ -6,7 +6,7 @@ using SelbeRio.Sound;
 using SelbeRio.GameUtil;
 using System.Collections.Generic;
 using System.Collections;
-using Scripts.Interface;
+using SelbeRio.Interface;
 
 public class SateliteShooterMain : MainGameScript {
 

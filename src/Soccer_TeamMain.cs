@@ -1,7 +1,7 @@
 using DG.Tweening;
 using SelbeRio.GameUtil;
 using SelbeRio.Sound;
-using Scripts.Interface;
+using SelbeRio.Interface;
 using UnityEngine;
 
 public class Soccer_TeamMain : MainGameScript

@@ -7,7 +7,7 @@ using SelbeRio.Visual;
 using SelbeRio.Events;
 using SelbeRio.GameUtil;
 using SelbeRio.Sound;
-using Scripts.Interface;
+using SelbeRio.Interface;
 
 public class SyllableSnowmanCountGame : MainGameScript
 {

@@ -6,7 +6,7 @@ using SelbeRio.Events;
 using SelbeRio.Sound;
 using DG.Tweening;
 
-public class TransportMediumGame : Scripts.Interface.MainGameScript {
+public class TransportMediumGame : SelbeRio.Interface.MainGameScript {
     public int toAsk = 9;
 
     public LifeHUD lifeHud;

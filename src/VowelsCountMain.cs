@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Linq;
-using Scripts.Interface;
+using SelbeRio.Interface;
 using Scripts.Model;
 using UnityEngine;
 

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using SelbeRio.Visual;
 using DG.Tweening;
 using SelbeRio.Sound;
-using Scripts.Interface;
+using SelbeRio.Interface;
 
 public class ZumaGameController : MainGameScript
 {

@@ -81,6 +81,7 @@ namespace UnityEngine
             RunInvokes();
             ResumeCoroutines(false);
             AudioSource.Advance(FrameTime);
+            Video.VideoPlayer.Advance(FrameTime);
             TweenUpdate?.Invoke(FrameTime);
             foreach (Behaviour b in Snapshot()) if (b.m_Started && b.isActiveAndEnabled) Send(b, "LateUpdate");
             s_EndOfFrame = true;
