@@ -2,12 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 using SelbeRio.GameUtil;
-<<<<<<< HEAD
 using RandomizerRules = SelbeRio.GameUtil.RandomizerRules;
-using Scripts.Interface;
-=======
 using SelbeRio.Interface;
->>>>>>> nav
 using SelbeRio.Common;
 using SelbeRio.Events;
 using SelbeRio.Visual;
