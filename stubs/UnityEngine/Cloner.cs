@@ -111,7 +111,15 @@ namespace UnityEngine
             if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))) return false;
             if (t.Assembly == typeof(object).Assembly) return false;
             if (t.IsValueType) return t.Assembly == typeof(Object).Assembly || t.IsSerializable;
-            return t.IsSerializable && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && !t.IsGenericTypeDefinition && t.GetConstructor(Type.EmptyTypes) != null;
+            return t.IsSerializable && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && !t.IsGenericTypeDefinition;
+        }
+
+        /// <summary>A new instance through its parameterless constructor, or without one when it has none.</summary>
+        static object New(Type type)
+        {
+            if (type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                return Activator.CreateInstance(type, true);
+            return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
         }
 
         static void CopyFields(object from, object to, Dictionary<Object, Object> map)
@@ -145,9 +153,9 @@ namespace UnityEngine
                 if (value is IList src) foreach (object item in src) list.Add(Copy(item, e, map));
                 return list;
             }
-            if (value == null) return type.IsValueType ? Activator.CreateInstance(type) : Activator.CreateInstance(type, true);
+            if (value == null) return New(type);
             if (type.IsValueType && type.Assembly == typeof(Object).Assembly) return value;
-            object copy = Activator.CreateInstance(value.GetType(), true);
+            object copy = New(value.GetType());
             CopyFields(value, copy, map);
             return copy;
         }
