@@ -58,9 +58,9 @@ namespace SelbeRio.Interface.DRM
             reqData += "&v2=true&r=" + UnityEngine.Random.Range(0f, 1f);
             string url = "http://activation.example/scripts/android/activate.php?" + reqData;
             HTTPLoader loader = new HTTPLoader(url);
+            requests.Add(loader, request);
             if (request.authType != CodeAuthType.NONE)
             {
-                requests.Add(loader, request);
                 loader.LoadComplete += Loader_LoadComplete;
                 loaderHelper.StartCoroutine(loader.load());
             }

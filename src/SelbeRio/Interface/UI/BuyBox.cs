@@ -106,7 +106,7 @@ namespace SelbeRio.Interface.UI
             codeInputField.interactable = true;
             activateButton.interactable = true;
 
-            if (status == SelbeRio.Interface.DRM.Activator.Status.OK)
+            if (status == SelbeRio.Interface.DRM.Activator.Status.ACTIVATED)
             {
 
                 settings.OwnsFullVersion = true;
@@ -128,6 +128,7 @@ namespace SelbeRio.Interface.UI
             else if ( status == SelbeRio.Interface.DRM.Activator.Status.RELOAD)
             {
                 UnityEngine.SceneManagement.SceneManager.LoadScene("DRM");
+                return;
             }
             if (status == SelbeRio.Interface.DRM.Activator.Status.DEMO)
             {
