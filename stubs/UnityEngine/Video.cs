@@ -26,6 +26,7 @@ namespace UnityEngine.Video
 
         public void Play()
         {
+            if (time >= length) time = 0;
             m_Playing = true;
             if (!s_Playing.Contains(this)) s_Playing.Add(this);
             Debug.Log("[video] " + url);

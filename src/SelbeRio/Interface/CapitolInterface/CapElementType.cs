@@ -1,3 +1,6 @@
+/*
+ * Whether a chapter-screen element is a lesson movie or a game.
+ */
 namespace SelbeRio.Interface.CapitolInterface
 {
     public enum CapElementType

@@ -112,7 +112,7 @@ namespace SelbeRio.Interface.CapitolInterface
                     result = !ActionList.currentChapter.NextAction();
                     if (!result)
                     {
-                        aa = ActionList.currentChapter.getActionAt(ActionList.currentChapter.currentIndex - 1);
+                        aa = ActionList.currentChapter.CurrentAction;
                     }
                     else
                     {

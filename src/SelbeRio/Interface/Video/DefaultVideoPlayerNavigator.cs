@@ -74,7 +74,7 @@ namespace SelbeRio.Interface.Video
             }
             else
             {
-                if (ActionList.currentChapter.CurrentAction.type != ActionType.SCENE || ActionList.currentChapter.CurrentAction.subType == ActionSubType.NONE_BLOCKING_OUTRO)
+                if (ActionList.currentChapter == null || ActionList.currentChapter.CurrentAction.type != ActionType.SCENE || ActionList.currentChapter.CurrentAction.subType == ActionSubType.NONE_BLOCKING_OUTRO)
                 {
                     if (ActionList.currentChapter != null)
                     {
