@@ -5,6 +5,7 @@ using DG.Tweening;
 using SelbeRio.Common;
 using SelbeRio.Events;
 using SelbeRio.GameUtil;
+using SelbeRio.Visual;
 using UnityEngine;
 using UnityEngine.UI;
 
