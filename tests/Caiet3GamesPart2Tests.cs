@@ -81,5 +81,71 @@ namespace Program.Tests
             Host.ClickOn(level.checkButton);
             Assert.Equal("c3c3o9b.mp4", Host.Outcome());
         }
+
+        // ---- ImagesWithLetterFGame: a pitched picture; say whether its word holds an f ----
+
+        static ImagesWithLetterFGame LetterF(int hearts)
+        {
+            var game = Game<ImagesWithLetterFGame>("c3cap2caiet3game10");
+            game.lifeHud = Lives(hearts);
+            game.starsFX = Host.Effect(0.2f);
+            game.goodFXClip = game.badFXClip = Host.Clip("fx");
+            string[] names = { "fox", "fig", "cat", "dog" };
+            game.imageSequencePrefab = Prefab("image", names);
+            game.clips = Voices(names);
+            game.clickableButtons = new[] { Host.Sprite("hasF", new Vector3(-3, -3, 0)), Host.Sprite("noF", new Vector3(3, -3, 0)) };
+            foreach (GameObject b in game.clickableButtons) Image("hover", b.transform).SetActive(false);
+            game.relistenButton = Host.Sprite("relisten", new Vector3(0, 3, 0));
+            game.spawnPosition = new GameObject("spawn").transform;
+            game.toAsk = 3;
+            var pitcher = new GameObject("pitcher");
+            pitcher.SetActive(false);
+            DOTweenAnimation throwing = pitcher.AddComponent<DOTweenAnimation>();
+            throwing.animationType = DOTweenAnimationType.Move;
+            throwing.endValueV3 = new Vector3(0, 1, 0);
+            throwing.duration = 0.5f;
+            throwing.id = "PITCHER";
+            throwing.autoKill = false;
+            pitcher.SetActive(true);
+            return game;
+        }
+
+        static ObjectSequence Pitched(ObjectSequence last)
+        {
+            ObjectSequence image = null;
+            Until(() => (image = Object.FindObjectsOfType<ObjectSequence>().FirstOrDefault(s => s.name == "image(Clone)" && s != last)) != null);
+            return image;
+        }
+
+        [Fact]
+        public void ImagesWithLetterFIsWonByAnsweringEveryPicture()
+        {
+            ImagesWithLetterFGame game = LetterF(3);
+            ObjectSequence image = null;
+            for (int i = 0; i < game.toAsk; i++)
+            {
+                image = Pitched(image);
+                bool hasF = image.CurrentChild.name.Contains("f");
+                if (i == 0)
+                {
+                    // a wrong answer costs one life per picture
+                    Host.ClickOn(game.clickableButtons[hasF ? 1 : 0]);
+                    Host.ClickOn(game.clickableButtons[hasF ? 1 : 0]);
+                }
+                Host.ClickOn(game.clickableButtons[hasF ? 0 : 1]);
+            }
+            Assert.Equal("c3c3o10g.mp4", Host.Outcome());
+            Assert.Equal(2, game.lifeHud._currentLifes);
+            Assert.Empty(Player.Exceptions);
+        }
+
+        [Fact]
+        public void ImagesWithLetterFIsLostByAWrongAnswerWithTheLastLife()
+        {
+            ImagesWithLetterFGame game = LetterF(1);
+            ObjectSequence image = Pitched(null);
+            Host.ClickOn(game.clickableButtons[image.CurrentChild.name.Contains("f") ? 1 : 0]);
+            Assert.Equal("c3c3o10b.mp4", Host.Outcome());
+        }
     }
 }
