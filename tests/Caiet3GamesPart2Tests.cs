@@ -2,6 +2,7 @@ using System.Linq;
 using DG.Tweening;
 using SelbeRio.Visual;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using static Program.Tests.Caiet3Part2;
 
@@ -146,6 +147,112 @@ namespace Program.Tests
             ObjectSequence image = Pitched(null);
             Host.ClickOn(game.clickableButtons[image.CurrentChild.name.Contains("f") ? 1 : 0]);
             Assert.Equal("c3c3o10b.mp4", Host.Outcome());
+        }
+
+        // ---- IngredientsGame: mark every ingredient that can be fried; each lights a star ----
+
+        static Ingredient[] Ingredients(int hearts, Ingredient.Type type)
+        {
+            var game = Game<IngredientsGame>("c3cap2caiet3game11");
+            game.lifeHud = Lives(hearts);
+            game.starsFX = Host.Effect(0.2f);
+            game.goodFXClip = game.badFXClip = Host.Clip("fx");
+            ObjectSequence prefab = Prefab("ingredients", Enumerable.Range(0, 30).Select(i => "food" + i).ToArray());
+            prefab.gameObject.AddComponent<BoxCollider2D>();
+            foreach (GameObject food in prefab.children)
+            {
+                food.AddComponent<Ingredient>().ingredientType = food.transform.GetSiblingIndex() < 15 ? Ingredient.Type.CAN_BE_FRIED : Ingredient.Type.CANNOT_BE_FRIED;
+                food.SetActive(food.transform.GetSiblingIndex() == 0);
+            }
+            game.ingredientsPrefab = prefab;
+            game.spawnPoints = Enumerable.Range(0, 12).Select(i => new GameObject("spawn" + i) { transform = { position = new Vector3(-5 + 2 * (i % 6), -2 * (i / 6), 0) } }.transform).ToArray();
+            game.stars = Enumerable.Range(0, 8).Select(i => Host.Sequence("star" + i, 2, new Vector3(-7 + 2 * i, 4, 0))).ToArray();
+            // an ingredient answers once it has faded in
+            Until(() => Object.FindObjectsOfType<Ingredient>().Length == 12 && Object.FindObjectsOfType<Ingredient>().All(x => x._Fade == 0f));
+            return Object.FindObjectsOfType<Ingredient>().Where(x => x.ingredientType == type).ToArray();
+        }
+
+        [Fact]
+        public void IngredientsIsWonByMarkingEveryFryableOne()
+        {
+            Ingredient[] good = Ingredients(3, Ingredient.Type.CAN_BE_FRIED);
+            Assert.Equal(8, good.Length);
+            // a second click takes the mark and its star back
+            Host.ClickOn(good[0].transform.parent.gameObject);
+            Host.ClickOn(good[0].transform.parent.gameObject);
+            Assert.Equal(1f, good[0]._Alpha);
+            foreach (Ingredient x in good) Host.ClickOn(x.transform.parent.gameObject);
+            Assert.Equal("c3c3o11g.mp4", Host.Outcome());
+        }
+
+        [Fact]
+        public void IngredientsIsLostByMarkingOtherOnesOncePerLife()
+        {
+            Ingredient[] bad = Ingredients(2, Ingredient.Type.CANNOT_BE_FRIED);
+            Host.ClickOn(bad[0].transform.parent.gameObject);
+            Host.ClickOn(bad[0].transform.parent.gameObject);
+            Assert.NotNull(bad[0].GetComponent<_2dxFX_AL_GrayScale>());
+            Host.ClickOn(bad[1].transform.parent.gameObject);
+            Assert.Equal("c3c3o11b.mp4", Host.Outcome());
+        }
+
+        // ---- MaskFitGame: spot, on the complete copy, the pieces missing from the left mask ----
+
+        static MaskFitGame MaskFit(int hearts)
+        {
+            var game = Game<MaskFitGame>("c3cap2caiet3game12");
+            game.lifeHud = Lives(hearts);
+            game.starsFX = Host.Effect(0.2f);
+            game.bubbleFX = Host.Effect(0.1f);
+            game.goodFXClip = game.badFXClip = Host.Clip("fx");
+            game.leftMask = new GameObject("leftMask");
+            game.leftMask.transform.position = new Vector3(-4.5f, 0, 0);
+            for (int i = 0; i < 6; i++) Host.Sequence("shape" + i, 2, new Vector3(-6f + 1.5f * (i % 3), 1.5f * (i / 3), 0), game.leftMask.transform);
+            game.stars = Enumerable.Range(0, 3).Select(g => Host.Sequence("stars" + g, 3, new Vector3(-2 + 2 * g, 4, 0)).gameObject).ToArray();
+            foreach (GameObject group in game.stars) foreach (Transform star in group.transform) star.gameObject.SetActive(false);
+            game.min = 1;
+            game.max = 2;
+            game.rounds = 1;
+            return game;
+        }
+
+        // The copy once it has slid in, and its shapes by their hidden state on the left mask.
+        static GameObject Copy(MaskFitGame game, GameObject last, bool hidden, out GameObject[] shapes)
+        {
+            GameObject copy = null;
+            Until(() => (copy = GameObject.Find("leftMask(Clone)")) != null && copy != last && copy.transform.position.x == 4.5f);
+            shapes = game.leftMask.GetComponentsInChildren<ObjectSequence>()
+                .Where(s => (s.CurrentChild.GetComponent<SpriteRenderer>().color.a == 0) == hidden)
+                .Select(s => copy.transform.Find(s.name).GetComponent<ObjectSequence>().CurrentChild).ToArray();
+            return copy;
+        }
+
+        [Fact]
+        public void MaskFitIsWonBySpottingTheMissingPiecesEveryRound()
+        {
+            MaskFitGame game = MaskFit(3);
+            GameObject copy = null;
+            for (int round = 0; round < 5 && SceneManager.GetActiveScene().name != "VideoPlayer"; round++)
+            {
+                copy = Copy(game, copy, true, out GameObject[] missing);
+                Assert.InRange(missing.Length, game.min + 1, game.max + 1);
+                foreach (GameObject piece in missing) Host.ClickOn(piece);
+                Player.RunFor(1f);
+            }
+            Assert.Equal("c3c3o12g.mp4", Host.Outcome());
+            Assert.Equal(3, game.lifeHud._currentLifes);
+        }
+
+        [Fact]
+        public void MaskFitIsLostBySpottingWholePiecesOncePerLife()
+        {
+            MaskFitGame game = MaskFit(2);
+            Copy(game, null, false, out GameObject[] whole);
+            Host.ClickOn(whole[0]);
+            Host.ClickOn(whole[0]);
+            Assert.Equal(1, game.lifeHud._currentLifes);
+            Host.ClickOn(whole[1]);
+            Assert.Equal("c3c3o12b.mp4", Host.Outcome());
         }
     }
 }
