@@ -254,5 +254,69 @@ namespace Program.Tests
             Host.ClickOn(whole[1]);
             Assert.Equal("c3c3o12b.mp4", Host.Outcome());
         }
+
+        // ---- TradesGame (letter z) and UIAnimalLetter (letter u): does the pictured word hold the letter? yes / no ----
+
+        static dynamic YesNo(System.Type type, int scene, string letter, int with, int without, int hearts)
+        {
+            Host.Start("c3cap2caiet3game" + scene);
+            dynamic game = new GameObject(type.Name).AddComponent(type);
+            game.lifeHud = Lives(hearts);
+            game.starsFX = Host.Effect(0.2f);
+            game.goodFXClip = game.badFXClip = Host.Clip("fx");
+            string[] names = Enumerable.Range(0, with + without).Select(i => (i < with ? letter : "b") + i).ToArray();
+            ObjectSequence images = Prefab("images", names);
+            foreach (GameObject image in images.children) image.AddComponent<_2dxFX_NewTeleportation2>()._Fade = 1f;
+            game.imageSequence = images;
+            game.imagesClips = Voices(names);
+            game.answerButtons = new[] { Host.Sprite("yes", new Vector3(-3, -3, 0)), Host.Sprite("no", new Vector3(3, -3, 0)) };
+            game.relistenButton = Host.Sprite("relisten", new Vector3(0, 3, 0));
+            game.toAsk = 3;
+            return game;
+        }
+
+        // The next picture, once it has teleported in and answers clicks.
+        static GameObject Shown(GameObject last)
+        {
+            GameObject shown = null;
+            Until(() => (shown = Object.FindObjectsOfType<ObjectSequence>().Where(s => s.name == "images(Clone)")
+                .Select(s => s.CurrentChild).FirstOrDefault(c => c != last && c.GetComponent<_2dxFX_NewTeleportation2>()._Fade == 0f)) != null);
+            return shown;
+        }
+
+        [Theory]
+        [InlineData(typeof(TradesGame), 13, "z", 10, 10)]
+        [InlineData(typeof(UIAnimalLetter), 14, "u", 14, 15)]
+        public void LetterYesNoGamesAreWonByAnsweringEveryPicture(System.Type type, int scene, string letter, int with, int without)
+        {
+            dynamic game = YesNo(type, scene, letter, with, without, 3);
+            GameObject[] buttons = game.answerButtons;
+            GameObject shown = null;
+            for (int i = 0; i < 3; i++)
+            {
+                shown = Shown(shown);
+                int yes = shown.name.Contains(letter) ? 0 : 1;
+                if (i == 0)
+                {
+                    // a wrong answer costs one life per picture
+                    Host.ClickOn(buttons[1 - yes]);
+                    Host.ClickOn(buttons[1 - yes]);
+                }
+                Host.ClickOn(buttons[yes]);
+            }
+            Assert.Equal("c3c3o" + scene + "g.mp4", Host.Outcome());
+            Assert.Equal(2, (int)game.lifeHud._currentLifes);
+        }
+
+        [Theory]
+        [InlineData(typeof(TradesGame), 13, "z", 10, 10)]
+        [InlineData(typeof(UIAnimalLetter), 14, "u", 14, 15)]
+        public void LetterYesNoGamesAreLostByAWrongAnswerWithTheLastLife(System.Type type, int scene, string letter, int with, int without)
+        {
+            dynamic game = YesNo(type, scene, letter, with, without, 1);
+            GameObject[] buttons = game.answerButtons;
+            Host.ClickOn(buttons[Shown(null).name.Contains(letter) ? 1 : 0]);
+            Assert.Equal("c3c3o" + scene + "b.mp4", Host.Outcome());
+        }
     }
 }
