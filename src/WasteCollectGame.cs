@@ -183,7 +183,7 @@ public class WasteCollectGame : MainGameScript<string>
                 waste.setCurrentChildIndex(0);
                 count++;
 
-                if (count >= 9)
+                if (count >= totalCount)
                 {
                     count = 0;
                     index++;
@@ -194,7 +194,7 @@ public class WasteCollectGame : MainGameScript<string>
                 waste.setCurrentChildIndex(1);
                 count++;
 
-                if (count >= 9)
+                if (count >= totalCount)
                 {
                     index++;
                 }

@@ -318,5 +318,77 @@ namespace Program.Tests
             Host.ClickOn(buttons[Shown(null).name.Contains(letter) ? 1 : 0]);
             Assert.Equal("c3c3o" + scene + "b.mp4", Host.Outcome());
         }
+
+        // ---- WasteCollectGame: select every piece of one kind of waste, then click its bin; three kinds ----
+
+        static WasteCollectGame Waste(int hearts)
+        {
+            var game = Game<WasteCollectGame>("c3cap2caiet3game15");
+            game.lifeHud = Lives(hearts);
+            game.effectFX = Host.Effect(0.1f);
+            game.goodFXClip = game.badFXClip = game.clickFXClip = Host.Clip("fx");
+            GameObject prefab = Player.NewPrefab("waste");
+            for (int kind = 0; kind < 3; kind++)
+            {
+                var pieces = new GameObject(kind.ToString());
+                pieces.transform.SetParent(prefab.transform, false);
+                for (int i = 0; i < 2; i++) Host.Sprite("piece" + i, Vector3.zero, pieces.transform);
+                pieces.AddComponent<ObjectSequence>();
+            }
+            ObjectSequence outline = Images("3", prefab.transform);
+            for (int kind = 0; kind < 3; kind++) Images(kind.ToString(), outline.transform, "outline0", "outline1");
+            game.wastePrefab = prefab.AddComponent<ObjectSequence>();
+            game.positions = Enumerable.Range(0, 24).Select(i => new GameObject("place" + i) { transform = { position = new Vector3(-7 + 2 * (i % 8), 2 - 2 * (i / 8), 0) } }.transform).ToArray();
+            game.answers = Enumerable.Range(0, 3).Select(i => Host.Sprite("bin" + i, new Vector3(-4 + 4 * i, -4, 0))).ToArray();
+            foreach (GameObject bin in game.answers) new GameObject("drop").transform.SetParent(bin.transform, false);
+            game.stars = Enumerable.Range(0, 8).Select(i => Host.Sequence("star" + i, 2, new Vector3(-7 + 2 * i, 4, 0))).ToArray();
+            game.selectedColor = Color.green;
+            game.hoverColor = Color.yellow;
+            game.jumpPower = 1;
+            game.jumpDuration = 0.3f;
+            Player.Step();
+            return game;
+        }
+
+        static GameObject[] Pieces(int kind)
+        {
+            return Object.FindObjectsOfType<ObjectSequence>().Where(s => s.name == "waste(Clone)" && s.CurrentChildIndex == kind)
+                .Select(s => s.CurrentChild.GetComponent<ObjectSequence>().CurrentChild).ToArray();
+        }
+
+        [Fact]
+        public void WasteCollectIsWonByCollectingEveryPieceOfEachKind()
+        {
+            WasteCollectGame game = Waste(3);
+            for (int kind = 0; kind < 3; kind++)
+            {
+                GameObject[] pieces = Pieces(kind);
+                Assert.Equal(game.totalCount, pieces.Length);
+                // a second click puts a piece back
+                Host.ClickOn(pieces[0]);
+                Host.ClickOn(pieces[0]);
+                foreach (GameObject piece in pieces) Host.ClickOn(piece);
+                Assert.Equal(game.totalCount, game.stars.Count(s => s.CurrentChildIndex == 1));
+                if (kind == 0)
+                {
+                    // a wrong bin costs one life
+                    Host.ClickOn(game.answers[1]);
+                    Host.ClickOn(game.answers[1]);
+                }
+                Host.ClickOn(game.answers[kind]);
+                if (kind < 2) Until(() => Pieces(kind).Length == 0);
+            }
+            Assert.Equal("c3c3o15g.mp4", Host.Outcome());
+            Assert.Equal(2, game.lifeHud._currentLifes);
+        }
+
+        [Fact]
+        public void WasteCollectIsLostByAWrongBinWithTheLastLife()
+        {
+            WasteCollectGame game = Waste(1);
+            Host.ClickOn(Pieces(0)[0]);
+            Host.ClickOn(game.answers[2]);
+            Assert.Equal("c3c3o15b.mp4", Host.Outcome());
+        }
     }
 }
