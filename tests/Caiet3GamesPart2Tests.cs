@@ -183,6 +183,7 @@ namespace Program.Tests
             Assert.Equal(1f, good[0]._Alpha);
             foreach (Ingredient x in good) Host.ClickOn(x.transform.parent.gameObject);
             Assert.Equal("c3c3o11g.mp4", Host.Outcome());
+            Assert.Empty(Player.Exceptions);
         }
 
         [Fact]
@@ -202,7 +203,7 @@ namespace Program.Tests
         {
             var game = Game<MaskFitGame>("c3cap2caiet3game12");
             game.lifeHud = Lives(hearts);
-            game.starsFX = Host.Effect(0.2f);
+            game.starsFX = Host.Effect(1f);
             game.bubbleFX = Host.Effect(0.1f);
             game.goodFXClip = game.badFXClip = Host.Clip("fx");
             game.leftMask = new GameObject("leftMask");
@@ -237,10 +238,11 @@ namespace Program.Tests
                 copy = Copy(game, copy, true, out GameObject[] missing);
                 Assert.InRange(missing.Length, game.min + 1, game.max + 1);
                 foreach (GameObject piece in missing) Host.ClickOn(piece);
-                Player.RunFor(1f);
+                Until(() => SceneManager.GetActiveScene().name == "VideoPlayer" || GameObject.Find("leftMask(Clone)") != copy);
             }
             Assert.Equal("c3c3o12g.mp4", Host.Outcome());
             Assert.Equal(3, game.lifeHud._currentLifes);
+            Assert.Empty(Player.Exceptions);
         }
 
         [Fact]
@@ -306,6 +308,7 @@ namespace Program.Tests
             }
             Assert.Equal("c3c3o" + scene + "g.mp4", Host.Outcome());
             Assert.Equal(2, (int)game.lifeHud._currentLifes);
+            Assert.Empty(Player.Exceptions);
         }
 
         [Theory]
@@ -380,6 +383,7 @@ namespace Program.Tests
             }
             Assert.Equal("c3c3o15g.mp4", Host.Outcome());
             Assert.Equal(2, game.lifeHud._currentLifes);
+            Assert.Empty(Player.Exceptions);
         }
 
         [Fact]
@@ -389,6 +393,77 @@ namespace Program.Tests
             Host.ClickOn(Pieces(0)[0]);
             Host.ClickOn(game.answers[2]);
             Assert.Equal("c3c3o15b.mp4", Host.Outcome());
+        }
+
+        // ---- ZooCountGame: move animals from the truck into the bottom cage until the cages hold 7 ----
+
+        static ZooCountGame Zoo(int hearts)
+        {
+            var game = Game<ZooCountGame>("c3cap2caiet3game16");
+            game.lifeHud = Lives(hearts);
+            game.starsFX = Host.Effect(0.2f);
+            game.goodFXClip = game.badFXClip = Host.Clip("fx");
+            string[] kinds = { "lion", "bear", "zebra" };
+            var go = new GameObject("truck");
+            go.SetActive(false);
+            go.transform.position = new Vector3(-15, 0, 0);
+            ZooTruck truck = go.AddComponent<ZooTruck>();
+            truck.buttons = new[] { Host.Sprite("up", new Vector3(-14, 1, 0), go.transform), Host.Sprite("down", new Vector3(-14, -1, 0), go.transform) };
+            truck.frontMask = new GameObject("mask").transform;
+            truck.frontMask.SetParent(go.transform, false);
+            truck.upCageNumber = Images("upNumber", null, "1", "2", "3", "4", "5", "6");
+            truck.bottomCageNumber = Images("bottomNumber", null, "0", "1", "2", "3", "4", "5", "6");
+            truck.truckNumber = Images("truckNumber", go.transform, "0", "1", "2", "3", "4", "5", "6");
+            truck.truckAnimalSequence = Images("animals", go.transform, kinds);
+            truck.X = 0;
+            truck.start_X = -15;
+            truck.speed = 1;
+            truck.mask_X = 2;
+            var wheel = new GameObject("wheel");
+            wheel.transform.SetParent(go.transform, false);
+            wheel.AddComponent<TruckWheel>();
+            go.SetActive(true);
+            game.truck = truck;
+            game.upCageAnimals = Enumerable.Range(0, 6).Select(i => Images("up" + i, null, kinds)).ToArray();
+            game.bottomCageAnimals = Enumerable.Range(0, 6).Select(i => Images("bottom" + i, null, kinds)).ToArray();
+            foreach (ObjectSequence cage in game.upCageAnimals.Concat(game.bottomCageAnimals)) cage.gameObject.SetActive(false);
+            game.checkButton = Host.Sprite("check", new Vector3(0, -4, 0));
+            game.toAsk = 2;
+            return game;
+        }
+
+        [Fact]
+        public void ZooCountIsWonByFillingTheBottomCageToSeven()
+        {
+            ZooCountGame game = Zoo(3);
+            for (int round = 0; round < game.toAsk; round++)
+            {
+                Until(() => game.truck.canClick);
+                int up = game.upCageAnimals.Count(a => a.gameObject.activeSelf);
+                Assert.Equal(up.ToString(), game.truck.upCageNumber.CurrentChild.name);
+                // down takes an animal back to the truck
+                Host.ClickOn(game.truck.buttons[0]);
+                Host.ClickOn(game.truck.buttons[1]);
+                for (int i = up; i < 7; i++) Host.ClickOn(game.truck.buttons[0]);
+                Assert.Equal(7 - up, game.bottomCageAnimals.Count(a => a.gameObject.activeSelf));
+                Host.ClickOn(game.checkButton);
+            }
+            Assert.Equal("c3c3o16g.mp4", Host.Outcome());
+            Assert.Equal(3, game.lifeHud._currentLifes);
+            Assert.Empty(Player.Exceptions);
+        }
+
+        [Fact]
+        public void ZooCountIsLostByCheckingWrongSumsOncePerLife()
+        {
+            ZooCountGame game = Zoo(2);
+            Until(() => game.truck.canClick);
+            Host.ClickOn(game.checkButton);
+            Host.ClickOn(game.checkButton);
+            Assert.Equal(1, game.lifeHud._currentLifes);
+            Host.ClickOn(game.truck.buttons[0]);
+            Host.ClickOn(game.checkButton);
+            Assert.Equal("c3c3o16b.mp4", Host.Outcome());
         }
     }
 }
