@@ -66,5 +66,71 @@ namespace Program.Tests
             Host.ClickOn(game.checkButton);
             Assert.Equal(S.Lost(10), Host.Outcome());
         }
+
+        // G11: the syllable clouds are swapped two by two into the order of the balloon's word.
+        static Games.Game11.BalloonWordGame BalloonScene(int hearts)
+        {
+            S.Start(11);
+            const int words = 3, syllables = 3;
+            var game = new GameObject("game").AddComponent<Games.Game11.BalloonWordGame>();
+            game.toAsk = 2;
+            game.goodFXClip = Host.Clip("good");
+            game.badFXClip = Host.Clip("bad");
+            game.Clips = Host.Clips("word", words);
+            game.starsFX = Host.Effect();
+            game.ballonPrefab = Player.NewPrefab("balloon");
+            Host.Sequence("look", 1, Vector3.zero, game.ballonPrefab.transform);
+            Host.Sequence("words", words, Vector3.zero, game.ballonPrefab.transform);
+            game.clouds = new ObjectSequence[syllables];
+            for (int i = 0; i < syllables; i++)
+            {
+                var pos = new Vector3(-8 + 3 * i, -3.75f, 0);
+                var cloud = new GameObject("cloud" + i);
+                cloud.transform.position = pos;
+                Host.Sprite("highlight", pos, cloud.transform).SetActive(false);
+                GameObject[] states = Enumerable.Range(0, words).Select(w => Host.Sequence("word" + w, syllables, pos, cloud.transform).gameObject).ToArray();
+                game.clouds[i] = cloud.AddComponent<ObjectSequence>();
+                game.clouds[i].children = states;
+                cloud.AddComponent<BoxCollider2D>();
+            }
+            game.checkButton = Host.Sprite("check", new Vector3(4, 2, 0));
+            game.relistenButton = Host.Sprite("relisten", new Vector3(6, 2, 0));
+            game.lifeHUD = S.Lives(hearts);
+            Player.Step();
+            return game;
+        }
+
+        static int Syllable(ObjectSequence cloud) { return (int)cloud.CurrentChild.GetComponent<ObjectSequence>().CurrentChildIndex; }
+
+        [Fact]
+        public void G11CloudsSwappedIntoTheWordsOrderAreChecked()
+        {
+            var game = BalloonScene(3);
+            for (int round = 0; round < game.toAsk; round++)
+            {
+                S.Until(() => S.Get<bool>(game, "canClick"));
+                for (int place = 0; place < game.clouds.Length; place++)
+                {
+                    ObjectSequence there = game.clouds.OrderBy(c => c.transform.localPosition.x).ElementAt(place);
+                    ObjectSequence wanted = game.clouds.First(c => Syllable(c) == place);
+                    if (there == wanted) continue;
+                    Host.ClickOn(there.gameObject);
+                    Assert.True(there.transform.GetChild(0).gameObject.activeSelf);
+                    Host.ClickOn(wanted.gameObject);
+                    S.Until(() => S.Get<bool>(game, "canClick"));
+                }
+                Host.ClickOn(game.checkButton);
+            }
+            Assert.Equal(S.Won(11), Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+        }
+
+        [Fact]
+        public void G11CheckingTheShuffledCloudsAtTheLastLifeLoses()
+        {
+            var game = BalloonScene(1);
+            Host.ClickOn(game.checkButton);
+            Assert.Equal(S.Lost(11), Host.Outcome());
+        }
     }
 }

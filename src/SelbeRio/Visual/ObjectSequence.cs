@@ -1,5 +1,6 @@
 /*
- * A set of states: the direct child GameObjects, of which only the current one is shown.
+ * A set of states: the child GameObjects the scene lists (by default all direct children), of
+ * which only the current one is shown; children left out of the list are left alone.
  * Children and saved components are gathered when first asked for, so subclasses that declare
  * their own Awake or Start need not call this class's.
  */
@@ -13,10 +14,15 @@ namespace SelbeRio.Visual{
 
 		[SerializeField] uint currentChildIndex = 0;
 		[SerializeField] Component[] savedComponents;
+		[SerializeField] GameObject[] states;
 
-		// The direct children, in hierarchy order.
+		// The states the scene lists, else the direct children in hierarchy order.
 		public GameObject[] children {
+			set { states = value; }
 			get {
+				if (states != null && states.Length > 0) {
+					return states;
+				}
 				GameObject[] list = new GameObject[transform.childCount];
 				for (int i = 0; i < list.Length; i++) {
 					list[i] = transform.GetChild(i).gameObject;
@@ -26,7 +32,7 @@ namespace SelbeRio.Visual{
 		}
 
 		public GameObject CurrentChild {
-			get { return transform.GetChild((int)currentChildIndex).gameObject; }
+			get { return children[currentChildIndex]; }
 		}
 
 		public uint CurrentChildIndex {
@@ -68,7 +74,7 @@ namespace SelbeRio.Visual{
 		}
 
 		public void setRandomCurrentChildIndex() {
-			setCurrentChildIndex(Random.Range(0, transform.childCount));
+			setCurrentChildIndex(Random.Range(0, children.Length));
 		}
 
 		public T GetCurrentSavedComponent<T>() where T : Component {
