@@ -132,5 +132,66 @@ namespace Program.Tests
             Host.ClickOn(game.checkButton);
             Assert.Equal(S.Lost(11), Host.Outcome());
         }
+
+        // G12: table glasses are put on the right pan (and taken back) until the balance shows what is asked.
+        static Games.Game12.BalanceGlassCountGame BalanceScene(int hearts)
+        {
+            S.Start(12);
+            var game = new GameObject("game").AddComponent<Games.Game12.BalanceGlassCountGame>();
+            game.toAsk = 3;
+            game.goodFXClip = Host.Clip("good");
+            game.badFXClip = Host.Clip("bad");
+            game.starsFX = Host.Effect();
+            game.balance = new GameObject("balance").AddComponent<Games.Game12.Balance>();
+            game.balance.balanceRb = game.balance.gameObject.AddComponent<Rigidbody2D>();
+            game.balance.leftGlasses = Enumerable.Range(0, 6).Select(i => Host.Sprite("left" + i, new Vector3(-20 + i, 5, 0))).ToArray();
+            game.balance.rightGlasses = Enumerable.Range(0, 6).Select(i => Host.Sprite("pan" + i, new Vector3(-6 + 2 * i, 2, 0))).ToArray();
+            foreach (GameObject g in game.balance.leftGlasses.Concat(game.balance.rightGlasses)) g.SetActive(false);
+            game.glasses = Enumerable.Range(0, 6).Select(i => Host.Sprite("glass" + i, new Vector3(-6 + 2 * i, -2, 0))).ToArray();
+            game.checkButton = Host.Sprite("check", new Vector3(6, -4, 0));
+            game.lifeHUD = S.Lives(hearts);
+            Player.Step();
+            return game;
+        }
+
+        static void PutOnPan(Games.Game12.BalanceGlassCountGame game, int count)
+        {
+            for (int i = 0; i < count; i++) Host.ClickOn(game.glasses.First(g => g.activeSelf));
+            Player.RunFrames(2); // the balance weighs, then the game shows or hides check
+        }
+
+        [Fact]
+        public void G12GlassesOnThePanTipTheBalanceAsAsked()
+        {
+            var game = BalanceScene(3);
+            for (int round = 0; round < game.toAsk; round++)
+            {
+                S.Until(() => S.Get<bool>(game, "canClick"));
+                Assert.False(game.checkButton.activeSelf);
+                int left = game.balance.leftGlasses.Count(g => g.activeSelf);
+                int need = game.questionType == Games.Game12.QuestionType.ANGLE_LEFT ? 1
+                    : game.questionType == Games.Game12.QuestionType.ANGLE_RIGHT ? left + 1 : left;
+                if (need < 6)
+                {
+                    PutOnPan(game, 1);
+                    Host.ClickOn(game.balance.rightGlasses.First(g => g.activeSelf));
+                    Assert.Equal(6, game.glasses.Count(g => g.activeSelf));
+                }
+                PutOnPan(game, need);
+                Assert.True(game.checkButton.activeSelf);
+                Host.ClickOn(game.checkButton);
+            }
+            Assert.Equal(S.Won(12), Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+        }
+
+        [Fact]
+        public void G12CheckingABalanceThatDoesNotShowTheAnswerAtTheLastLifeLoses()
+        {
+            var game = BalanceScene(1);
+            PutOnPan(game, game.questionType == Games.Game12.QuestionType.ANGLE_LEFT ? 6 : 1);
+            Host.ClickOn(game.checkButton);
+            Assert.Equal(S.Lost(12), Host.Outcome());
+        }
     }
 }
