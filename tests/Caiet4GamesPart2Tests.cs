@@ -193,5 +193,76 @@ namespace Program.Tests
             Host.ClickOn(game.checkButton);
             Assert.Equal(S.Lost(12), Host.Outcome());
         }
+
+        // G13: an addition or a subtraction of fruits; the child picks the result among three answers.
+        static Games.Game13.FruitCalcGame FruitScene(int hearts)
+        {
+            S.Start(13);
+            var game = new GameObject("game").AddComponent<Games.Game13.FruitCalcGame>();
+            game.toAsk = 3;
+            game.goodFXClip = Host.Clip("good");
+            game.badFXClip = Host.Clip("bad");
+            game.starsFX = Host.Effect();
+            game.blinker = new GameObject("blinker").AddComponent<Blinker>();
+            GameObject[] operators = { Host.Sprite("plus", new Vector3(-20, 6, 0)), Host.Sprite("minus", new Vector3(-19, 6, 0)) };
+            var add = new GameObject("addition").AddComponent<Games.Game13.AdditionCalc>();
+            add.leftTermFruits = S.Row("leftFruit", 9, 3, -5);
+            add.rightTermFruits = S.Row("rightFruit", 9, 3, -6);
+            add.resultFruits = S.Row("sumFruit", 9, 3, -7);
+            add.plus = Host.Sprite("plusSign", new Vector3(-18, 6, 0));
+            var sub = new GameObject("subtraction").AddComponent<Games.Game13.SubstractionCalc>();
+            sub.fruits = S.Row("fruit", 9, 3, -8);
+            foreach (ObjectSequence fruit in sub.fruits)
+                foreach (GameObject kind in fruit.children) new GameObject("cross").transform.SetParent(kind.transform, false);
+            sub.resultFruits = S.Row("restFruit", 9, 3, -9);
+            foreach (Games.Game13.FruitCalc calc in new Games.Game13.FruitCalc[] { add, sub })
+            {
+                calc.firstTerm = S.Row(calc.name + "First", 1, 10, 7)[0];
+                calc.secondTerm = S.Row(calc.name + "Second", 1, 10, 8)[0];
+                calc.resultTerm = S.Row(calc.name + "Result", 1, 10, 9)[0];
+                calc.operators = operators;
+                calc.calcGenerator = calc.gameObject.AddComponent<SimpleCalcGenerator>();
+                calc.calcGenerator.resultRange = new NumberRange(1, 9);
+            }
+            add.calcGenerator.firstTermRange = add.calcGenerator.secondTermRange = new NumberRange(1, 4);
+            sub.calcGenerator.useAddition = false;
+            sub.calcGenerator.useSubstraction = true;
+            sub.calcGenerator.firstTermRange = new NumberRange(2, 9);
+            sub.calcGenerator.secondTermRange = new NumberRange(1, 8);
+            game.fruitCalcs = new Games.Game13.FruitCalc[] { add, sub };
+            game.AnswerButtons = new ObjectSequence[3];
+            for (int i = 0; i < 3; i++)
+            {
+                game.AnswerButtons[i] = S.Clickable("answer" + i, 10, new Vector3(-4 + 4 * i, -2, 0));
+                game.AnswerButtons[i].gameObject.AddComponent<SelbeRio.GameUtil.ObjectResetter>();
+            }
+            game.lifeHUD = S.Lives(hearts);
+            Player.Step();
+            return game;
+        }
+
+        static int FruitResult(Games.Game13.FruitCalcGame game) { return S.Get<Games.Game13.FruitCalc>(game, "currentCalc").calc.getResult(); }
+
+        [Fact]
+        public void G13TheRightResultAmongThreeAnswersIsChosen()
+        {
+            var game = FruitScene(3);
+            for (int round = 0; round < game.toAsk; round++)
+            {
+                S.Until(() => S.Get<bool>(game, "canClick"));
+                Assert.All(game.AnswerButtons, b => Assert.Equal(-2f, b.transform.position.y));
+                Host.ClickOn(game.AnswerButtons.Single(b => b.CurrentChildIndex == FruitResult(game)).gameObject);
+            }
+            Assert.Equal(S.Won(13), Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+        }
+
+        [Fact]
+        public void G13AWrongAnswerAtTheLastLifeLoses()
+        {
+            var game = FruitScene(1);
+            Host.ClickOn(game.AnswerButtons.First(b => b.CurrentChildIndex != FruitResult(game)).gameObject);
+            Assert.Equal(S.Lost(13), Host.Outcome());
+        }
     }
 }
