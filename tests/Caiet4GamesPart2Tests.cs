@@ -264,5 +264,78 @@ namespace Program.Tests
             Host.ClickOn(game.AnswerButtons.First(b => b.CurrentChildIndex != FruitResult(game)).gameObject);
             Assert.Equal(S.Lost(13), Host.Outcome());
         }
+
+        // G14: as many scoops on the cornet as the pictured object's number, then check.
+        static Games.Game14.MouseIcecreamGame IcecreamScene(int hearts)
+        {
+            S.Start(14);
+            var game = new GameObject("game").AddComponent<Games.Game14.MouseIcecreamGame>();
+            game.toAsk = 3;
+            game.goodFXClip = Host.Clip("good");
+            game.badFXClip = Host.Clip("bad");
+            game.starsFX = Host.Effect();
+            string[] things = { "1_ball", "2_car", "3_sun", "4_dog" };
+            game.Clips = things.Select(t => Host.Clip(t.Split('_')[1])).ToArray();
+            GameObject objects = Player.NewPrefab("objects");
+            foreach (string t in things) new GameObject(t).transform.SetParent(objects.transform, false);
+            game.objectsPrefab = objects.AddComponent<ObjectSequence>();
+            var globe = new GameObject("globe");
+            for (int i = 0; i <= 4; i++)
+            {
+                var stack = new GameObject(i.ToString());
+                stack.transform.SetParent(globe.transform, false);
+                for (int j = 0; j < i; j++)
+                    Host.Sequence("scoop" + j, 4, new Vector3(0, -1.5f + 1.2f * j, 0), stack.transform).gameObject.AddComponent<PolygonCollider2D>();
+            }
+            game.globe = globe.AddComponent<ObjectSequence>();
+            game.cornet = Host.Sprite("cornet", new Vector3(0, -3, 0));
+            game.checkButton = Host.Sprite("check", new Vector3(5, -3, 0));
+            game.relistenButton = Host.Sprite("relisten", new Vector3(7, -3, 0));
+            game.mouseMouth = Host.Sequence("mouth", 3, new Vector3(-20, 8, 0));
+            game.lifeHUD = S.Lives(hearts);
+            Player.Step();
+            return game;
+        }
+
+        static int Asked(Games.Game14.MouseIcecreamGame game)
+        {
+            return int.Parse(S.Get<ObjectSequence>(game, "currentObject").CurrentChild.name.Split('_')[0]);
+        }
+
+        static void Scoops(Games.Game14.MouseIcecreamGame game, int count)
+        {
+            for (int i = 0; i < count; i++) Host.ClickOn(game.cornet);
+        }
+
+        [Fact]
+        public void G14AsManyScoopsAsThePicturesNumberAreChecked()
+        {
+            var game = IcecreamScene(3);
+            for (int round = 0; round < game.toAsk; round++)
+            {
+                S.Until(() => S.Get<bool>(game, "canClick"));
+                Assert.Equal(0u, game.globe.CurrentChildIndex);
+                int asked = Asked(game);
+                Scoops(game, asked);
+                if (asked < 4)
+                {
+                    Scoops(game, 1);
+                    Host.ClickOn(game.globe.CurrentChild.transform.GetChild(0).gameObject);
+                }
+                Assert.Equal((uint)asked, game.globe.CurrentChildIndex);
+                Host.ClickOn(game.checkButton);
+            }
+            Assert.Equal(S.Won(14), Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+        }
+
+        [Fact]
+        public void G14AWrongNumberOfScoopsAtTheLastLifeLoses()
+        {
+            var game = IcecreamScene(1);
+            Scoops(game, Asked(game) == 1 ? 2 : 1);
+            Host.ClickOn(game.checkButton);
+            Assert.Equal(S.Lost(14), Host.Outcome());
+        }
     }
 }

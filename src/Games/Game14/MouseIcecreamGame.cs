@@ -80,7 +80,7 @@ namespace Games.Game14 {
 
         /*Randomize glob children colors, e.g: volleyball_blue_2, tenis_blue_4, football_blue_1*/
         void RandomizerColors() {
-            Randomizer colorRandom = new Randomizer(globe.children[1].GetComponentInChildren<ObjectSequence>().children, false);
+            Randomizer colorRandom = new Randomizer(globe.children[1].GetComponentInChildren<ObjectSequence>(true).children, false);
             int[] randoms = new int[4];
             for (int i = 0; i < 4; i++) {
                 randoms[i] = colorRandom.getRandom(false);
