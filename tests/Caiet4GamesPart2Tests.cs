@@ -337,5 +337,59 @@ namespace Program.Tests
             Host.ClickOn(game.checkButton);
             Assert.Equal(S.Lost(14), Host.Outcome());
         }
+
+        // G15: the paper hiding the spoken letter is clicked, one letter after another.
+        static Games.Game15.LetterPaperGame PaperScene(int hearts)
+        {
+            S.Start(15);
+            string[] glyphs = { "A", "B", "Ce" };
+            var game = new GameObject("game").AddComponent<Games.Game15.LetterPaperGame>();
+            game.toAsk = glyphs.Length;
+            game.badFXClip = Host.Clip("bad");
+            game.starsFX = Host.Effect();
+            game.LetterClips = glyphs.Select(g => Host.Clip(g.ToLower())).ToArray();
+            game.papers = Enumerable.Range(0, glyphs.Length).Select(i => Host.Sprite("paper" + i, new Vector3(-4 + 4 * i, 0, 0))).ToArray();
+            game.paperSprites = glyphs.Select(g => new Sprite()).ToArray();
+            game.letters = new ObjectSequence[glyphs.Length];
+            for (int i = 0; i < glyphs.Length; i++)
+            {
+                var letter = new GameObject("letter" + i);
+                foreach (string g in glyphs) new GameObject(g).transform.SetParent(letter.transform, false);
+                game.letters[i] = letter.AddComponent<ObjectSequence>();
+            }
+            game.mouseMouth = Host.Sequence("mouth", 3, new Vector3(-20, 8, 0));
+            game.relistenButton = Host.Sprite("relisten", new Vector3(6, -3, 0));
+            game.lifeHUD = S.Lives(hearts);
+            Player.Step();
+            return game;
+        }
+
+        static GameObject PaperOfSpokenLetter(Games.Game15.LetterPaperGame game, bool right)
+        {
+            string spoken = S.Get<SelbeRio.Sound.SoundClip>(game, "playingClip").Name;
+            return game.papers[System.Array.FindIndex(game.letters, l => (l.CurrentChild.name.ToLower() == spoken) == right)];
+        }
+
+        [Fact]
+        public void G15EachSpokenLettersPaperIsFound()
+        {
+            var game = PaperScene(3);
+            for (int round = 0; round < game.toAsk; round++)
+            {
+                GameObject paper = PaperOfSpokenLetter(game, true);
+                Host.ClickOn(paper);
+                Assert.Same(game.paperSprites[System.Array.IndexOf(game.papers, paper)], paper.GetComponent<SpriteRenderer>().sprite);
+            }
+            Assert.Equal(S.Won(15), Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+        }
+
+        [Fact]
+        public void G15AWrongPaperAtTheLastLifeLoses()
+        {
+            var game = PaperScene(1);
+            Host.ClickOn(PaperOfSpokenLetter(game, false));
+            Assert.Equal(S.Lost(15), Host.Outcome());
+        }
     }
 }
