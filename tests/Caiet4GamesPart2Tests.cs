@@ -391,5 +391,65 @@ namespace Program.Tests
             Host.ClickOn(PaperOfSpokenLetter(game, false));
             Assert.Equal(S.Lost(15), Host.Outcome());
         }
+
+        // G16: the two gophers holding the neighbours of the centre number are pressed.
+        static Games.Game16.BeeGoferNeighborNumberGame GoferScene(int hearts)
+        {
+            S.Start(16);
+            var game = new GameObject("game").AddComponent<Games.Game16.BeeGoferNeighborNumberGame>();
+            game.toAsk = 2;
+            game.goodFXClip = Host.Clip("good");
+            game.badFXClip = Host.Clip("bad");
+            game.starsFX = Host.Effect();
+            game.neighborPositions = new[] { new GameObject("before").transform, new GameObject("after").transform };
+            game.gofers = new ObjectSequence[6];
+            for (int i = 0; i < 6; i++)
+            {
+                var pos = new Vector3(-6 + 2.5f * i, 0, 0);
+                var gofer = new GameObject("gofer" + i);
+                gofer.transform.position = pos;
+                GameObject[] states = Enumerable.Range(0, 3).Select(k => Host.Sprite("state" + k, pos, gofer.transform)).ToArray();
+                Host.Sequence("number", 10, pos, gofer.transform);
+                game.gofers[i] = gofer.AddComponent<ObjectSequence>();
+                game.gofers[i].children = states;
+                gofer.AddComponent<BoxCollider2D>();
+                gofer.AddComponent<SelbeRio.GameUtil.ObjectResetter>();
+            }
+            game.lifeHUD = S.Lives(hearts);
+            Player.Step();
+            return game;
+        }
+
+        static int Number(ObjectSequence gofer) { return (int)gofer.GetComponentsInChildren<ObjectSequence>()[1].CurrentChildIndex; }
+
+        static bool IsNeighbour(Games.Game16.BeeGoferNeighborNumberGame game, ObjectSequence gofer)
+        {
+            return System.Math.Abs(Number(gofer) - Number(game.gofers[0])) == 1;
+        }
+
+        [Fact]
+        public void G16TheCentresTwoNeighboursArePressed()
+        {
+            var game = GoferScene(3);
+            for (int round = 0; round < game.toAsk; round++)
+            {
+                S.Until(() => S.Get<bool>(game, "canClick"));
+                ObjectSequence[] neighbours = game.gofers.Skip(1).Where(g => IsNeighbour(game, g)).ToArray();
+                Assert.Equal(2, neighbours.Length);
+                Assert.All(game.gofers.Skip(1), g => Assert.Equal(1u, g.CurrentChildIndex));
+                foreach (ObjectSequence g in neighbours) Host.ClickOn(g.gameObject);
+                Assert.All(neighbours, g => Assert.Equal(2u, g.CurrentChildIndex));
+            }
+            Assert.Equal(S.Won(16), Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+        }
+
+        [Fact]
+        public void G16PressingAnotherNumberAtTheLastLifeLoses()
+        {
+            var game = GoferScene(1);
+            Host.ClickOn(game.gofers.Skip(1).First(g => !IsNeighbour(game, g)).gameObject);
+            Assert.Equal(S.Lost(16), Host.Outcome());
+        }
     }
 }
