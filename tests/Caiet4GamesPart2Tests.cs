@@ -451,5 +451,65 @@ namespace Program.Tests
             Host.ClickOn(game.gofers.Skip(1).First(g => !IsNeighbour(game, g)).gameObject);
             Assert.Equal(S.Lost(16), Host.Outcome());
         }
+
+        // G17: the flower carrying the spoken shape is pressed and the bee flies to it.
+        static Games.Game17.FlowerBeeShapeGame FlowerScene(int hearts)
+        {
+            S.Start(17);
+            string[] shapes = { "cerc", "patrat", "triunghi" };
+            var game = new GameObject("game").AddComponent<Games.Game17.FlowerBeeShapeGame>();
+            game.toAsk = shapes.Length;
+            game.goodFXClip = Host.Clip("good");
+            game.badFXClip = Host.Clip("bad");
+            game.Clips = shapes.Select(n => Host.Clip(n)).ToArray();
+            game.Flowers = new GameObject[shapes.Length];
+            for (int i = 0; i < shapes.Length; i++)
+            {
+                var pos = new Vector3(-5 + 5 * i, 0, 0);
+                game.Flowers[i] = new GameObject("flower" + i);
+                Host.Sequence("look", 3, pos, game.Flowers[i].transform);
+                var shape = new GameObject("shape");
+                shape.transform.SetParent(game.Flowers[i].transform, false);
+                foreach (string n in shapes) Host.Sprite(n, pos + new Vector3(0, 2, 0), shape.transform);
+                shape.AddComponent<ObjectSequence>();
+            }
+            game.Bee = Host.Sprite("bee", new Vector3(0, 4, 0));
+            game.relisteButton = Host.Sprite("relisten", new Vector3(6, -3, 0));
+            game.distance = 5;
+            game.time = 1;
+            game.lifeHUD = S.Lives(hearts);
+            Player.Step();
+            return game;
+        }
+
+        static GameObject FlowerLook(Games.Game17.FlowerBeeShapeGame game, bool right)
+        {
+            string spoken = S.Get<string>(game, "currentSongName");
+            GameObject flower = game.Flowers.First(f => (f.GetComponentsInChildren<ObjectSequence>()[1].CurrentChild.name == spoken) == right);
+            return flower.GetComponentsInChildren<ObjectSequence>()[0].CurrentChild;
+        }
+
+        [Fact]
+        public void G17TheBeeFliesToEachSpokenShapesFlower()
+        {
+            var game = FlowerScene(3);
+            for (int round = 0; round < game.toAsk; round++)
+            {
+                S.Until(() => S.Get<bool>(game, "canClick"));
+                GameObject look = FlowerLook(game, true);
+                Host.ClickOn(look);
+                S.Until(() => game.Bee.transform.position == look.transform.position + new Vector3(0, 2, 0));
+            }
+            Assert.Equal(S.Won(17), Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+        }
+
+        [Fact]
+        public void G17AnotherFlowerAtTheLastLifeLoses()
+        {
+            var game = FlowerScene(1);
+            Host.ClickOn(FlowerLook(game, false));
+            Assert.Equal(S.Lost(17), Host.Outcome());
+        }
     }
 }
