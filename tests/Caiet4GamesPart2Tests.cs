@@ -511,5 +511,87 @@ namespace Program.Tests
             Host.ClickOn(FlowerLook(game, false));
             Assert.Equal(S.Lost(17), Host.Outcome());
         }
+
+        // G18: the character is led cell by cell along the way by the spoken directions, level after level.
+        static Games.Game18.GridWay WayLevel(string name, params (int row, int col, Games.Game18.ArrowType arrow)[] way)
+        {
+            var level = new GameObject(name).AddComponent<Games.Game18.GridWay>();
+            level.grid = new Games.Game18.GridWayCellArray[2];
+            for (int r = 0; r < 2; r++)
+            {
+                level.grid[r] = new Games.Game18.GridWayCellArray(3);
+                for (int c = 0; c < 3; c++)
+                {
+                    var cell = new GameObject("cell" + r + c);
+                    cell.transform.SetParent(level.transform, false);
+                    cell.transform.position = new Vector3(-3 + 2.5f * c, 1.5f - 2.5f * r, 0);
+                    Host.Sprite("plain", cell.transform.position, cell.transform);
+                    Host.Sprite("visited", cell.transform.position, cell.transform);
+                    cell.AddComponent<BoxCollider2D>();
+                    level.grid[r].elements[c] = cell.AddComponent<Games.Game18.WayCell>();
+                }
+            }
+            level.wayCells = way.Select(w => level.grid[w.row][w.col]).ToList();
+            foreach (var w in way)
+            {
+                level.grid[w.row][w.col].isWayCell = true;
+                level.grid[w.row][w.col].cellArrowType = w.arrow;
+            }
+            return level;
+        }
+
+        static Games.Game18.SeasonsGame SeasonsScene(int hearts)
+        {
+            S.Start(18);
+            var game = new GameObject("game").AddComponent<Games.Game18.SeasonsGame>();
+            game.toAsk = 2;
+            game.goodFXClip = Host.Clip("good");
+            game.badFXClip = Host.Clip("bad");
+            game.Clips = new[] { Host.Clip("sus"), Host.Clip("jos"), Host.Clip("stanga"), Host.Clip("dreapta") };
+            game.starsFX = Host.Effect();
+            game.arrowPrefab = Host.Sequence("arrowPrefab", 4, Vector3.zero, Player.NewPrefab("prefabs").transform);
+            game.arrow = Host.Sequence("arrow", 4, new Vector3(-20, 8, 0));
+            game.character = Host.Sequence("character", 4, new Vector3(-20, 6, 0));
+            game.seasonSequence = Host.Sequence("seasons", 4, new Vector3(-20, 4, 0));
+            game.relistenButton = Host.Sprite("relisten", new Vector3(6, -4, 0));
+            var up = Games.Game18.ArrowType.UP;
+            var right = Games.Game18.ArrowType.RIGHT;
+            var down = Games.Game18.ArrowType.DOWN;
+            game.gridWayLevels = new[] {
+                WayLevel("level0", (1, 0, right), (0, 0, up), (0, 1, right), (0, 2, right)),
+                WayLevel("level1", (0, 0, right), (0, 1, right), (1, 1, down), (1, 2, right)) };
+            game.gridWayLevels[1].gameObject.SetActive(false);
+            game.lifeHUD = S.Lives(hearts);
+            Player.Step();
+            return game;
+        }
+
+        [Fact]
+        public void G18EachLevelsWayIsWalkedToTheExit()
+        {
+            var game = SeasonsScene(3);
+            foreach (Games.Game18.GridWay level in game.gridWayLevels)
+            {
+                S.Until(() => S.Get<bool>(game, "canClick") && level.gameObject.activeSelf);
+                for (int k = 1; k < level.wayCells.Count; k++)
+                {
+                    Assert.Equal(level.wayCells[k].cellArrowType, game.currentAskedArrowType);
+                    Assert.Equal((uint)level.wayCells[k].cellArrowType, game.arrow.CurrentChildIndex);
+                    Host.ClickOn(level.wayCells[k].gameObject);
+                    Assert.Equal(1u, level.wayCells[k].CurrentChildIndex);
+                }
+                S.Until(() => game.character.transform.position == level.wayCells.Last().transform.position);
+            }
+            Assert.Equal(S.Won(18), Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+        }
+
+        [Fact]
+        public void G18ACellOffTheWayAtTheLastLifeLoses()
+        {
+            var game = SeasonsScene(1);
+            Host.ClickOn(game.gridWayLevels[0].grid[1][2].gameObject);
+            Assert.Equal(S.Lost(18), Host.Outcome());
+        }
     }
 }
