@@ -71,5 +71,74 @@ namespace Program.Tests
             FishOne(false);
             Assert.Equal("c3o1b.mp4", Host.Outcome());
         }
+
+        // ---- FlowerMembership: water the blinking flower with the can of its character ----
+
+        static FlowerMembership FlowerGame(int hearts)
+        {
+            Transform cam = Camera.main.transform;
+            string[] names = { "A", "B" };
+            CanHolder[] cans = names.Select((n, i) => Make<CanHolder>("can" + n, c =>
+            {
+                c.transform.localPosition = new Vector3(-2 + 4 * i, -3, 10);
+                c.gameObject.AddComponent<SpriteRenderer>().sprite = new Sprite();
+                c.gameObject.AddComponent<BoxCollider2D>();
+                Point("water", c.transform.position, c.transform);
+                var slideIn = c.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>();
+                slideIn.animationType = DG.Tweening.DOTweenAnimationType.LocalMove;
+                slideIn.isFrom = true; slideIn.endValueV3 = new Vector3(-2 + 4 * i, -8, 10); slideIn.duration = 0.5f;
+                slideIn.hasOnComplete = true; slideIn.onComplete.AddListener(c.OnTweenComplete);
+                c.charName = n; c.distance = 1; c.time = 0.05f; c.rotation = 30; c.offset_Y = 1;
+            }, cam)).ToArray();
+            GardenFlower[] gardens = new GardenFlower[2];
+            for (int g = 0; g < 2; g++)
+            {
+                gardens[g] = Make<GardenFlower>("garden" + g, garden =>
+                {
+                    garden.transform.position = new Vector3(20 * g, 0, 0);
+                    var row = new MultidimensionalFlowerArray(2);
+                    for (int i = 0; i < 2; i++) row.elements[i] = Make<Flower>("flower" + names[i], f =>
+                    {
+                        f.transform.localPosition = new Vector3(-3 + 6 * i, 2, 0);
+                        f.gameObject.AddComponent<SpriteRenderer>();
+                        var blink = f.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>();
+                        blink.animationType = DG.Tweening.DOTweenAnimationType.Fade;
+                        blink.endValueFloat = 0.3f; blink.loops = -1; blink.loopType = DG.Tweening.LoopType.Yoyo; blink.autoPlay = false;
+                        f.membershipName = names[i];
+                    }, garden.transform);
+                    garden.gardenFlowersArray = new[] { row };
+                    garden.toAsk = 1;
+                });
+            }
+            gardens[1].gameObject.SetActive(false);
+            return Make<FlowerMembership>("FlowerMembership", game =>
+            {
+                game.lifeHud = Lives(hearts); game.goodFXClip = Host.Clip("good"); game.badFXClip = Host.Clip("bad");
+                game.cans = cans; game.gardens = gardens; game.cam = cam;
+            });
+        }
+
+        /// <summary>Waits until the cans are back in place and clicks the one whose character is (or is not) the blinking flower's.</summary>
+        static void Water(FlowerMembership game, GardenFlower garden, bool right)
+        {
+            Assert.True(Player.RunUntil(() => game.cans.All(c => c.isReseted), 10));
+            Host.ClickOn(game.cans.First(c => (c.charName == garden.SelectedFlower.membershipName) == right).gameObject);
+        }
+
+        [Fact]
+        public void FlowersAreWonByWateringWithTheMatchingCanAndLostByOthers()
+        {
+            Begin(2, 4);
+            FlowerMembership game = FlowerGame(3);
+            for (int round = 0; round < 4; round++) Water(game, game.gardens[round / 2], true);
+            Assert.Equal("c2o4g.mp4", Host.Outcome());
+            Assert.Equal(3, game.lifeHud._currentLifes);
+            Assert.Empty(Player.Exceptions);
+
+            Begin(2, 4);
+            game = FlowerGame(1);
+            Water(game, game.gardens[0], false);
+            Assert.Equal("c2o4b.mp4", Host.Outcome());
+        }
     }
 }

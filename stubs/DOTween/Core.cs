@@ -21,6 +21,10 @@ namespace DG.Tweening.Core
         [NonSerialized]
         public Tween tween;
 
+        /// <summary>The scene's callback for the end of the tween, used when hasOnComplete is set.</summary>
+        public bool hasOnComplete;
+        public UnityEngine.Events.UnityEvent onComplete = new UnityEngine.Events.UnityEvent();
+
         public virtual void DOPlay()
         {
             TweenExtensions.Play(tween);

@@ -146,6 +146,10 @@ namespace DG.Tweening
             {
                 t.SetId(id);
             }
+            if (hasOnComplete && onComplete != null)
+            {
+                t.OnComplete(onComplete.Invoke);
+            }
             if (!autoPlay)
             {
                 t.Pause();

@@ -13,7 +13,7 @@ namespace SelbeRio.GameUtil.RandomizerRules
 		private int min;
 		private int max;
 		private List<int> blocks = new List<int>();
-		private int lastBlock = -1;
+		private int lastBlock;
 
 		internal void setRange(int min, int max)
 		{
@@ -22,7 +22,7 @@ namespace SelbeRio.GameUtil.RandomizerRules
 		}
 
 		/// <summary>
-		/// The value the last draw returned (-1 before the first draw).
+		/// The value the last draw returned (0 before the first draw, as GardenFlower reads it then).
 		/// </summary>
 		public int getLastBlock()
 		{
