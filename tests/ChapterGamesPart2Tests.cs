@@ -140,5 +140,47 @@ namespace Program.Tests
             Water(game, game.gardens[0], false);
             Assert.Equal("c2o4b.mp4", Host.Outcome());
         }
+
+        // ---- GlovesSpawner: click the glove without a pair ----
+
+        static GlovesSpawner GlovesGame(int hearts, params int[] asks)
+        {
+            Glove glove = Prefab<Glove>("Glove");
+            for (int i = 0; i < 3; i++) Host.Sprite(i.ToString(), Vector3.zero, glove.transform);
+            return Make<GlovesSpawner>("GlovesSpawner", g =>
+            {
+                g.lifeHud = Lives(hearts);
+                g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad"); g.succesFXClip = Host.Clip("success");
+                g.gloveFXParticle = Host.Effect();
+                g.glovePrefab = glove;
+                g.screenPositions = Enumerable.Range(0, 5).Select(i => Point("place" + i, new Vector3(-6 + 3 * i, -2, 0))).ToArray();
+                g.askSequence = asks; g.spawn_Y = 8; g.distance = 1; g.time = 0.05f;
+            });
+        }
+
+        /// <summary>Waits until the gloves have landed and clicks one whose kind is (or is not) shown only once.</summary>
+        static void PickGlove(int count, bool alone)
+        {
+            Glove[] gloves = null;
+            Assert.True(Player.RunUntil(() => (gloves = UnityEngine.Object.FindObjectsOfType<Glove>().Where(g => g.canClick).ToArray()).Length == count, 10));
+            Host.ClickOn(gloves.First(g => (gloves.Count(o => o.CurrentChildIndex == g.CurrentChildIndex) == 1) == alone).gameObject);
+        }
+
+        [Fact]
+        public void GlovesAreWonByPickingTheOddGloveAndLostByPairedOnes()
+        {
+            Begin(4, 2);
+            GlovesSpawner game = GlovesGame(3, 3, 5);
+            PickGlove(3, true);
+            PickGlove(5, true);
+            Assert.Equal("c4o2g.mp4", Host.Outcome());
+            Assert.Equal(2, game.step);
+            Assert.Empty(Player.Exceptions);
+
+            Begin(4, 2);
+            GlovesGame(1, 3);
+            PickGlove(3, false);
+            Assert.Equal("c4o2b.mp4", Host.Outcome());
+        }
     }
 }
