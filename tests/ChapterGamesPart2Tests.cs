@@ -182,5 +182,69 @@ namespace Program.Tests
             PickGlove(3, false);
             Assert.Equal("c4o2b.mp4", Host.Outcome());
         }
+
+        // ---- I_FairyStart: at each crossing click the arrow with the letter I ----
+
+        /// <summary>A crossing whose two arrows lead to next; null makes the goal.</summary>
+        static I_ConnectionPoint Crossing(string name, Vector3 at, I_ConnectionPoint next)
+        {
+            return Make<I_ConnectionPoint>(name, p =>
+            {
+                p.transform.position = at;
+                p.isLastPoint = next == null;
+                if (next == null) { p._referencePoints = new I_ConnectionPoint[0]; p._referenceArrows = new I_ArrowSequence[0]; return; }
+                p._referencePoints = new[] { next, next };
+                p._referencePositions = new[] { Point(name + "left", at + new Vector3(-2, 2, 0)), Point(name + "right", at + new Vector3(2, 2, 0)) };
+                p._referenceArrows = Enumerable.Range(0, 2).Select(i =>
+                {
+                    var arrow = new GameObject(name + "arrow" + i);
+                    arrow.transform.position = at;
+                    arrow.AddComponent<BoxCollider2D>();
+                    for (int l = 0; l < 6; l++) Host.Sprite(l.ToString(), at, arrow.transform);
+                    return arrow.AddComponent<I_ArrowSequence>();
+                }).ToArray();
+                p._fadeDuration = 0.2f; p._moveDuration = 0.5f; p._apearDelay = 0.1f;
+            });
+        }
+
+        static I_FairyStart FairyGame(int hearts)
+        {
+            I_Fairy fairy = Make<I_Fairy>("Fairy", f => { f.transform.position = new Vector3(0, -4, 0); f.moveSpeed = 0.5f; });
+            I_ConnectionPoint middle = Crossing("middle", new Vector3(0, 0, 0), Crossing("goal", new Vector3(0, 4, 0), null));
+            return Make<I_FairyStart>("I_FairyStart", g =>
+            {
+                g._firstConnectionPoints = new[] { Crossing("first0", new Vector3(-5, -2, 0), middle), Crossing("first1", new Vector3(5, -2, 0), middle) };
+                g._fairy = fairy; g.lifeHud = Lives(hearts); g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad");
+            });
+        }
+
+        /// <summary>Waits until one of the crossings shows its arrows in place and clicks the one that
+        /// shows (or does not show) the letter I; returns that crossing.</summary>
+        static I_ConnectionPoint Guide(I_ConnectionPoint[] crossings, bool toI)
+        {
+            I_ConnectionPoint p = null;
+            Assert.True(Player.RunUntil(() => (p = crossings.FirstOrDefault(c => c._referenceArrows.Select((a, i) =>
+                a.GetComponent<I_ArrowMouseEventSystem>() != null && Vector3.Distance(a.transform.position, c._referencePositions[i].position) < 0.01f).All(x => x))) != null, 10));
+            Host.ClickOn(p._referenceArrows.First(a => (a._currentChildIndex == 5) == toI).gameObject);
+            return p;
+        }
+
+        [Fact]
+        public void FairyIsWonByFollowingTheLetterIAndLostByOtherArrows()
+        {
+            Begin(1, 6);
+            I_FairyStart game = FairyGame(3);
+            I_ConnectionPoint first = Guide(game._firstConnectionPoints, true);
+            Guide(new[] { first._referencePoints[0] }, false);
+            Guide(new[] { first._referencePoints[0] }, true);
+            Assert.Equal("c1o6g.mp4", Host.Outcome());
+            Assert.Equal(2, game.lifeHud._currentLifes);
+            Assert.Empty(Player.Exceptions);
+
+            Begin(1, 6);
+            game = FairyGame(1);
+            Guide(game._firstConnectionPoints, false);
+            Assert.Equal("c1o6b.mp4", Host.Outcome());
+        }
     }
 }
