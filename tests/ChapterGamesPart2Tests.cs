@@ -246,5 +246,63 @@ namespace Program.Tests
             Guide(game._firstConnectionPoints, false);
             Assert.Equal("c1o6b.mp4", Host.Outcome());
         }
+
+        // ---- JarFruitManager: continue the fruit pattern in the jars from the crates ----
+
+        /// <summary>A sequence of four fruits (and an overlay when asked for) that fade in and out.</summary>
+        static T Fruits<T>(string name, Vector3 at, bool overlay) where T : ObjectSequence
+        {
+            var go = new GameObject(name);
+            go.transform.position = at;
+            for (int i = 0; i < (overlay ? 5 : 4); i++)
+                Host.Sprite(i == 4 ? "overlay" : i.ToString(), at, go.transform).AddComponent<_2dxFX_DesintegrationFX>().Desintegration = 1;
+            return go.AddComponent<T>();
+        }
+
+        static JarFruitManager JarGame(int hearts, params int[] levels)
+        {
+            return Make<JarFruitManager>("JarFruitManager", g =>
+            {
+                g.lifeHud = Lives(hearts);
+                g._elementClickClip = Host.Clip("click"); g._elementPickupClip = Host.Clip("pickup");
+                g.starsFX = Host.Effect();
+                g.jarSequences = Enumerable.Range(0, 8).Select(i => Fruits<JarSequence>("jar" + i, new Vector3(-7 + 2 * i, 2, 0), true)).ToArray();
+                g.crates = Enumerable.Range(0, 3).Select(i => Fruits<ClickableCrate>("crate" + i, new Vector3(-3 + 3 * i, -3, 0), false)).ToArray();
+                foreach (ClickableCrate crate in g.crates) crate.gameObject.AddComponent<BoxCollider2D>();
+                g.sequenceLevelCount = levels;
+            });
+        }
+
+        /// <summary>Waits until the asked jar (the last one shown) shows its question mark, then clicks the
+        /// crate whose fruit continues (or does not continue) the pattern of the given length.</summary>
+        static void FillJar(JarFruitManager game, int pattern, bool right)
+        {
+            JarSequence[] jars = game.jarSequences;
+            int asked = 0;
+            Assert.True(Player.RunUntil(() =>
+            {
+                asked = jars.Count(j => j.gameObject.activeSelf) - 1;
+                Transform overlay = jars[asked].transform.GetChild(4);
+                return overlay.gameObject.activeSelf && overlay.GetComponent<_2dxFX_DesintegrationFX>().Desintegration <= 0 && !jars.Any(j => j.inTransition);
+            }, 10));
+            uint fruit = jars[asked - pattern].CurrentChildIndex;
+            Host.ClickOn(game.crates.First(c => (c.CurrentChildIndex == fruit) == right).gameObject);
+        }
+
+        [Fact]
+        public void JarsAreWonByContinuingThePatternAndLostByOtherFruits()
+        {
+            Begin(5, 1);
+            JarFruitManager game = JarGame(3, 2, 3, 3);
+            foreach (int pattern in game.sequenceLevelCount)
+                for (int jar = 0; jar < 3; jar++) FillJar(game, pattern, true);
+            Assert.Equal("c5o1g.mp4", Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+
+            Begin(5, 1);
+            game = JarGame(1, 2);
+            FillJar(game, 2, false);
+            Assert.Equal("c5o1b.mp4", Host.Outcome());
+        }
     }
 }
