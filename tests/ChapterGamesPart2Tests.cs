@@ -304,5 +304,61 @@ namespace Program.Tests
             FillJar(game, 2, false);
             Assert.Equal("c5o1b.mp4", Host.Outcome());
         }
+
+        // ---- LeafGameMain: click the falling leaves that carry the letter T ----
+
+        static LeafGameMain LeafGame(int hearts)
+        {
+            Leaf leaf = Prefab<Leaf>("Leaf");
+            ObjectSequence letters = Host.Sequence("letters", 3, Vector3.zero, leaf.transform);
+            ObjectSequence shape = Host.Sequence("leaf", 2, Vector3.zero, leaf.transform);
+            foreach (GameObject part in letters.children.Concat(shape.children)) part.AddComponent<_2dxFX_DesintegrationFX>();
+            Set(leaf, "leafLetterSequence", letters); Set(leaf, "leafSequence", shape);
+            Set(leaf, "moveDuration", 4f); Set(leaf, "jumpPower", 1f); Set(leaf, "jumpDuration", 0.5f);
+            LeafSpawner spawner = Make<LeafSpawner>("LeafSpawner", sp =>
+            {
+                Set(sp, "leafPrefab", leaf);
+                Set(sp, "destinationTransforms", new[] { Point("left", new Vector3(-5, -8, 0)), Point("right", new Vector3(5, -8, 0)) });
+                Set(sp, "leafBasket", Point("basket", new Vector3(7, -4, 0)));
+                Set(sp, "leafeEffect", Host.Effect());
+                Set(sp, "spawnDelay", 0.3f); Set(sp, "RANDOM_X_LIMIT", 6f); Set(sp, "LEAF_SPAWN_Y", 7f);
+            });
+            return Make<LeafGameMain>("LeafGameMain", g =>
+            {
+                g.lifeHud = Lives(hearts); g.leafSpawner = spawner;
+                g._elementClickClip = Host.Clip("click"); g._elementPickupClip = Host.Clip("pickup");
+            });
+        }
+
+        /// <summary>Waits for a leaf in view, apart from the others, whose letter is (or is not) T, and clicks it.</summary>
+        static void PickLeaf(bool t)
+        {
+            Leaf leaf = null;
+            Assert.True(Player.RunUntil(() =>
+            {
+                Leaf[] leaves = UnityEngine.Object.FindObjectsOfType<Leaf>();
+                leaf = leaves.FirstOrDefault(l => !l.verified && (l.LetterIndex == 0) == t && Mathf.Abs(l.transform.position.y) < 3
+                    && leaves.All(o => o == l || Vector3.Distance(o.transform.position, l.transform.position) > 1.5f));
+                return leaf != null;
+            }, 30));
+            Host.ClickOn(leaf.gameObject);
+            Assert.True(leaf.verified);
+        }
+
+        [Fact]
+        public void LeavesAreWonByTenLettersTAndLostByOthers()
+        {
+            Begin(6, 3);
+            LeafGameMain game = LeafGame(3);
+            for (int i = 0; i < 10; i++) PickLeaf(true);
+            Assert.Equal("c6o3g.mp4", Host.Outcome());
+            Assert.Equal(3, game.lifeHud._currentLifes);
+            Assert.Empty(Player.Exceptions);
+
+            Begin(6, 3);
+            LeafGame(1);
+            PickLeaf(false);
+            Assert.Equal("c6o3b.mp4", Host.Outcome());
+        }
     }
 }

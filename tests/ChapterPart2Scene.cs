@@ -1,5 +1,6 @@
 // Scene pieces the chapter games of part 2 share: the scene and its play list, a life counter,
 // objects set up while inactive and prefabs.
+using System.Reflection;
 using SelbeRio.GameUtil;
 using SelbeRio.Interface.InterfacePlayList;
 using UnityEngine;
@@ -45,6 +46,12 @@ namespace Program.Tests
             T c = Player.NewPrefab(name).AddComponent<T>();
             if (setup != null) setup(c);
             return c;
+        }
+
+        /// <summary>Sets a field as the scene does, [SerializeField] private ones too.</summary>
+        public static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
         }
 
         /// <summary>An empty object at a position, optionally under a parent.</summary>
