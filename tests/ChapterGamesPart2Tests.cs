@@ -360,5 +360,61 @@ namespace Program.Tests
             PickLeaf(false);
             Assert.Equal("c6o3b.mp4", Host.Outcome());
         }
+
+        // ---- MouseLevelController: on each level click the object the question names ----
+
+        static MouseLevelController MouseGame(int hearts)
+        {
+            string[] names = { "cheese", "hat", "boot" };
+            MouseLevel[] levels = Enumerable.Range(0, 2).Select(l => Make<MouseLevel>("level" + l, level =>
+            {
+                level.transform.position = new Vector3(20 * l, 0, 0);
+                level.clickableObjects = names.Select((n, i) => Make<ClickableObject>(n, o =>
+                {
+                    o.transform.localPosition = new Vector3(-4 + 4 * i, -1, 0);
+                    o.gameObject.AddComponent<BoxCollider2D>();
+                    o.mouseAnimator = Point("mouse", o.transform.position, o.transform).gameObject.AddComponent<Animator>();
+                    Set(o, "assignedString", n);
+                }, level.transform)).ToArray();
+                Set(level, "questions", names);
+                level.levelClips = Host.Clips("question", 3);
+                Set(level, "starsFX", Host.Effect());
+            })).ToArray();
+            levels[1].gameObject.SetActive(false);
+            return Make<MouseLevelController>("MouseLevelController", g =>
+            {
+                g.mouseLevels = levels;
+                Set(g, "_cam", Camera.main.transform);
+                Set(g, "levelIndex", -1);
+                g.lifeHud = Lives(hearts);
+                g.relistenButton = Host.Sprite("relistenButton", new Vector3(7, 4, 0));
+                g.badClips = Host.Clips("bad", 2); g.goodClip = Host.Clip("good"); g._mouseClip = Host.Clip("mouse");
+            });
+        }
+
+        /// <summary>Waits until the level asks, then clicks the object it names (or another one).</summary>
+        static void Answer(MouseLevel level, bool right)
+        {
+            Assert.True(Player.RunUntil(() => level.clickableObjects.All(o => o.canClick), 10));
+            Host.ClickOn(level.clickableObjects.First(o => (o.AssignedString == level.currentQuestion) == right).gameObject);
+        }
+
+        [Fact]
+        public void MouseLevelsAreWonByClickingTheNamedObjectsAndLostByOthers()
+        {
+            Begin(2, 7);
+            MouseLevelController game = MouseGame(3);
+            Answer(game.mouseLevels[0], false);
+            Answer(game.mouseLevels[0], true);
+            Answer(game.mouseLevels[1], true);
+            Assert.Equal("c2o7g.mp4", Host.Outcome());
+            Assert.Equal(2, game.lifeHud._currentLifes);
+            Assert.Empty(Player.Exceptions);
+
+            Begin(2, 7);
+            game = MouseGame(1);
+            Answer(game.mouseLevels[0], false);
+            Assert.Equal("c2o7b.mp4", Host.Outcome());
+        }
     }
 }
