@@ -416,5 +416,56 @@ namespace Program.Tests
             Answer(game.mouseLevels[0], false);
             Assert.Equal("c2o7b.mp4", Host.Outcome());
         }
+
+        // ---- OznGame: pick the five objects of one kind among all those shown ----
+
+        static OznGame OznBoard(int hearts, int toAsk)
+        {
+            Ozn ozn = Prefab<Ozn>("Ozn", o => { o.shakeDuration = 0.3f; o.shakeStrength = 20; o.shakeVibrato = 5; });
+            for (int i = 0; i < 4; i++) Host.Sprite(i.ToString(), Vector3.zero, ozn.transform);
+            ozn.border = Point("border", Vector3.zero, ozn.transform.GetChild(0)).gameObject;
+            ozn.transform.localScale = Vector3.zero;
+            return Make<OznGame>("OznGame", g =>
+            {
+                g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad"); g.clickFXClip = Host.Clip("click");
+                g.lifeHud = Lives(hearts);
+                g.oznDestroyFX = Host.Effect(); g.oznGoodFX = Host.Effect();
+                g.points = Enumerable.Range(0, 8).Select(i => Point("point" + i, new Vector3(-7 + 2 * i, 0, 0))).ToArray();
+                g.oznPrefab = ozn; g.toAsk = toAsk;
+            });
+        }
+
+        /// <summary>Waits until the eight objects have grown in and returns them with the kind shown five times.</summary>
+        static (Ozn[] shown, uint kind) ShownOzn()
+        {
+            Ozn[] shown = null;
+            Assert.True(Player.RunUntil(() => (shown = UnityEngine.Object.FindObjectsOfType<Ozn>()).Length == 8
+                && shown.All(o => o.transform.localScale.x > 0.99f && o.CurrentChild.GetComponent<SelbeRio.Events.MouseEventSystem>() != null), 10));
+            return (shown, shown.GroupBy(o => o.CurrentChildIndex).First(k => k.Count() == 5).Key);
+        }
+
+        [Fact]
+        public void OznIsWonByPickingEachRoundsFiveAndLostByOthers()
+        {
+            Begin(3, 5);
+            OznGame game = OznBoard(3, 1);
+            for (int round = 0; round <= game.toAsk; round++)
+            {
+                var (shown, kind) = ShownOzn();
+                Ozn[] good = shown.Where(o => o.CurrentChildIndex == kind).ToArray();
+                Host.ClickOn(good[0].gameObject);
+                Host.ClickOn(good[0].gameObject);
+                foreach (Ozn o in good) Host.ClickOn(o.gameObject);
+            }
+            Assert.Equal("c3o5g.mp4", Host.Outcome());
+            Assert.Equal(3, game.lifeHud._currentLifes);
+            Assert.Empty(Player.Exceptions);
+
+            Begin(3, 5);
+            OznBoard(1, 1);
+            var (all, asked) = ShownOzn();
+            Host.ClickOn(all.First(o => o.CurrentChildIndex != asked).gameObject);
+            Assert.Equal("c3o5b.mp4", Host.Outcome());
+        }
     }
 }
