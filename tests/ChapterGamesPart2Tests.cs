@@ -467,5 +467,92 @@ namespace Program.Tests
             Host.ClickOn(all.First(o => o.CurrentChildIndex != asked).gameObject);
             Assert.Equal("c3o5b.mp4", Host.Outcome());
         }
+
+        // ---- PlateSequenceController: choose the box with the plate's missing count, then the right part ----
+
+        static PlateSequenceController PlateGame(int hearts, int groups)
+        {
+            ObjectSequence plate = Prefab<ObjectSequence>("Plate");
+            plate.tag = "plate";
+            var slideIn = plate.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>();
+            slideIn.animationType = DG.Tweening.DOTweenAnimationType.Move;
+            slideIn.endValueV3 = new Vector3(0, 2, 0); slideIn.duration = 0.5f; slideIn.autoKill = false;
+            for (int g = 0; g < groups; g++)
+            {
+                Transform group = Point("group" + g, Vector3.zero, plate.transform);
+                for (int k = 0; k < 2; k++)
+                {
+                    Transform shape = Point("shape" + k, Vector3.zero, group);
+                    for (int i = 0; i < 3; i++) Point(i.ToString(), new Vector3(-1 + i, 0, 0), shape).gameObject.AddComponent<SpriteRenderer>();
+                }
+                group.gameObject.AddComponent<ObjectSequence>();
+            }
+            return Make<PlateSequenceController>("PlateSequenceController", c =>
+            {
+                c.lifeHud = Lives(hearts);
+                c.starsFX = Host.Effect(); c.sparkleFX = Host.Effect(); c.starsFXParicle = Host.Effect();
+                c.goodFXClip = Host.Clip("good"); c.badFXClip = Host.Clip("bad"); c.spawnFXClip = Host.Clip("spawn"); c.clapFX = Host.Clip("clap");
+                c.boxShapes = Enumerable.Range(0, 2).Select(b =>
+                {
+                    GameObject box = Host.Sprite("box" + b, new Vector3(-4 + 8 * b, -2, 0));
+                    box.GetComponent<BoxCollider2D>().size = new Vector2(2, 2);
+                    for (int i = 0; i < 3; i++) Point("slot" + i, new Vector3(-5.5f + 8 * b + 1.5f * i, -4, 0), box.transform);
+                    return box;
+                }).ToArray();
+                c.platePrefab = plate; c.spawn_Y = 8;
+            });
+        }
+
+        /// <summary>Waits until a new plate has come down and returns it.</summary>
+        static ObjectSequence NextPlate(ObjectSequence last)
+        {
+            GameObject[] plates = null;
+            Assert.True(Player.RunUntil(() => (plates = GameObject.FindGameObjectsWithTag("plate")).Length == 1
+                && plates[0].GetComponent<ObjectSequence>() != last && plates[0].transform.position.y <= 2.001f, 10));
+            return plates[0].GetComponent<ObjectSequence>();
+        }
+
+        /// <summary>The shown shape of a plate (of its shown group).</summary>
+        static Transform ShownShape(ObjectSequence plate)
+        {
+            return plate.CurrentChild.GetComponent<ObjectSequence>().CurrentChild.transform;
+        }
+
+        /// <summary>Clicks the box whose count is the plate's missing parts, then the part that completes the plate.</summary>
+        static void CompletePlate(PlateSequenceController game, ObjectSequence plate)
+        {
+            Transform shape = ShownShape(plate);
+            int missing = shape.Cast<Transform>().Count(part => !part.gameObject.activeSelf);
+            Transform box = game.boxShapes[missing - 1].transform;
+            Host.ClickOn(box.gameObject);
+            Func<Transform, bool> inSlot = t => box.Cast<Transform>().Any(slot => Vector3.Distance(slot.position, t.position) < 0.001f);
+            Transform part = null;
+            if (missing == 1)
+                Assert.True(Player.RunUntil(() => inSlot(part = shape.GetChild(1)), 5));
+            else
+                Assert.True(Player.RunUntil(() => (part = GameObject.FindGameObjectsWithTag("plate").Select(p => p.transform)
+                    .FirstOrDefault(p => p != plate.transform && inSlot(p) && ShownShape(p.GetComponent<ObjectSequence>()).name == shape.name)) != null, 5));
+            Host.ClickOn((missing == 1 ? part : ShownShape(part.GetComponent<ObjectSequence>()).GetChild(2)).gameObject);
+        }
+
+        [Fact]
+        public void PlatesAreWonByTheRightBoxAndPartAndLostByWrongBoxes()
+        {
+            Begin(4, 6);
+            UnityEngine.Random.InitState(2); // a seed with plates of both kinds: one and two parts missing
+            PlateSequenceController game = PlateGame(3, 4);
+            ObjectSequence plate = null;
+            for (int round = 0; round < 4; round++) CompletePlate(game, plate = NextPlate(plate));
+            Assert.Equal("c4o6g.mp4", Host.Outcome());
+            Assert.Equal(3, game.lifeHud._currentLifes);
+            Assert.Empty(Player.Exceptions);
+
+            Begin(4, 6);
+            game = PlateGame(1, 1);
+            plate = NextPlate(null);
+            int missing = ShownShape(plate).Cast<Transform>().Count(part => !part.gameObject.activeSelf);
+            Host.ClickOn(game.boxShapes[2 - missing]);
+            Assert.Equal("c4o6b.mp4", Host.Outcome());
+        }
     }
 }
