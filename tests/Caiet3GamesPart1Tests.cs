@@ -1,5 +1,6 @@
 using System.Linq;
 using Scripts.Games.Game1;
+using Scripts.Games.Game11;
 using SelbeRio.Visual;
 using UnityEngine;
 using Xunit;
@@ -56,6 +57,112 @@ namespace Program.Tests
             foreach (ObjectSequence wrong in instruments.Where(i => i.CurrentChild.name != ear.heard[0].Substring(4)).ToArray())
                 Host.ClickOn(wrong.gameObject);
             Assert.Equal("c3c3o1b.mp4", Host.Outcome());
+        }
+        // ---- BuburuzaGame: give the bottom ladybird the dots that make eight with the top one ----
+
+        static BuburuzaGame BuburuzaGame(int hearts)
+        {
+            Buburuza Ladybird(string name, float y) => Make<Buburuza>(name, b =>
+                b.dots = Enumerable.Range(0, 7).Select(i => Host.Sprite("dot" + i, new Vector3(-3 + i, y, 0), b.transform)).ToArray());
+            return Make<BuburuzaGame>("BuburuzaGame", g =>
+            {
+                g.topBuburuza = Ladybird("top", 2); g.bottomBuburuza = Ladybird("bottom", -2);
+                g.topNumber = Host.Sequence("topNumber", 8, new Vector3(5, 2, 0));
+                g.bottomNumber = Host.Sequence("bottomNumber", 8, new Vector3(5, -2, 0));
+                g.addButton = Host.Sprite("add", new Vector3(-6, -1, 0));
+                g.minusButton = Host.Sprite("minus", new Vector3(-6, -3, 0));
+                g.checkButton = Host.Sprite("check", new Vector3(7, -4, 0));
+                g.goodEffect = Host.Effect();
+                g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad"); g.clickFXClip = Host.Clip("click");
+                g.toAsk = 3; g.lifeHUD = Lives(hearts);
+            });
+        }
+
+        /// <summary>Waits for a new question (the bottom ladybird empty), adds dots up to the given
+        /// count and checks.</summary>
+        static void AnswerDots(BuburuzaGame game, System.Func<int, int> dots)
+        {
+            Assert.True(Player.RunUntil(() => game.bottomBuburuza.DotCount == 0 && game.addButton.activeSelf, 5));
+            int top = (int)game.topNumber.CurrentChildIndex;
+            Assert.Equal(top, game.topBuburuza.DotCount);
+            for (int i = game.bottomBuburuza.DotCount; i < dots(top); i++) Host.ClickOn(game.addButton);
+            Assert.Equal(dots(top), (int)game.bottomNumber.CurrentChildIndex);
+            Host.ClickOn(game.checkButton);
+        }
+
+        [Fact]
+        public void BuburuzaGameIsWonByMakingEightDotsAndLostByOtherSums()
+        {
+            Begin(11);
+            BuburuzaGame game = BuburuzaGame(3);
+            for (int q = 0; q < 3; q++)
+                AnswerDots(game, top => 8 - top);
+            Assert.Equal("c3c3o11g.mp4", Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+
+            Begin(11);
+            game = BuburuzaGame(2);
+            AnswerDots(game, top => 0);
+            Host.ClickOn(game.checkButton);
+            Assert.Equal(1, game.lifeHUD._currentLifes);
+            for (int i = game.topBuburuza.DotCount == 7 ? -1 : 0; i < 1; i++) Host.ClickOn(game.addButton);
+            Host.ClickOn(game.checkButton);
+            Assert.Equal("c3c3o11b.mp4", Host.Outcome());
+        }
+        // ---- LetterNGame: click the missing N in the shown word ----
+
+        static LetterNGame LetterNGame(int hearts)
+        {
+            ObjectSequence words = Host.Sequence("words", 3, new Vector3(0, -2, 0));
+            foreach (GameObject word in words.children)
+            {
+                int n = Random.Range(0, 4);
+                for (int i = 0; i < 4; i++) Host.Sprite(i == n ? "N" : "A", new Vector3(-3 + 2 * i, -2, 0), word.transform);
+            }
+            return Make<LetterNGame>("LetterNGame", g =>
+            {
+                g.words = words;
+                g.images = Host.Sequence("images", 3, new Vector3(0, 2, 0));
+                g.imageClips = Enumerable.Range(0, 3).Select(i => Host.Clip(i.ToString())).ToArray();
+                g.relistenButton = Host.Sprite("relisten", new Vector3(6, 3, 0));
+                g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad");
+                g.toAsk = 3; g.lifeHUD = Lives(hearts);
+            });
+        }
+
+        /// <summary>Waits for a word whose N is missing and returns that N.</summary>
+        static GameObject MissingN(LetterNGame game)
+        {
+            GameObject n = null;
+            Assert.True(Player.RunUntil(() => (n = game.words.CurrentChild.transform.Find("N").gameObject).GetComponent<SpriteRenderer>().color.a == 0, 5));
+            return n;
+        }
+
+        [Fact]
+        public void LetterNGameIsWonByFindingTheNOfEachWordAndLostByOtherLetters()
+        {
+            Begin(12);
+            LetterNGame game = LetterNGame(3);
+            var shown = new System.Collections.Generic.List<uint>();
+            for (int q = 0; q < 3; q++)
+            {
+                GameObject n = MissingN(game);
+                shown.Add(game.words.CurrentChildIndex);
+                Assert.Equal(game.words.CurrentChildIndex, game.images.CurrentChildIndex);
+                Host.ClickOn(n);
+                Player.RunFor(1f);
+                Assert.Equal(1f, n.GetComponent<SpriteRenderer>().color.a);
+            }
+            Assert.Equal(3, shown.Distinct().Count());
+            Assert.Equal("c3c3o12g.mp4", Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+
+            Begin(12);
+            game = LetterNGame(2);
+            MissingN(game);
+            foreach (Transform letter in game.words.CurrentChild.transform.Cast<Transform>().Where(t => t.name != "N").Take(2).ToArray())
+                Host.ClickOn(letter.gameObject);
+            Assert.Equal("c3c3o12b.mp4", Host.Outcome());
         }
     }
 }
