@@ -1,6 +1,7 @@
 using System.Linq;
 using Scripts.Games.Game1;
 using Scripts.Games.Game11;
+using Scripts.Games.Game15;
 using SelbeRio.Visual;
 using UnityEngine;
 using Xunit;
@@ -163,6 +164,66 @@ namespace Program.Tests
             foreach (Transform letter in game.words.CurrentChild.transform.Cast<Transform>().Where(t => t.name != "N").Take(2).ToArray())
                 Host.ClickOn(letter.gameObject);
             Assert.Equal("c3c3o12b.mp4", Host.Outcome());
+        }
+        // ---- ClockGame: click the digital clock that shows the hour of the hands ----
+
+        static ClockGame ClockGame(int hearts)
+        {
+            Clock Digital(int i)
+            {
+                var go = Host.Sprite("clock" + i, new Vector3(-4 + 4 * i, -3, 0));
+                Clock clock = go.AddComponent<Clock>();
+                clock.hour = Host.Sequence("hour", 10, go.transform.position, go.transform);
+                return clock;
+            }
+            return Make<ClockGame>("ClockGame", g =>
+            {
+                g.digitalClock = Enumerable.Range(0, 3).Select(Digital).ToArray();
+                g.hourHand = new GameObject("hourHand").transform;
+                g.bubuMouth = Host.Sequence("bubuMouth", 3, new Vector3(6, 3, 0));
+                g.starFX = Host.Effect();
+                g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad");
+                g.toAsk = 3; g.lifeHUD = Lives(hearts);
+            });
+        }
+
+        /// <summary>The hour the hand points at, read as a child reads the clock.</summary>
+        static int HandHour(ClockGame game)
+        {
+            return Mathf.RoundToInt((360 - game.hourHand.eulerAngles.z) / 30) % 12;
+        }
+
+        /// <summary>Waits for the hand to point at a new hour and returns the clocks that show it or not.</summary>
+        static Clock[] Clocks(ClockGame game, ref int hour, bool showingIt)
+        {
+            int last = hour;
+            Assert.True(Player.RunUntil(() => HandHour(game) != last, 5));
+            int now = hour = HandHour(game);
+            return game.digitalClock.Where(c => (c.hour.CurrentChild.name == now.ToString()) == showingIt).ToArray();
+        }
+
+        [Fact]
+        public void ClockGameIsWonByMatchingTheHandsAndLostByOtherHours()
+        {
+            Begin(15);
+            ClockGame game = ClockGame(3);
+            int hour = 0;
+            for (int q = 0; q < 3; q++)
+            {
+                Clock[] right = Clocks(game, ref hour, true);
+                Assert.Single(right);
+                Assert.Equal(3, game.digitalClock.Select(c => c.hour.CurrentChildIndex).Distinct().Count());
+                Host.ClickOn(right[0].gameObject);
+            }
+            Assert.Equal("c3c3o15g.mp4", Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+
+            Begin(15);
+            game = ClockGame(2);
+            hour = 0;
+            foreach (Clock wrong in Clocks(game, ref hour, false))
+                Host.ClickOn(wrong.gameObject);
+            Assert.Equal("c3c3o15b.mp4", Host.Outcome());
         }
     }
 }
