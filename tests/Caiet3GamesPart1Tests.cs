@@ -2,8 +2,10 @@ using System.Linq;
 using Scripts.Games.Game1;
 using Scripts.Games.Game11;
 using Scripts.Games.Game15;
+using SelbeRio.Common;
 using SelbeRio.Visual;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using static Program.Tests.Caiet3Part1Scene;
 
@@ -224,6 +226,75 @@ namespace Program.Tests
             foreach (Clock wrong in Clocks(game, ref hour, false))
                 Host.ClickOn(wrong.gameObject);
             Assert.Equal("c3c3o15b.mp4", Host.Outcome());
+        }
+        // ---- BubuArcherGame: shoot the arrow at the target that shows a good element ----
+
+        static BubuArcherGame BubuArcherGame(int hearts)
+        {
+            ObjectSequence Target(int i)
+            {
+                var go = new GameObject("target" + i);
+                go.transform.position = new Vector3(-3 + 4 * i, 2, 0);
+                go.AddComponent<BoxCollider2D>();
+                foreach (string kind in new[] { "good", "bad" })
+                    foreach (GameObject element in Host.Sequence(kind, 3, go.transform.position, go.transform).children)
+                        element.name = kind + element.name;
+                return go.AddComponent<ObjectSequence>();
+            }
+            Camera.main.gameObject.AddComponent<OBNORIXCam>();
+            var archer = new GameObject("archer").AddComponent<MouseLook>();
+            archer.transform.position = new Vector3(-7, -3, 0);
+            Transform arrow = new GameObject("arrow").transform;
+            arrow.SetParent(archer.transform, false);
+            arrow.localPosition = new Vector3(1, 0, 0);
+            return Make<BubuArcherGame>("BubuArcherGame", g =>
+            {
+                g.archerTargets = Enumerable.Range(0, 3).Select(Target).ToArray();
+                g.arrow = arrow;
+                g.elementsClips = Host.Clips("good", 3).Concat(Host.Clips("bad", 3)).ToArray();
+                g.bubuHead = Host.Sequence("bubuHead", 2, new Vector3(-7, 0, 0));
+                g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad"); g.hitFX = Host.Clip("hit");
+                g.starsFX = Host.Effect(); g.toAsk = 2; g.lifeHud = Lives(hearts);
+            });
+        }
+
+        /// <summary>Waits for the arrow to be back on the bow and returns the targets that show a good
+        /// element (or the others).</summary>
+        static ObjectSequence[] ArcherTargets(BubuArcherGame game, bool good)
+        {
+            Player.Step();
+            Assert.True(Player.RunUntil(() => game.arrow.parent != null, 5));
+            return game.archerTargets.Where(t => (t.CurrentChildIndex == 0) == good).ToArray();
+        }
+
+        [Fact]
+        public void BubuArcherGameIsWonByShootingGoodTargetsAndLostByBadOnes()
+        {
+            Begin(5);
+            BubuArcherGame game = BubuArcherGame(3);
+            Transform archer = game.arrow.parent;
+            for (int rounds = 0; SceneManager.GetActiveScene().name != "VideoPlayer"; rounds++)
+            {
+                Assert.True(rounds < game.toAsk + 2, "the game did not end");
+                ObjectSequence good = ArcherTargets(game, true).Single();
+                Assert.StartsWith("good", good.CurrentChild.GetComponent<ObjectSequence>().CurrentChild.name);
+                Player.MoveMouseTo(good.transform.position);
+                Player.Step();
+                Vector3 aim = good.transform.position - archer.position;
+                Assert.Equal(Mathf.Atan2(aim.y, aim.x) * Mathf.Rad2Deg, archer.eulerAngles.z, 1);
+                Host.ClickOn(good.gameObject);
+                Player.RunFor(game.arrowSpeed + 0.05f);
+                Assert.True(Vector3.Distance(good.transform.position, game.arrow.position) < 0.01f);
+                Player.RunUntil(() => game.arrow.parent != null || SceneManager.GetActiveScene().name == "VideoPlayer", 5);
+            }
+            Assert.Equal("c3c3o5g.mp4", Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+
+            Begin(5);
+            game = BubuArcherGame(2);
+            foreach (ObjectSequence bad in ArcherTargets(game, false))
+                Host.ClickOn(bad.gameObject);
+            Assert.Equal("c3c3o5b.mp4", Host.Outcome());
         }
     }
 }
