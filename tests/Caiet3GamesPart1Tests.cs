@@ -2,6 +2,7 @@ using System.Linq;
 using Scripts.Games.Game1;
 using Scripts.Games.Game11;
 using Scripts.Games.Game15;
+using DG.Tweening;
 using SelbeRio.Common;
 using SelbeRio.Visual;
 using UnityEngine;
@@ -295,6 +296,69 @@ namespace Program.Tests
             foreach (ObjectSequence bad in ArcherTargets(game, false))
                 Host.ClickOn(bad.gameObject);
             Assert.Equal("c3c3o5b.mp4", Host.Outcome());
+        }
+        // ---- BubuJobenGame: say whether the heard word has a "j" in it ----
+
+        static GameObject[] BubuJobenGame(int hearts, Transform bubu)
+        {
+            ObjectSequence images = Host.Sequence("images", 28, new Vector3(0, 1, 0));
+            foreach (GameObject image in images.children)
+            {
+                int i = int.Parse(image.name);
+                image.name = (i < 14 ? "j" : "b") + i;
+                image.AddComponent<_2dxFX_NewTeleportation2>()._Fade = 1;
+            }
+            foreach (string id in new[] { "JOBEN_MOVE", "JOBEN_SCALE" })
+                Make<DOTweenAnimation>(id, a =>
+                {
+                    a.target = bubu; a.id = id; a.duration = 0.5f; a.autoPlay = false; a.autoKill = false;
+                    a.animationType = id == "JOBEN_MOVE" ? DOTweenAnimationType.Move : DOTweenAnimationType.Scale;
+                    a.endValueV3 = id == "JOBEN_MOVE" ? new Vector3(-5, -2, 0) : Vector3.one * 2;
+                });
+            var buttons = new[] { Host.Sprite("yes", new Vector3(-2, -3, 0)), Host.Sprite("no", new Vector3(2, -3, 0)) };
+            Make<BubuJobenGame>("BubuJobenGame", g =>
+            {
+                g.imageSequence = images;
+                g.imagesClips = images.children.Select(c => Host.Clip(c.name)).ToArray();
+                g.answerButtons = buttons;
+                g.relistenButton = Host.Sprite("relisten", new Vector3(6, 3, 0));
+                g.bubuHead = Host.Sequence("bubuHead", 3, new Vector3(-6, 3, 0));
+                g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad");
+                g.starsFX = Host.Effect(); g.toAsk = 3; g.lifeHud = Lives(hearts);
+            });
+            return buttons;
+        }
+
+        /// <summary>Hears the word, waits for its picture and answers yes (it has a "j") or no, rightly or not.</summary>
+        static void AnswerJ(Ear ear, GameObject[] buttons, bool right)
+        {
+            Assert.True(Player.RunUntil(() => ear.Done, 5));
+            string word = ear.heard.Single();
+            ear.heard.Clear();
+            Assert.True(Player.RunUntil(() => Object.FindObjectsOfType<_2dxFX_NewTeleportation2>().Any(e => e.name == word && e._Fade == 0), 5));
+            Host.ClickOn(buttons[word.Contains("j") == right ? 0 : 1]);
+        }
+
+        [Fact]
+        public void BubuJobenGameIsWonByTellingWhichWordsHaveJAndLostByWrongAnswers()
+        {
+            Begin(6);
+            Transform bubu = new GameObject("bubu").transform;
+            GameObject[] buttons = BubuJobenGame(3, bubu);
+            Ear ear = Listen();
+            for (int q = 0; q < 3; q++)
+            {
+                AnswerJ(ear, buttons, true);
+                Assert.Equal(new Vector3(-5, -2, 0), bubu.position);
+                Assert.Equal(Vector3.one * 2, bubu.localScale);
+            }
+            Assert.Equal("c3c3o6g.mp4", Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+
+            Begin(6);
+            buttons = BubuJobenGame(1, new GameObject("bubu").transform);
+            AnswerJ(Listen(), buttons, false);
+            Assert.Equal("c3c3o6b.mp4", Host.Outcome());
         }
     }
 }
