@@ -360,5 +360,64 @@ namespace Program.Tests
             AnswerJ(Listen(), buttons, false);
             Assert.Equal("c3c3o6b.mp4", Host.Outcome());
         }
+        // ---- CrayonsCountGame: pick from the table as many crayons as the box misses, then tick ----
+
+        static CrayonsCountGame CrayonsCountGame(int hearts)
+        {
+            ObjectSequence[] table = Enumerable.Range(0, 5).Select(i => Clickable("crayon" + i, 4, new Vector3(-6 + 3 * i, -3, 0))).ToArray();
+            foreach (ObjectSequence crayon in table)
+                foreach (GameObject colour in crayon.children) colour.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0);
+            ObjectSequence[] box = Enumerable.Range(0, 5).Select(i => Host.Sequence("slot" + i, 4, new Vector3(-2 + i, 2, 0))).ToArray();
+            foreach (ObjectSequence slot in box) slot.gameObject.SetActive(false);
+            return Make<CrayonsCountGame>("CrayonsCountGame", g =>
+            {
+                g.tableCreyons = table; g.boxCrayons = box;
+                g.tick = Host.Sprite("tick", new Vector3(7, 0, 0));
+                g.box = new GameObject("box").transform;
+                g.minEnabledCrayons = 1; g.maxEnabledCrayons = 4; g.toAsk = 2;
+                g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad"); g.clickFXClip = Host.Clip("click");
+                g.starsFX = Host.Effect(); g.lifeHud = Lives(hearts);
+            });
+        }
+
+        /// <summary>Waits for the table to be laid anew and returns how many slots of the box are empty
+        /// (-1 once the game is over).</summary>
+        static int EmptySlots(CrayonsCountGame game)
+        {
+            System.Func<bool> over = () => SceneManager.GetActiveScene().name == "VideoPlayer";
+            System.Func<ObjectSequence, float> alpha = c => c.CurrentChild.GetComponent<SpriteRenderer>().color.a;
+            Assert.True(Player.RunUntil(() => over() || game.tableCreyons.Any(c => alpha(c) < 1), 5));
+            Assert.True(Player.RunUntil(() => over() || game.tableCreyons.All(c => alpha(c) == 1), 5));
+            Player.RunFor(0.1f);
+            return over() ? -1 : game.boxCrayons.Count(slot => !slot.gameObject.activeSelf);
+        }
+
+        static void PickCrayons(CrayonsCountGame game, int count)
+        {
+            foreach (ObjectSequence crayon in game.tableCreyons.Take(count).ToArray()) Host.ClickOn(crayon.gameObject);
+            Host.ClickOn(game.tick);
+        }
+
+        [Fact]
+        public void CrayonsCountGameIsWonByFillingTheBoxAndLostByWrongCounts()
+        {
+            Begin(7);
+            CrayonsCountGame game = CrayonsCountGame(3);
+            for (int rounds = 0, empty; (empty = EmptySlots(game)) >= 0; rounds++)
+            {
+                Assert.True(rounds < game.toAsk + 2, "the game did not end");
+                PickCrayons(game, empty);
+                Assert.All(game.boxCrayons, slot => Assert.True(slot.gameObject.activeSelf));
+            }
+            Assert.Equal("c3c3o7g.mp4", Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+
+            Begin(7);
+            game = CrayonsCountGame(2);
+            int missing = EmptySlots(game);
+            PickCrayons(game, 0);
+            PickCrayons(game, missing == 1 ? 2 : 1);
+            Assert.Equal("c3c3o7b.mp4", Host.Outcome());
+        }
     }
 }
