@@ -419,5 +419,62 @@ namespace Program.Tests
             PickCrayons(game, missing == 1 ? 2 : 1);
             Assert.Equal("c3c3o7b.mp4", Host.Outcome());
         }
+        // ---- FoundGLetterInWord: tell by the coloured buttons whether the heard word starts with g ----
+
+        static GameObject[] FoundGLetterGame(int hearts)
+        {
+            ObjectSequence images = Host.Sequence("images", 4, new Vector3(0, 2, 0));
+            string[] words = { "gara", "gol", "fag", "rege" };
+            for (int i = 0; i < 4; i++) images.children[i].name = words[i];
+            GameObject[] buttons = Enumerable.Range(0, 5).Select(i => Host.Sprite("button" + i, new Vector3(-6 + 3 * i, -3, 0))).ToArray();
+            foreach (GameObject button in buttons) Host.Sprite("highlight", button.transform.position, button.transform).SetActive(false);
+            Make<FoundGLetterInWord>("FoundGLetterInWord", g =>
+            {
+                g.imagesSequence = images;
+                g.imageClips = words.Select(w => Host.Clip(w)).ToArray();
+                g.colorButtons = buttons;
+                g.bubbleSequence = Host.Sequence("bubble", 6, new Vector3(5, 2, 0));
+                g.relistenButton = Host.Sprite("relisten", new Vector3(7, 4, 0));
+                g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad"); g.enterFXClip = Host.Clip("enter");
+                g.starsFX = Host.Effect(); g.toAsk = 2; g.lifeHud = Lives(hearts);
+            });
+            return buttons;
+        }
+
+        /// <summary>Waits for the next word; returns the buttons that answer it rightly (or wrongly), or null once the game is over.</summary>
+        static GameObject[] GButtons(Ear ear, GameObject[] buttons, bool right)
+        {
+            Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == "VideoPlayer" || ear.Done, 5));
+            if (!ear.Done) return null;
+            bool startsWithG = ear.heard.Single().StartsWith("g");
+            ear.heard.Clear();
+            return buttons.Where((b, i) => (i > 2 == startsWithG) == right).ToArray();
+        }
+
+        [Fact]
+        public void FoundGLetterInWordIsWonByTheRightButtonGroupAndLostByTheOther()
+        {
+            Begin(8);
+            GameObject[] buttons = FoundGLetterGame(3);
+            Ear ear = Listen();
+            GameObject[] right;
+            for (int rounds = 0; (right = GButtons(ear, buttons, true)) != null; rounds++)
+            {
+                Assert.True(rounds < 4, "the game did not end");
+                GameObject button = right[Random.Range(0, right.Length)];
+                Player.MoveMouseTo(button.transform.position);
+                Player.Step();
+                Assert.True(button.transform.GetChild(0).gameObject.activeSelf);
+                Host.ClickOn(button);
+            }
+            Assert.Equal("c3c3o8g.mp4", Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+
+            Begin(8);
+            buttons = FoundGLetterGame(2);
+            foreach (GameObject wrong in GButtons(Listen(), buttons, false).Take(2))
+                Host.ClickOn(wrong);
+            Assert.Equal("c3c3o8b.mp4", Host.Outcome());
+        }
     }
 }
