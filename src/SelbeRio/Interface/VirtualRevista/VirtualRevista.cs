@@ -185,7 +185,7 @@ namespace SelbeRio.Interface.VirtualRevista
 
 				foreach (var el in pages)
 				{
-					if (maxPageToDisplayInDemo > el)
+					if (maxPageToDisplayInDemo < el.pageNumbers[0])
 					{
 						tList.Add (el);
 					}
@@ -331,7 +331,7 @@ namespace SelbeRio.Interface.VirtualRevista
 			}
 
 			if (found)
-				LoadPage (tempPageNumber);
+				inputFieldEndEdit (tempPageNumber + "");
 		}
 
 		/// <summary>
