@@ -41,6 +41,35 @@ namespace Program.Tests
             cam.AddComponent<Camera>();
         }
 
+        /// <summary>The init scene's product config (saves in a fresh ProgramTests folder), and the settings
+        /// GlobalInit hands on. The config is filled before its Awake, as a scene's fields are.</summary>
+        public static ProductConfig Product(Action<ProductConfig> configure = null)
+        {
+            string saves = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.DoNotVerify), "ProgramTests");
+            if (Directory.Exists(saves)) Directory.Delete(saves, true);
+            ClearStatic(typeof(SelbeRio.Interface.Data.SaveDataManager), "instance");
+            var go = new GameObject("CONFIG");
+            go.SetActive(false);
+            ProductConfig product = go.AddComponent<ProductConfig>();
+            product.PACKAGE_NAME = "ro.example.learning";
+            product.SAVEFILE_FOLDER_NAME = "ProgramTests";
+            product.SETTINGS_FILE_NAME = "settings";
+            configure?.Invoke(product);
+            go.SetActive(true);
+            SelbeRio.Data.SettingsFactory.setSettingsReference(SelbeRio.Interface.Data.SaveDataManager.getInstance());
+            return product;
+        }
+
+        /// <summary>Puts a program's stand-in folder (stubs/wmic, stubs/explorer) on the PATH.</summary>
+        public static void OnPath(string stubFolder)
+        {
+            string root = AppContext.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(root, "stubs"))) root = Path.GetDirectoryName(root);
+            string folder = Path.Combine(root, "stubs", stubFolder);
+            string path = Environment.GetEnvironmentVariable("PATH");
+            if (!path.Contains(folder)) Environment.SetEnvironmentVariable("PATH", folder + ":" + path);
+        }
+
         /// <summary>Sets a private static field (a singleton's instance) back to null.</summary>
         public static void ClearStatic(Type type, string field)
         {

@@ -19,28 +19,14 @@ namespace Program.Tests
     {
         /// <summary>The init scene's part: the product config and the settings GlobalInit hands on, with the
         /// activation server stand-in behind the proxy setting and wmic's stand-in on the PATH.</summary>
-        static void StartIn(string scene, bool clearSaves = true)
+        static void StartIn(string scene)
         {
             if (Environment.GetEnvironmentVariable("http_proxy") == null)
-            {
                 Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + ActivationServer.Start());
-                string root = AppContext.BaseDirectory;
-                while (!Directory.Exists(Path.Combine(root, "stubs"))) root = Path.GetDirectoryName(root);
-                Environment.SetEnvironmentVariable("PATH", Path.Combine(root, "stubs", "wmic") + ":" + Environment.GetEnvironmentVariable("PATH"));
-            }
+            Host.OnPath("wmic");
             Host.Start(scene);
-            string saves = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.DoNotVerify), "ProgramTests");
-            if (clearSaves && Directory.Exists(saves)) Directory.Delete(saves, true);
-            Host.ClearStatic(typeof(SaveDataManager), "instance");
             Host.ClearStatic(typeof(IDProvider), "instance");
-            var config = new GameObject("CONFIG");
-            config.SetActive(false);
-            ProductConfig product = config.AddComponent<ProductConfig>();
-            product.PACKAGE_NAME = "ro.example.learning";
-            product.SAVEFILE_FOLDER_NAME = "ProgramTests";
-            product.SETTINGS_FILE_NAME = "settings";
-            config.SetActive(true);
-            SettingsFactory.setSettingsReference(SaveDataManager.getInstance());
+            Host.Product();
             lock (ActivationServer.Requests) ActivationServer.Requests.Clear();
         }
 

@@ -23,23 +23,15 @@ namespace Program.Tests
         static MainInterface StartMenu(bool owned)
         {
             Host.Start("Init");
-            string saves = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.DoNotVerify), "ProgramTests");
-            if (Directory.Exists(saves)) Directory.Delete(saves, true);
-            Host.ClearStatic(typeof(SaveDataManager), "instance");
-            var config = new GameObject("CONFIG");
-            config.SetActive(false);
-            ProductConfig product = config.AddComponent<ProductConfig>();
-            product.SAVEFILE_FOLDER_NAME = "ProgramTests";
-            product.SETTINGS_FILE_NAME = "settings";
-            product.PACKAGE_NAME = "ro.example.learning";
-            product.chapters = new System.Collections.Generic.List<CapitolList> { new CapitolList(2), new CapitolList(2) };
-            foreach (CapitolList chapter in product.chapters)
+            Host.Product(product =>
             {
-                chapter.elements[0] = new InterfaceAction(ActionType.MOVIE, "cap1part1", ActionSubType.PART);
-                chapter.elements[1] = new InterfaceAction(ActionType.NONE, "");
-            }
-            config.SetActive(true);
-            SettingsFactory.setSettingsReference(SaveDataManager.getInstance());
+                product.chapters = new System.Collections.Generic.List<CapitolList> { new CapitolList(2), new CapitolList(2) };
+                foreach (CapitolList chapter in product.chapters)
+                {
+                    chapter.elements[0] = new InterfaceAction(ActionType.MOVIE, "cap1part1", ActionSubType.PART);
+                    chapter.elements[1] = new InterfaceAction(ActionType.NONE, "");
+                }
+            });
             SettingsFactory.Settings.playedIntro = true;
             SettingsFactory.Settings.OwnsFullVersion = owned;
             SceneManager.LoadScene("Interface");
@@ -231,9 +223,7 @@ namespace Program.Tests
             string log = Path.Combine(Path.GetTempPath(), "program-tests-explorer.log");
             File.Delete(log);
             Environment.SetEnvironmentVariable("EXPLORER_LOG", log);
-            string root = AppContext.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(root, "stubs"))) root = Path.GetDirectoryName(root);
-            Environment.SetEnvironmentVariable("PATH", Path.Combine(root, "stubs", "explorer") + ":" + Environment.GetEnvironmentVariable("PATH"));
+            Host.OnPath("explorer");
             GameObject folder = Host.Sprite("folder", new Vector3(2, 2, 0));
             folder.AddComponent<FolderButton>();
             Player.Step();

@@ -134,9 +134,7 @@ namespace Program.Tests
             string log = Path.Combine(Path.GetTempPath(), "program-tests-explorer.log");
             File.Delete(log);
             Environment.SetEnvironmentVariable("EXPLORER_LOG", log);
-            string root = AppContext.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(root, "stubs"))) root = Path.GetDirectoryName(root);
-            Environment.SetEnvironmentVariable("PATH", Path.Combine(root, "stubs", "explorer") + ":" + Environment.GetEnvironmentVariable("PATH"));
+            Host.OnPath("explorer");
             Host.ClickOn(revista.nextBtn[0]);
             Host.ClickOn(book.workSheetsButtons[1]);
             Assert.True(SpinWait.SpinUntil(() => File.Exists(log), 5000));
