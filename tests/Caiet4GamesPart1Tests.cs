@@ -1,0 +1,115 @@
+// Workbook 4 games G1–G9 played like a child, through the mouse, to die's outcome movie.
+using System.Linq;
+using Games.Game1;
+using Games.Game2;
+using SelbeRio.Visual;
+using UnityEngine;
+using Xunit;
+using static Program.Tests.Caiet4Part1Scene;
+
+namespace Program.Tests
+{
+    public class Caiet4GamesPart1Tests
+    {
+        // G1: count the marks on the dinosaur and click the button with that number.
+        static GameObject[] DinoMark(int hearts)
+        {
+            Begin(1);
+            DinoMarkGame game = Game<DinoMarkGame>();
+            game.toAsk = 2;
+            game.goodFXClip = Host.Clip("good");
+            game.badFXClip = Host.Clip("bad");
+            game.starsFX = Host.Effect();
+            game.markPositions = Spots(5, 3).Concat(Spots(5, 1)).ToArray();
+            game.markPrefab = PrefabSequence("mark", 3);
+            game.dino = Host.Sequence("dino", 3, new Vector3(6, 0, 0));
+            game.buttons = Row(-3, "b8", "b9", "b10");
+            game.lifeHUD = Lives(hearts);
+            Player.RunFor(0.1f);
+            return game.buttons;
+        }
+
+        static int Marks()
+        {
+            return Object.FindObjectsOfType<ObjectSequence>().Count(s => s.name == "mark(Clone)");
+        }
+
+        [Fact]
+        public void DinoMarkIsWonByCountingTheMarksAndLostOnWrongCounts()
+        {
+            GameObject[] buttons = DinoMark(3);
+            for (int q = 0; q < 2; q++)
+            {
+                int marks = Marks();
+                Assert.InRange(marks, 8, 10);
+                Click(buttons[marks - 8]);
+                Player.RunFor(1.5f);
+            }
+            Assert.Equal("c4c4o1g.mp4", Outcome());
+
+            buttons = DinoMark(2);
+            GameObject[] wrong = buttons.Where((b, i) => i != Marks() - 8).ToArray();
+            Click(wrong[0]);
+            Click(wrong[0]);
+            Assert.True(Playing());
+            Click(wrong[1]);
+            Assert.Equal("c4c4o1b.mp4", Outcome());
+        }
+
+        // G2: hear a category, select every egg showing it, press check.
+        static DinoEggGame DinoEggs(int hearts)
+        {
+            Begin(2);
+            DinoEggGame game = Game<DinoEggGame>();
+            game.goodFXClip = Host.Clip("good");
+            game.badFXClip = Host.Clip("bad");
+            game.Clips = Host.Clips("kind", 3, 3f);
+            game.starsFX = Host.Effect();
+            game.poofFX = Host.Effect();
+            game.eggsOPositions = Spots(3, 2);
+            game.checkButton = Host.Sprite("check", new Vector3(0, -3, 0));
+            game.relistenButton = Host.Sprite("relisten", new Vector3(3, -3, 0));
+            game.openEggPrefab = PrefabSequence("openEgg", 3);
+            GameObject egg = Player.NewPrefab("egg");
+            egg.AddComponent<BoxCollider2D>();
+            game.eggPrefab = egg.AddComponent<DinoEgg>();
+            ObjectSequence[] kinds = new[] { "Number", "Letter", "Shape" }.Select(n => Host.Sequence(n, 2, Vector3.zero, egg.transform)).ToArray();
+            game.eggPrefab.Number = kinds[0];
+            game.eggPrefab.Letter = kinds[1];
+            game.eggPrefab.Shape = kinds[2];
+            // the border is no state of the egg: it hangs under a state's picture
+            game.eggPrefab.border = new GameObject("border");
+            game.eggPrefab.border.transform.SetParent(kinds[0].children[0].transform, false);
+            game.eggPrefab.border.SetActive(false);
+            game.rounds = 2;
+            game.goodEggsMin = 2;
+            game.goodEggsMax = 3;
+            game.lifeHUD = Lives(hearts);
+            Player.RunFor(0.1f);
+            return game;
+        }
+
+        [Fact]
+        public void DinoEggIsWonBySelectingTheHeardKindAndLostOnEmptyChecks()
+        {
+            DinoEggGame game = DinoEggs(3);
+            for (int round = 0; round < 2; round++)
+            {
+                int kind = int.Parse(Heard().Substring("kind".Length));
+                DinoEgg[] eggs = Object.FindObjectsOfType<DinoEgg>();
+                Assert.Equal(3, eggs.Length);
+                foreach (DinoEgg egg in eggs.Where(e => e.CurrentChildIndex == kind)) Click(egg.gameObject);
+                Assert.Equal(2, eggs.Count(e => e.selected));
+                Click(game.checkButton);
+                Player.RunFor(4f);
+            }
+            Assert.Equal("c4c4o2g.mp4", Outcome());
+
+            game = DinoEggs(2);
+            Click(game.checkButton);
+            Assert.True(Playing());
+            Click(game.checkButton);
+            Assert.Equal("c4c4o2b.mp4", Outcome());
+        }
+    }
+}
