@@ -2,6 +2,8 @@
 using System.Linq;
 using Games.Game1;
 using Games.Game2;
+using Games.Game3;
+using MemoryCard = Games.Game3.ClickableShape;
 using SelbeRio.Visual;
 using UnityEngine;
 using Xunit;
@@ -110,6 +112,60 @@ namespace Program.Tests
             Assert.True(Playing());
             Click(game.checkButton);
             Assert.Equal("c4c4o2b.mp4", Outcome());
+        }
+
+        // G3: turn two cards at a time to pair each shape with its word, 3 pairs a round.
+        [Fact]
+        public void MemoryShapeIsWonByPairingShapesWithWordsAndAMismatchTurnsBack()
+        {
+            Begin(3);
+            MemoryShapeGame game = Game<MemoryShapeGame>();
+            game.starsFX = Host.Effect();
+            game.matchClip = Host.Clip("match");
+            game.turnClip = Host.Clip("turn");
+            game.allWords = Host.Clips("word", 6, 1f);
+            game.rounds = 2;
+            game.shapes = Row(0, "s0", "s1", "s2", "s3", "s4", "s5").Select(go =>
+            {
+                MemoryCard shape = go.AddComponent<MemoryCard>();
+                var set = new GameObject("set");
+                set.transform.SetParent(go.transform, false);
+                for (int k = 0; k < 6; k++)
+                {
+                    var kind = new GameObject("kind" + k);
+                    kind.transform.SetParent(set.transform, false);
+                    new GameObject("shape_sword" + k).transform.SetParent(kind.transform, false);
+                    new GameObject("word_wword" + k).transform.SetParent(kind.transform, false);
+                    kind.AddComponent<ObjectSequence>();
+                }
+                shape.shapeSet = set.AddComponent<ObjectSequence>();
+                shape.shapeFront = Host.Sprite("cover", go.transform.position, go.transform).GetComponent<SpriteRenderer>();
+                return shape;
+            }).ToArray();
+            Player.RunFor(0.1f);
+
+            for (int round = 0; round < 2; round++)
+            {
+                var pairs = game.shapes.GroupBy(c => c.shapeSet.CurrentChildIndex).Select(g => g.ToArray()).ToArray();
+                Assert.Equal(3, pairs.Length);
+                if (round == 0)
+                {
+                    Click(pairs[0][0].gameObject);
+                    Assert.Equal("word" + pairs[0][0].shapeSet.CurrentChildIndex, Heard());
+                    Click(pairs[1][0].gameObject);
+                    Player.RunFor(0.5f);
+                    Assert.Equal(1f, pairs[0][0].shapeFront.color.a);
+                    Assert.Equal(1f, pairs[1][0].shapeFront.color.a);
+                }
+                foreach (MemoryCard[] pair in pairs)
+                {
+                    Click(pair[0].gameObject);
+                    Click(pair[1].gameObject);
+                    Player.RunFor(0.5f);
+                }
+                Player.RunFor(1.5f);
+            }
+            Assert.Equal("c4c4o3g.mp4", Outcome());
         }
     }
 }
