@@ -3,6 +3,10 @@ using System.Linq;
 using Games.Game1;
 using Games.Game2;
 using Games.Game3;
+using Games.Game4;
+using Games.Game5;
+using DG.Tweening;
+using SelbeRio.GameUtil;
 using MemoryCard = Games.Game3.ClickableShape;
 using SelbeRio.Visual;
 using UnityEngine;
@@ -166,6 +170,124 @@ namespace Program.Tests
                 Player.RunFor(1.5f);
             }
             Assert.Equal("c4c4o3g.mp4", Outcome());
+        }
+
+        // G4: make 10: set the bottom number with + and − so that top + bottom = 10, then check.
+        static CastleMathGame Castle(int hearts)
+        {
+            Begin(4);
+            CastleMathGame game = Game<CastleMathGame>();
+            game.goodFXClip = Host.Clip("good");
+            game.badFXClip = Host.Clip("bad");
+            game.starsFX = Host.Effect();
+            game.topNumber = Host.Sequence("top", 9, new Vector3(0, 1, 0));
+            game.bottomNumber = Host.Sequence("bottom", 9, new Vector3(0, -1, 0));
+            game.buttons = Row(-3, "plus", "minus");
+            game.checkButton = Host.Sprite("check", new Vector3(4, -3, 0));
+            game.crown = Elements("crown");
+            game.shield = Elements("shield");
+            game.simbols = new[] { Host.Sequence("simbol", 4, new Vector3(6, 1, 0)) };
+            game.character = Host.Sequence("character", 3, new Vector3(6, -1, 0));
+            game.elementPosition1 = Spots(1, 3)[0];
+            game.elementPosition2 = Spots(1, 4)[0];
+            game.toAsk = 2;
+            game.lifeHUD = Lives(hearts);
+            Player.RunFor(0.1f);
+            return game;
+        }
+
+        // A crown or shield: 9 element sequences with 4 symbols each.
+        static GameObject Elements(string name)
+        {
+            GameObject prefab = Player.NewPrefab(name);
+            for (int i = 0; i < 9; i++) Host.Sequence("element" + i, 4, Vector3.zero, prefab.transform);
+            return prefab;
+        }
+
+        static void SetBottomAndCheck(CastleMathGame game, int bottom)
+        {
+            for (int i = 0; i < bottom; i++) Click(game.buttons[0]);
+            Click(game.checkButton);
+        }
+
+        [Fact]
+        public void CastleMathIsWonByMakingTenAndLostOnWrongSums()
+        {
+            CastleMathGame game = Castle(3);
+            for (int q = 0; q < 2; q++)
+            {
+                int top = (int)game.topNumber.CurrentChildIndex + 1;
+                SetBottomAndCheck(game, 10 - top);
+                Assert.Equal(10 - top, (int)game.bottomNumber.CurrentChildIndex + 1);
+                Player.RunFor(2.5f);
+            }
+            Assert.Equal("c4c4o4g.mp4", Outcome());
+
+            game = Castle(2);
+            int wrong = game.topNumber.CurrentChildIndex == 8 ? 2 : 1;
+            SetBottomAndCheck(game, wrong);
+            Assert.True(Playing());
+            Assert.False(game.bottomNumber.gameObject.activeSelf);
+            SetBottomAndCheck(game, wrong);
+            Assert.Equal("c4c4o4b.mp4", Outcome());
+        }
+
+        // G5: fill the blinking gap in a row of consecutive numbers with an answer bulb.
+        static RoboNumberSortGame Robo(int hearts)
+        {
+            Begin(5);
+            RoboNumberSortGame game = Game<RoboNumberSortGame>();
+            game.goodFXClip = Host.Clip("good");
+            game.badFXClip = Host.Clip("bad");
+            game.starsFX = Host.Effect();
+            game.lightBulbs = Enumerable.Range(0, 5).Select(i => Bulb("bulb" + i, new Vector3(-4 + 2 * i, 2, 0))).ToArray();
+            game.answerLightBulbs = Enumerable.Range(0, 3).Select(i => Bulb("answer" + i, new Vector3(-2 + 2 * i, -2, 0))).ToArray();
+            game.robo = Host.Sequence("robo", 3, new Vector3(6, 0, 0));
+            game.toAsk = 3;
+            game.lifeHUD = Lives(hearts);
+            Player.RunFor(0.1f);
+            return game;
+        }
+
+        static RoboLightBulb Bulb(string name, Vector3 position)
+        {
+            GameObject go = Host.Sprite(name, position);
+            go.AddComponent<ObjectResetter>();
+            RoboLightBulb bulb = go.AddComponent<RoboLightBulb>();
+            bulb.lightBulb = Host.Sequence("light", 2, position, go.transform);
+            bulb.Number = Host.Sequence("number", 9, position, go.transform);
+            return bulb;
+        }
+
+        static RoboLightBulb[] RightAndWrongAnswers(RoboNumberSortGame game)
+        {
+            RoboLightBulb gap = game.lightBulbs.Single(b => b.bulbTween.IsActive());
+            return game.answerLightBulbs.Where(b => b.gameObject.activeSelf).OrderBy(b => b.Number.CurrentChildIndex != gap.Number.CurrentChildIndex).ToArray();
+        }
+
+        [Fact]
+        public void RoboNumberSortIsWonByFillingTheGapsAndLostOnWrongNumbers()
+        {
+            RoboNumberSortGame game = Robo(3);
+            foreach (int gaps in new[] { 1, 1, 2 })
+            {
+                Assert.Equal(gaps, game.lightBulbs.Count(b => b.isHidden));
+                for (int g = 0; g < gaps; g++)
+                {
+                    Click(RightAndWrongAnswers(game)[0].gameObject);
+                    Player.RunFor(0.6f);
+                }
+                Player.RunFor(2f);
+            }
+            Assert.Equal("c4c4o5g.mp4", Outcome());
+
+            game = Robo(2);
+            RoboLightBulb[] answers = RightAndWrongAnswers(game);
+            Click(answers[1].gameObject);
+            Click(answers[1].gameObject);
+            Assert.True(Playing());
+            Click(answers[2].gameObject);
+            Assert.Equal("c4c4o5b.mp4", Outcome());
         }
     }
 }
