@@ -5,6 +5,7 @@ using Games.Game2;
 using Games.Game3;
 using Games.Game4;
 using Games.Game5;
+using Games.Game6;
 using DG.Tweening;
 using SelbeRio.GameUtil;
 using MemoryCard = Games.Game3.ClickableShape;
@@ -288,6 +289,63 @@ namespace Program.Tests
             Assert.True(Playing());
             Click(answers[2].gameObject);
             Assert.Equal("c4c4o5b.mp4", Outcome());
+        }
+
+        // G6: continue a repeating pattern of shapes by choosing the shape hidden under "?".
+        static LogicShapeGame Logic(int hearts)
+        {
+            Begin(6);
+            LogicShapeGame game = Game<LogicShapeGame>();
+            game.goodFXClip = Host.Clip("good");
+            game.badFXClip = Host.Clip("bad");
+            game.starsFX = Host.Effect();
+            game.logicShapes = Enumerable.Range(0, 6).Select(i => Shape("shape" + i, new Vector3(-6 + 2 * i, 2, 0))).ToArray();
+            game.answerShapes = Enumerable.Range(0, 3).Select(i => Shape("answer" + i, new Vector3(-2 + 2 * i, -2, 0))).ToArray();
+            game.qMark = Host.Sprite("?", new Vector3(0, 4, 0));
+            game.robo = Host.Sequence("robo", 3, new Vector3(6, -2, 0));
+            game.toAsk = 3;
+            game.lifeHUD = Lives(hearts);
+            Player.RunFor(0.1f);
+            return game;
+        }
+
+        // A shape: two types with three subtypes each.
+        static ObjectSequence Shape(string name, Vector3 position)
+        {
+            ObjectSequence shape = Host.Sequence(name, 0, position);
+            shape.gameObject.AddComponent<BoxCollider2D>();
+            for (int t = 0; t < 2; t++) Host.Sequence("type" + t, 3, position, shape.transform);
+            return shape;
+        }
+
+        static uint Subtype(ObjectSequence shape)
+        {
+            return shape.GetCurrentSavedComponent<ObjectSequence>().CurrentChildIndex;
+        }
+
+        [Fact]
+        public void LogicShapeIsWonByContinuingThePatternAndLostOnWrongShapes()
+        {
+            LogicShapeGame game = Logic(3);
+            foreach (int chain in new[] { 2, 2, 3 })
+            {
+                int gap = System.Array.FindIndex(game.logicShapes, s => !s.gameObject.activeSelf);
+                ObjectSequence model = game.logicShapes[gap - chain];
+                Assert.True(model.gameObject.activeSelf);
+                ObjectSequence right = game.answerShapes.Single(a => a.CurrentChildIndex == model.CurrentChildIndex && Subtype(a) == Subtype(model));
+                Click(right.gameObject);
+                Player.RunFor(2f);
+            }
+            Assert.Equal("c4c4o6g.mp4", Outcome());
+
+            game = Logic(2);
+            int hidden = System.Array.FindIndex(game.logicShapes, s => !s.gameObject.activeSelf);
+            ObjectSequence[] wrong = game.answerShapes.Where(a => Subtype(a) != Subtype(game.logicShapes[hidden - 2])).ToArray();
+            Click(wrong[0].gameObject);
+            Click(wrong[0].gameObject);
+            Assert.True(Playing());
+            Click(wrong[1].gameObject);
+            Assert.Equal("c4c4o6b.mp4", Outcome());
         }
     }
 }
