@@ -6,6 +6,7 @@ using Games.Game3;
 using Games.Game4;
 using Games.Game5;
 using Games.Game6;
+using Games.Game7;
 using DG.Tweening;
 using SelbeRio.GameUtil;
 using MemoryCard = Games.Game3.ClickableShape;
@@ -346,6 +347,62 @@ namespace Program.Tests
             Assert.True(Playing());
             Click(wrong[1].gameObject);
             Assert.Equal("c4c4o6b.mp4", Outcome());
+        }
+
+        // G7: hear the pictured word and click the circle with its first letter.
+        static BubuImageLetterGame BubuLetters(int hearts)
+        {
+            Begin(7);
+            BubuImageLetterGame game = Game<BubuImageLetterGame>();
+            string[] words = { "Ana", "Bec", "Cal", "Dor" };
+            game.Clips = words.Select(w => Host.Clip(w)).ToArray();
+            game.goodFXClip = Host.Clip("good");
+            game.badFXClip = Host.Clip("bad");
+            game.starsFX = Host.Effect();
+            game.spawnPosition = Spots(1, 3)[0];
+            game.relistenButton = Host.Sprite("relisten", new Vector3(6, 3, 0));
+            game.imagePrefab = PrefabSequence("images", 0);
+            foreach (string w in words) new GameObject(w).transform.SetParent(game.imagePrefab.transform, false);
+            game.answerCircle = Row(-1, "circle0", "circle1", "circle2");
+            foreach (GameObject circle in game.answerCircle)
+            {
+                circle.AddComponent<ObjectResetter>();
+                Host.Sequence("image", 4, circle.transform.position, circle.transform);
+                ObjectSequence letters = Host.Sequence("letter", 0, circle.transform.position, circle.transform);
+                foreach (string w in words) new GameObject(w.Substring(0, 1)).transform.SetParent(letters.transform, false);
+            }
+            game.bubu = Host.Sequence("bubu", 3, new Vector3(6, -3, 0));
+            game.toAsk = 2;
+            game.lifeHUD = Lives(hearts);
+            Player.RunFor(0.1f);
+            return game;
+        }
+
+        static string Letter(GameObject circle)
+        {
+            return circle.GetComponentsInChildren<ObjectSequence>()[1].CurrentChild.name;
+        }
+
+        [Fact]
+        public void BubuImageLetterIsWonByTheHeardInitialAndLostOnWrongLetters()
+        {
+            BubuImageLetterGame game = BubuLetters(3);
+            for (int q = 0; q < 2; q++)
+            {
+                Player.RunFor(1f);
+                Click(game.relistenButton);
+                string initial = Heard().Substring(0, 1);
+                Click(game.answerCircle.Single(c => Letter(c) == initial));
+                Player.RunFor(2f);
+            }
+            Assert.Equal("c4c4o7g.mp4", Outcome());
+
+            game = BubuLetters(2);
+            GameObject[] wrong = game.answerCircle.Where(c => Letter(c) != Heard().Substring(0, 1)).ToArray();
+            Click(wrong[0]);
+            Assert.True(Playing());
+            Click(wrong[1]);
+            Assert.Equal("c4c4o7b.mp4", Outcome());
         }
     }
 }
