@@ -7,6 +7,8 @@ using Games.Game4;
 using Games.Game5;
 using Games.Game6;
 using Games.Game7;
+using Games.Game8;
+using MathUtil;
 using DG.Tweening;
 using SelbeRio.GameUtil;
 using MemoryCard = Games.Game3.ClickableShape;
@@ -403,6 +405,75 @@ namespace Program.Tests
             Assert.True(Playing());
             Click(wrong[1]);
             Assert.Equal("c4c4o7b.mp4", Outcome());
+        }
+
+        // G8: an addition with crayon pictures: type the result on the keyboard and press check.
+        static CrayonsCalcGame Crayons(int hearts)
+        {
+            Begin(8);
+            CrayonsCalcGame game = Game<CrayonsCalcGame>();
+            game.goodFXClip = Host.Clip("good");
+            game.badFXClip = Host.Clip("bad");
+            game.starsFX = Host.Effect();
+            game.firstTerm = Display("first", -4);
+            game.secondTerm = Display("second", -2);
+            game.resultTerm = Display("result", 0);
+            game.firstCrayonsArray = Enumerable.Range(0, 4).Select(i => Host.Sequence("crayon", 3, new Vector3(-6 + i, 4, 0))).ToArray();
+            game.secondCrayonsArray = Enumerable.Range(0, 4).Select(i => Host.Sequence("crayon", 3, new Vector3(i, 4, 0))).ToArray();
+            game.resultCrayonsArray = Enumerable.Range(0, 8).Select(i => Host.Sequence("crayon", 3, new Vector3(-6 + i, 5, 0))).ToArray();
+            game.keyboard = Game<MathKeyboard>();
+            game.keyboard.numberKeys = Row(-3, "1", "2", "3", "4", "5", "6", "7", "8");
+            game.keyboard.DeleteKey = Host.Sprite("delete", new Vector3(-6, -5, 0));
+            game.simpleCalc = Game<SimpleCalcGenerator>();
+            game.simpleCalc.firstTermRange = new NumberRange(1, 4);
+            game.simpleCalc.secondTermRange = new NumberRange(1, 4);
+            game.simpleCalc.resultRange = new NumberRange(2, 8);
+            game._blinker = Game<Games.Blinker>();
+            game.checkButton = Host.Sprite("check", new Vector3(6, -5, 0));
+            game.toAsk = 2;
+            game.lifeHUD = Lives(hearts);
+            Player.RunFor(0.1f);
+            return game;
+        }
+
+        static ObjectSequenceNumberDisplay Display(string name, float x)
+        {
+            ObjectSequenceNumberDisplay display = Host.Sprite(name, new Vector3(x, 2, 0)).AddComponent<ObjectSequenceNumberDisplay>();
+            display.numbers = new[] { Host.Sequence("digit", 10, new Vector3(x, 2, 0), display.transform) };
+            return display;
+        }
+
+        static int Shown(ObjectSequence[] crayons)
+        {
+            return crayons.Count(c => c.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void CrayonsCalcIsWonByTypingTheSumAndLostOnWrongResults()
+        {
+            CrayonsCalcGame game = Crayons(3);
+            for (int q = 0; q < 2; q++)
+            {
+                int sum = Shown(game.firstCrayonsArray) + Shown(game.secondCrayonsArray);
+                Click(game.keyboard.numberKeys[sum - 1]);
+                Assert.Equal(sum, (int)game.resultTerm.numbers[0].CurrentChildIndex);
+                Click(game.checkButton);
+                Assert.Equal(sum, Shown(game.resultCrayonsArray));
+                Player.RunFor(2f);
+            }
+            Assert.Equal("c4c4o8g.mp4", Outcome());
+
+            game = Crayons(2);
+            GameObject wrongKey = game.keyboard.numberKeys[Shown(game.firstCrayonsArray) + Shown(game.secondCrayonsArray) == 8 ? 0 : 7];
+            Click(wrongKey);
+            Click(game.keyboard.DeleteKey);
+            Click(game.checkButton);
+            Click(wrongKey);
+            Click(game.checkButton);
+            Assert.True(Playing());
+            Click(wrongKey);
+            Click(game.checkButton);
+            Assert.Equal("c4c4o8b.mp4", Outcome());
         }
     }
 }
