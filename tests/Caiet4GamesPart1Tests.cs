@@ -8,6 +8,7 @@ using Games.Game5;
 using Games.Game6;
 using Games.Game7;
 using Games.Game8;
+using Games.Game9;
 using MathUtil;
 using DG.Tweening;
 using SelbeRio.GameUtil;
@@ -474,6 +475,58 @@ namespace Program.Tests
             Click(wrongKey);
             Click(game.checkButton);
             Assert.Equal("c4c4o8b.mp4", Outcome());
+        }
+
+        // G9: hear a description and click the matching bench, two a round; a character sits on it.
+        static FindGoodBankGame Banks(int hearts)
+        {
+            Begin(9);
+            FindGoodBankGame game = Game<FindGoodBankGame>();
+            game.goodFXClip = Host.Clip("good");
+            game.badFXClip = Host.Clip("bad");
+            game.starsFX = Host.Effect();
+            game.charactersPrefab = PrefabSequence("character", 3);
+            game.clips = Host.Clips("bank", 4);
+            game.banks = Row(-1, "bank1_1", "bank2_2", "bank3_3", "bank4_1");
+            game.relistenButton = Host.Sprite("relisten", new Vector3(6, 3, 0));
+            game.toAsk = 2;
+            game.lifeHUD = Lives(hearts);
+            Player.RunFor(0.1f);
+            return game;
+        }
+
+        static GameObject HeardBank(FindGoodBankGame game)
+        {
+            Player.RunFor(1f);
+            Click(game.relistenButton);
+            return game.banks[int.Parse(Heard().Substring("bank".Length))];
+        }
+
+        [Fact]
+        public void FindGoodBankIsWonByTheDescribedBenchesAndLostOnWrongOnes()
+        {
+            FindGoodBankGame game = Banks(3);
+            for (int round = 0; round < 2; round++)
+            {
+                for (int found = 0; found < 2; found++)
+                {
+                    GameObject bank = HeardBank(game);
+                    Click(bank);
+                    Assert.Single(bank.GetComponentsInChildren<ObjectSequence>());
+                }
+                Player.RunFor(2f);
+                Assert.Empty(Object.FindObjectsOfType<ObjectSequence>());
+            }
+            Assert.Equal("c4c4o9g.mp4", Outcome());
+
+            game = Banks(2);
+            GameObject asked = HeardBank(game);
+            GameObject[] wrong = game.banks.Where(b => b != asked).ToArray();
+            Click(wrong[0]);
+            Click(wrong[0]);
+            Assert.True(Playing());
+            Click(wrong[1]);
+            Assert.Equal("c4c4o9b.mp4", Outcome());
         }
     }
 }

@@ -70,11 +70,12 @@ namespace Program.Tests
             return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name.StartsWith("c4cap1caiet4game");
         }
 
-        /// <summary>The outcome movie die queued; no script threw on the way.</summary>
+        /// <summary>The outcome movie die queued; no script threw or logged an error on the way.</summary>
         public static string Outcome()
         {
             string movie = Host.Outcome();
             Xunit.Assert.Empty(Player.Exceptions);
+            Xunit.Assert.DoesNotContain(Debug.Lines, l => l.StartsWith("Error: "));
             return movie;
         }
 
