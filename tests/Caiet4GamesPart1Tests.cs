@@ -61,7 +61,7 @@ namespace Program.Tests
             buttons = DinoMark(2);
             GameObject[] wrong = buttons.Where((b, i) => i != Marks() - 8).ToArray();
             Click(wrong[0]);
-            Click(wrong[0]);
+            Click(wrong[0]); // the same wrong answer again costs no life
             Assert.True(Playing());
             Click(wrong[1]);
             Assert.Equal("c4c4o1b.mp4", Outcome());
