@@ -91,11 +91,11 @@ public class A_LetterSequence : MonoBehaviour
 
     private void LoadSet()
     {
-        GameObject[] badChildren = letterElements[1].children[0].GetComponent<SelbeRio.Visual.ObjectSequence>().children;
+        GameObject[] badChildren = letterElements[1].children[1].GetComponent<SelbeRio.Visual.ObjectSequence>().children;
         Randomizer badElementChildRandomizer = new Randomizer(badChildren);
 
         goodToBe = UnityEngine.Random.Range(1, 3);
-        if (sequenceElementRandomizer.randomRule.getNumbersLeft() < 1)
+        if (sequenceElementRandomizer.randomRule.getNumbersLeft() < goodToBe)
         {
             goodToBe = 1;
         }
