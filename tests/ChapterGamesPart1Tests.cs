@@ -65,8 +65,7 @@ namespace Program.Tests
                 A_LetterElement[] elements = LetterScene(1);
                 PlayUntilOver(() => elements.Any(e => e.InTransition) ? null
                     : elements.Where(e => e.isGoodElement && Shown(e)).Select(e => e.gameObject).FirstOrDefault());
-                Assert.True(Over, seed + ": " + string.Join("\n", Player.Exceptions));
-                Assert.Equal("c2o5g.mp4", Host.Outcome());
+                Assert.Equal("c2o5g.mp4", Outcome());
                 Assert.Empty(Player.Exceptions);
             }
         }
@@ -77,7 +76,81 @@ namespace Program.Tests
             A_LetterElement[] elements = LetterScene(1);
             Player.RunFor(1f);
             Host.ClickOn(elements.First(e => !e.isGoodElement).gameObject);
-            Assert.Equal("c2o5b.mp4", Host.Outcome());
+            Assert.Equal("c2o5b.mp4", Outcome());
+        }
+
+        // ---- BearGameQuestionManager: hear a place and click it; the bear walks there ----
+
+        static BearGameQuestionManager BearScene(int lives)
+        {
+            Start("cap1game2", 0);
+            Add<AskedQuestions>("askedQuestions");
+            var bear = Host.Sprite("bear", new Vector3(0, -3, 0));
+            Add<Bear>(bear, b =>
+            {
+                Set(b, "distance", 10f);
+                Set(b, "speed", 1f);
+                Set(b, "desintegrationFX", bear.AddComponent<_2dxFX_DesintegrationFX>());
+            });
+            var sets = new GameObject("sets");
+            for (int i = 0; i < 2; i++)
+            {
+                var set = new GameObject("set" + i);
+                set.transform.SetParent(sets.transform, false);
+                string[] places = { "place" + i + "a", "place" + i + "b" };
+                for (int j = 0; j < places.Length; j++)
+                {
+                    var shape = Host.Sprite(places[j], new Vector3(j * 6 - 3, 0, 0), set.transform);
+                    shape.AddComponent<_2dxFX_DesintegrationFX>();
+                    shape.AddComponent<ClickableShape>();
+                }
+                var definition = set.AddComponent<SetDefinition>();
+                definition.setSounds = places.Select(n => Host.Clip(n)).ToArray();
+                Set(definition, "placeNameArray", places);
+            }
+            var game = new GameObject("game").AddComponent<BearGameQuestionManager>();
+            game.relisteButton = Host.Sprite("relisten", new Vector3(0, 4, 0));
+            game.lifeHud = Lives(lives);
+            game._elementGoodClickClip = Host.Clip("good");
+            game._elementBadClickClip = Host.Clip("bad");
+            Set(game, "setsSequences", sets.AddComponent<ObjectSequence>());
+            Set(game, "toAsk", 1);
+            return game;
+        }
+
+        /// <summary>The place the game asks for (or, with wrong, another one) once it takes clicks.</summary>
+        static GameObject AskedPlace(BearGameQuestionManager game, bool wrong = false)
+        {
+            var set = Get<SetDefinition>(game, "setDefinition");
+            if (set == null || !set.canClick || Bear.Instance.bearState != Bear.BearState.READY
+                || !SelbeRio.Events.MouseEventProccessor.Instance.captureEvents) return null;
+            string asked = Get<string[]>(set, "placeNameArray")[set.currentAskedPlace];
+            return set.GetComponentsInChildren<ClickableShape>().First(s => (s.ShapePlaceString == asked) != wrong).gameObject;
+        }
+
+        [Fact]
+        public void BearGameIsWonByClickingTheAskedPlaces()
+        {
+            BearGameQuestionManager game = BearScene(1);
+            var clicked = new System.Collections.Generic.List<string>();
+            PlayUntilOver(() =>
+            {
+                GameObject place = AskedPlace(game);
+                if (place != null) clicked.Add(place.name);
+                return place;
+            });
+            Assert.Equal("c1o2g.mp4", Outcome());
+            // toAsk 1 plays two sets of two asks.
+            Assert.Equal(4, clicked.Distinct().Count());
+        }
+
+        [Fact]
+        public void BearGameIsLostByClickingAnotherPlace()
+        {
+            BearGameQuestionManager game = BearScene(1);
+            Assert.True(Player.RunUntil(() => AskedPlace(game) != null, 10f));
+            Host.ClickOn(AskedPlace(game, wrong: true));
+            Assert.Equal("c1o2b.mp4", Outcome());
         }
     }
 }

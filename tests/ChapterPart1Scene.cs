@@ -6,6 +6,7 @@ using SelbeRio.GameUtil;
 using SelbeRio.Interface.InterfacePlayList;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Xunit;
 
 namespace Program.Tests
 {
@@ -60,6 +61,14 @@ namespace Program.Tests
                 h.hearts = new SpriteRenderer[count];
                 for (int i = 0; i < count; i++) h.hearts[i] = new GameObject("heart" + i).AddComponent<SpriteRenderer>();
             });
+        }
+
+        /// <summary>The movie die queued; no script may have thrown on the way.</summary>
+        public static string Outcome()
+        {
+            string movie = Host.Outcome();
+            Assert.Empty(Player.Exceptions);
+            return movie;
         }
 
         public static bool Over { get { return SceneManager.GetActiveScene().name == "VideoPlayer"; } }
