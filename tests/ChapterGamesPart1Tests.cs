@@ -152,5 +152,136 @@ namespace Program.Tests
             Host.ClickOn(AskedPlace(game, wrong: true));
             Assert.Equal("c1o2b.mp4", Outcome());
         }
+
+        // ---- BubuKitchenerMain: collect the ordered dish's two ingredients, then judge it healthy or not ----
+
+        static DG.Tweening.DOTweenAnimation Tween(GameObject go)
+        {
+            return Add<DG.Tweening.DOTweenAnimation>(go, t =>
+            {
+                t.animationType = DG.Tweening.DOTweenAnimationType.Scale;
+                t.endValueV3 = new Vector3(1.2f, 1.2f, 1f);
+                t.duration = 0.3f;
+                t.autoPlay = false;
+                t.autoKill = false;
+            });
+        }
+
+        static BubuKitchener_LevelGenerator KitchenScene(int lives)
+        {
+            Start("cap3game2", 2);
+            // The ingredients: name and whether it is healthy.
+            var healthy = new System.Collections.Generic.Dictionary<string, bool>
+                { { "tomato", true }, { "cheese", true }, { "flour", true }, { "egg", true }, { "sugar", false } };
+            var food = new GameObject("food");
+            string[][][] dishes = { new[] { new[] { "tomato", "cheese" } }, new[] { new[] { "flour", "egg" }, new[] { "flour", "sugar" } } };
+            for (int type = 0; type < 2; type++)
+            {
+                var dish = new GameObject(type == 0 ? "pizza" : "pancake");
+                dish.transform.SetParent(food.transform, false);
+                foreach (string[] ingredients in dishes[type])
+                {
+                    var set = new GameObject(string.Join("+", ingredients));
+                    set.transform.SetParent(dish.transform, false);
+                    foreach (string name in ingredients)
+                    {
+                        var id = Host.Sprite(name, Vector3.zero, set.transform).AddComponent<BubuKitchener_ProductID>();
+                        id.itsHealthy = healthy[name];
+                        id.gameObject.SetActive(false);
+                    }
+                }
+                dish.AddComponent<ObjectSequence>();
+            }
+            var products = healthy.Keys.Select((name, i) =>
+            {
+                GameObject go = Host.Sprite(name, new Vector3(i * 2 - 4, -3, 0));
+                Tween(go);
+                return go.AddComponent<BubuKitchener_ClickableProduct>();
+            }).ToArray();
+            var screen = new GameObject("sanityScreen");
+            screen.SetActive(false);
+            var sanity = screen.AddComponent<BubuKitchener_ProductsSanityScreenChecker>();
+            Set(sanity, "hands", new[] { -3, 3 }.Select(x =>
+            {
+                GameObject hand = Host.Sprite("hand", new Vector3(x, 2, 0), screen.transform);
+                Object.DestroyImmediate(hand.GetComponent<BoxCollider2D>());
+                hand.AddComponent<PolygonCollider2D>();
+                return hand;
+            }).ToArray());
+            Set(sanity, "plate", new GameObject("plate").transform);
+            Set(sanity, "splashFX", Host.Effect());
+            Add<BubuKitchener_BubuController>("bubu", b =>
+            {
+                b.bubuFaceSequence = Host.Sequence("face", 3);
+                Set(b, "armAnimation", Tween(new GameObject("arm")));
+            });
+            var generator = new GameObject("levelGenerator").AddComponent<BubuKitchener_LevelGenerator>();
+            Set(generator, "sanityScreen", sanity);
+            Set(generator, "productRemoveFX", Host.Effect());
+            Set(generator, "foodTypeSeqeunce", food.AddComponent<ObjectSequence>());
+            Set(generator, "clickableProducts", products);
+            Set(generator, "toAsk", 3);
+            var kids = new GameObject("kids");
+            Host.Sequence("boy", 2, default, kids.transform);
+            Host.Sequence("girl", 2, default, kids.transform);
+            Add<BubuKitchenerMain>("game", g =>
+            {
+                Set(g, "bk__levelGenerator", generator);
+                g.kids = kids.AddComponent<ObjectSequence>();
+                g.relistenButton = Host.Sprite("relisten", new Vector3(0, 4, 0));
+                g.clips = new[] { new MultidimensionalAudioClipArray(1), new MultidimensionalAudioClipArray(2) };
+                g.clips[0].elements[0] = Host.Clip("SBpizza0");
+                g.clips[1].elements[0] = Host.Clip("pancake0");
+                g.clips[1].elements[1] = Host.Clip("SBpancake1");
+                g.lifeHud = Lives(lives);
+                g.elementBadClip = Host.Clip("bad");
+                g.elementGoodClip = Host.Clip("good");
+            });
+            return generator;
+        }
+
+        /// <summary>The next right click: an ordered ingredient, or the hand that judges the dish.</summary>
+        static GameObject KitchenMove(BubuKitchener_LevelGenerator generator)
+        {
+            var sanity = Get<BubuKitchener_ProductsSanityScreenChecker>(generator, "sanityScreen");
+            var hands = Get<GameObject[]>(sanity, "hands");
+            var dish = Get<ObjectSequence>(sanity, "currentSetSequence");
+            if (sanity.IsActive)
+            {
+                if (dish == null || hands.Any(h => !h.GetComponent<Collider2D>().enabled)) return null;
+                bool good = dish.CurrentChild.GetComponentsInChildren<BubuKitchener_ProductID>().All(p => p.itsHealthy);
+                return hands[good ? 0 : 1];
+            }
+            var ordered = Get<BubuKitchener_ProductID[]>(generator, "askedProductsArr");
+            if (ordered == null) return null;
+            var asked = ordered.Select(p => p.name).ToArray();
+            return Get<BubuKitchener_ClickableProduct[]>(generator, "clickableProducts")
+                .Where(p => p.gameObject.activeSelf && asked.Contains(p.name)).Select(p => p.gameObject).FirstOrDefault();
+        }
+
+        [Fact]
+        public void BubuKitchenerIsWonByCollectingAndJudgingEveryDish()
+        {
+            BubuKitchener_LevelGenerator generator = KitchenScene(1);
+            int clicks = 0;
+            PlayUntilOver(() =>
+            {
+                GameObject next = KitchenMove(generator);
+                if (next != null) clicks++;
+                return next;
+            });
+            Assert.Equal("c3o2g.mp4", Outcome());
+            Assert.Equal(9, clicks);
+        }
+
+        [Fact]
+        public void BubuKitchenerIsLostByAnIngredientNotOrdered()
+        {
+            BubuKitchener_LevelGenerator generator = KitchenScene(1);
+            Player.Step();
+            var asked = Get<BubuKitchener_ProductID[]>(generator, "askedProductsArr").Select(p => p.name).ToArray();
+            Host.ClickOn(Get<BubuKitchener_ClickableProduct[]>(generator, "clickableProducts").First(p => !asked.Contains(p.name)).gameObject);
+            Assert.Equal("c3o2b.mp4", Outcome());
+        }
     }
 }
