@@ -283,5 +283,68 @@ namespace Program.Tests
             Host.ClickOn(Get<BubuKitchener_ClickableProduct[]>(generator, "clickableProducts").First(p => !asked.Contains(p.name)).gameObject);
             Assert.Equal("c3o2b.mp4", Outcome());
         }
+
+        // ---- BusGameManaager: put as many children on the bus as the sentence asks, then press the light ----
+
+        static BusGameManaager BusScene(int lives)
+        {
+            Start("cap4game1", 3);
+            var busObject = new GameObject("bus");
+            busObject.transform.position = new Vector3(-8, 0, 0);
+            var bus = busObject.AddComponent<Bus>();
+            bus.stationX = 0;
+            bus.moveDuration = 0.5f;
+            bus.busNumberSequence = Host.Sequence("busNumber", 5, default, busObject.transform);
+            var game = new GameObject("game").AddComponent<BusGameManaager>();
+            game.bus = bus;
+            game.stationX = 0;
+            game.endX = 8;
+            // The children who get on leave with the bus: the five questions take ten of them.
+            game.kids = Enumerable.Range(0, 10).Select(i => Host.Sprite("kid" + i, new Vector3(i - 4.5f, -3, 0))).ToArray();
+            game.trafficLight = Host.Sprite("trafficLight", new Vector3(4, 3, 0));
+            game.reload = Host.Sprite("reload", new Vector3(-4, 3, 0));
+            game.relistenButton = Host.Sprite("relisten", new Vector3(0, 4, 0));
+            game.lightSequence = Host.Sequence("light", 3, new Vector3(6, 3, 0));
+            game.busClips = Host.Clips("bus", 5);
+            game.goodFXClip = Host.Clip("good");
+            game.badFXClip = Host.Clip("bad");
+            game.clickFXClip = Host.Clip("click");
+            game.starsFX = Host.Effect();
+            game.lifeHud = Lives(lives);
+            Player.Step();
+            return game;
+        }
+
+        /// <summary>Places the sentence asks for (the question's index).</summary>
+        static int BusAsked(BusGameManaager game)
+        {
+            return Get<SelbeRio.GameUtil.Randomizer>(game, "questionRandomnes").randomRule.getLastBlock();
+        }
+
+        [Fact]
+        public void BusGameIsWonByBoardingAsManyChildrenAsEachSentenceAsks()
+        {
+            BusGameManaager game = BusScene(1);
+            var asked = new System.Collections.Generic.List<int>();
+            PlayUntilOver(() =>
+            {
+                if (game.bus.busState == Bus.BusState.MOVING || !Get<bool>(game, "canClick")) return null;
+                if (game.bus.kidsCount < BusAsked(game)) return game.kids.First(k => k.activeSelf);
+                asked.Add(BusAsked(game));
+                return game.trafficLight;
+            });
+            Assert.Equal("c4o1g.mp4", Outcome());
+            Assert.Equal(new[] { 0, 1, 2, 3, 4 }, asked.OrderBy(n => n));
+        }
+
+        [Fact]
+        public void BusGameIsLostByPressingTheLightWithTheWrongCount()
+        {
+            BusGameManaager game = BusScene(1);
+            Assert.True(Player.RunUntil(() => game.bus.busState == Bus.BusState.STAND, 5f));
+            if (BusAsked(game) == 0) Host.ClickOn(game.kids[0]);
+            Host.ClickOn(game.trafficLight);
+            Assert.Equal("c4o1b.mp4", Outcome());
+        }
     }
 }
