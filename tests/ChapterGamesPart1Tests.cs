@@ -346,5 +346,72 @@ namespace Program.Tests
             Host.ClickOn(game.trafficLight);
             Assert.Equal("c4o1b.mp4", Outcome());
         }
+
+        // ---- C_SequenceGame: a picture whose word has c goes to the letter C, any other to the trash ----
+
+        static C_SequenceGame CScene(int lives)
+        {
+            Start("cap3game4", 2);
+            GameObject prefab = Player.NewPrefab("sequence");
+            string[][] words = { new[] { "cat", "car", "cup" }, new[] { "dog", "sun" } };
+            foreach (string[] side in words)
+            {
+                var inner = new GameObject(side[0] == "cat" ? "withC" : "withoutC");
+                inner.transform.SetParent(prefab.transform, false);
+                foreach (string word in side) Host.Sprite(word, Vector3.zero, inner.transform);
+                inner.AddComponent<ObjectSequence>();
+            }
+            var game = new GameObject("game").AddComponent<C_SequenceGame>();
+            game.objectSequencePrefab = prefab.AddComponent<C_Sequence>();
+            game.objectSequencePrefab.start_x = 8;
+            game.clips = words.SelectMany(w => w).Select(w => Host.Clip(w)).ToArray();
+            game.c_letter = Host.Sprite("C", new Vector3(-5, -3, 0));
+            Tween(game.c_letter);
+            game.trash = Host.Sprite("trash", new Vector3(5, -3, 0));
+            game.relistenButton = Host.Sprite("relisten", new Vector3(0, 4, 0));
+            game.bubuHead = Host.Sequence("bubuHead", 3, new Vector3(0, 3, 0));
+            game._bar = new GameObject("bar").AddComponent<ScalingBar>();
+            game.duration = 0.5f;
+            game.toAsk = 4;
+            game.starsFX = Host.Effect();
+            game.poofFX = Host.Effect();
+            game.goodFXClip = Host.Clip("good");
+            game.badFXClip = Host.Clip("bad");
+            game.lifeHud = Lives(lives);
+            return game;
+        }
+
+        /// <summary>The letter for a picture with c, the trash for the others; null until the picture has arrived.</summary>
+        static GameObject CTarget(C_SequenceGame game, bool wrong = false)
+        {
+            var spawned = Get<C_Sequence>(game, "spawnedSequence");
+            if (!game.canClick || spawned == null || spawned.sequenceState != C_Sequence.State.READY) return null;
+            return (spawned.CurrentChildIndex == 0) != wrong ? game.c_letter : game.trash;
+        }
+
+        [Fact]
+        public void CSequenceIsWonBySortingEveryPicture()
+        {
+            C_SequenceGame game = CScene(1);
+            PlayUntilOver(() => CTarget(game));
+            Assert.Equal("c3o4g.mp4", Outcome());
+            Assert.Equal(4, game.asked);
+            Assert.Empty(Object.FindObjectsOfType<C_Sequence>());
+        }
+
+        [Fact]
+        public void CSequenceIsLostByPuttingAPictureOnTheWrongSide()
+        {
+            C_SequenceGame game = CScene(2);
+            Assert.True(Player.RunUntil(() => CTarget(game) != null, 5f));
+            GameObject wrong = CTarget(game, wrong: true);
+            Host.ClickOn(wrong);
+            Host.ClickOn(wrong); // the same wrong place again costs nothing
+            Assert.Equal(1, game.lifeHud._currentLifes);
+            Host.ClickOn(CTarget(game));
+            Assert.True(Player.RunUntil(() => CTarget(game) != null, 5f));
+            Host.ClickOn(CTarget(game, wrong: true));
+            Assert.Equal("c3o4b.mp4", Outcome());
+        }
     }
 }
