@@ -413,5 +413,88 @@ namespace Program.Tests
             Host.ClickOn(CTarget(game, wrong: true));
             Assert.Equal("c3o4b.mp4", Outcome());
         }
+
+        // ---- CandySort: swap candies until each row holds one kind ----
+
+        static CandySequenceRow[] CandyScene()
+        {
+            Start("cap1game6", 0);
+            var rows = new CandySequenceRow[3];
+            for (int r = 0; r < 3; r++)
+            {
+                var row = new GameObject("row" + r);
+                var candies = new CandySequence[3];
+                for (int p = 0; p < 3; p++)
+                {
+                    var candy = Host.Sprite("candy" + r + p, new Vector3(p * 2 - 2, 2 - r * 2, 0), row.transform);
+                    for (int kind = 0; kind < 3; kind++) Host.Sprite("kind" + kind, candy.transform.position, candy.transform);
+                    Tween(candy);
+                    candies[p] = candy.AddComponent<CandySequence>();
+                }
+                rows[r] = row.AddComponent<CandySequenceRow>();
+                rows[r].rowIndex = r;
+                rows[r].isMidRow = r == 1;
+                rows[r].candyRowArray = new CandySequenceRowArray(3) { elements = candies };
+                rows[r].midPoints = new[] { new GameObject("up").transform, new GameObject("down").transform };
+                rows[r].midPoints[0].position = new Vector3(3, 3 - r * 2, 0);
+                rows[r].midPoints[1].position = new Vector3(3, 1 - r * 2, 0);
+            }
+            var controller = new GameObject("rows").AddComponent<CandyRowController>();
+            controller.rows = rows;
+            controller.clickFXClip = Host.Clip("click");
+            controller.swapFXClip = Host.Clip("swap");
+            controller.badSwapFXClip = Host.Clip("badSwap");
+            // The scene saves the list empty; the game fills it.
+            Add<CandySort>("game", g => { g.rowsController = controller; g.candiesIndexes = new System.Collections.Generic.List<int>(); });
+            return rows;
+        }
+
+        /// <summary>The fewest swaps that sort the rows: neighbours in a row, or the last ones of neighbouring rows.</summary>
+        static System.Collections.Generic.List<(int, int)> CandySwaps(int[] kinds)
+        {
+            var edges = new[] { (0, 1), (1, 2), (3, 4), (4, 5), (6, 7), (7, 8), (2, 5), (5, 8) };
+            var from = new System.Collections.Generic.Dictionary<string, (string, (int, int))> { { string.Concat(kinds), (null, (0, 0)) } };
+            var queue = new System.Collections.Generic.Queue<string>();
+            queue.Enqueue(string.Concat(kinds));
+            while (true)
+            {
+                string state = queue.Dequeue();
+                if (Enumerable.Range(0, 3).All(r => state[r * 3] == state[r * 3 + 1] && state[r * 3] == state[r * 3 + 2]))
+                {
+                    var swaps = new System.Collections.Generic.List<(int, int)>();
+                    for (; from[state].Item1 != null; state = from[state].Item1) swaps.Insert(0, from[state].Item2);
+                    return swaps;
+                }
+                foreach (var (a, b) in edges)
+                {
+                    char[] next = state.ToCharArray();
+                    (next[a], next[b]) = (next[b], next[a]);
+                    string key = new string(next);
+                    if (from.ContainsKey(key)) continue;
+                    from[key] = (state, (a, b));
+                    queue.Enqueue(key);
+                }
+            }
+        }
+
+        [Fact]
+        public void CandySortIsWonBySwappingCandiesIntoRowsOfOneKind()
+        {
+            Random.InitState(3);
+            CandySequenceRow[] rows = CandyScene();
+            Player.Step();
+            CandySequence At(int i) => rows[i / 3].candyRowArray.elements[i % 3];
+            var swaps = CandySwaps(Enumerable.Range(0, 9).Select(i => (int)At(i).CurrentChildIndex).ToArray());
+            Assert.Contains(swaps, s => s.Item2 - s.Item1 == 3);
+            foreach (var (a, b) in swaps)
+            {
+                Assert.False(Over);
+                Assert.True(Player.RunUntil(() => !Object.FindObjectsOfType<CandySequence>().Any(c => c.isSwitching), 5f));
+                GameObject first = At(a).gameObject, second = At(b).gameObject;
+                Host.ClickOn(first);
+                Host.ClickOn(second);
+            }
+            Assert.Equal("c1o6g.mp4", Outcome());
+        }
     }
 }
