@@ -496,5 +496,65 @@ namespace Program.Tests
             }
             Assert.Equal("c1o6g.mp4", Outcome());
         }
+
+        // ---- ClickableObjectsGameController: click the picture, among four, that equals the main one ----
+
+        static ClickableObjectSequence[] SameImageScene(int lives)
+        {
+            Start("cap2game1", 1);
+            var images = new ClickableObjectSequence[4];
+            for (int i = 0; i < 4; i++)
+            {
+                var go = Host.Sprite("image" + i, new Vector3(i < 2 ? -12 : 12, i % 2 == 0 ? 3 : -3, 0));
+                for (int j = 0; j < 5; j++) Host.Sprite("picture" + j, go.transform.position, go.transform);
+                images[i] = go.AddComponent<ClickableObjectSequence>();
+                Set(images[i], "overlay", new GameObject("overlay"));
+            }
+            var manager = new GameObject("clickableManager").AddComponent<ClickableObjectGameplayManager>();
+            Set(manager, "starsFXEffect", Host.Effect());
+            Set(manager, "clickableObjects", images);
+            Set(manager, "mainSpriteObject", Host.Sequence("main", 5));
+            Set(manager, "toAsk", 3);
+            var game = new GameObject("game").AddComponent<ClickableObjectsGameController>();
+            game.clickableManager = manager;
+            Set(game, "lifeHud", Lives(lives));
+            game._elementApearClip = Host.Clip("appear");
+            game._elementGoodClickClip = Host.Clip("good");
+            game._elementBadClickClip = Host.Clip("bad");
+            game._elementPickupClip = Host.Clip("pickup");
+            return images;
+        }
+
+        /// <summary>A clickable picture equal to the main one (or, with wrong, one that differs).</summary>
+        static GameObject SameImage(ClickableObjectSequence[] images, bool wrong = false)
+        {
+            var main = Get<ObjectSequence>(Object.FindObjectOfType<ClickableObjectGameplayManager>(), "mainSpriteObject");
+            if (images.Any(i => !i.CanClick)) return null;
+            return images.First(i => (i.CurrentChildIndex == main.CurrentChildIndex) != wrong).gameObject;
+        }
+
+        [Fact]
+        public void ClickableObjectsIsWonByClickingTheEqualPictures()
+        {
+            ClickableObjectSequence[] images = SameImageScene(1);
+            int clicks = 0;
+            PlayUntilOver(() =>
+            {
+                GameObject next = SameImage(images);
+                if (next != null) clicks++;
+                return next;
+            });
+            Assert.Equal("c2o1g.mp4", Outcome());
+            Assert.Equal(3, clicks);
+        }
+
+        [Fact]
+        public void ClickableObjectsIsLostByClickingAnotherPicture()
+        {
+            ClickableObjectSequence[] images = SameImageScene(1);
+            Assert.True(Player.RunUntil(() => SameImage(images) != null, 5f));
+            Host.ClickOn(SameImage(images, wrong: true));
+            Assert.Equal("c2o1b.mp4", Outcome());
+        }
     }
 }
