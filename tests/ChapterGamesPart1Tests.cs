@@ -556,5 +556,67 @@ namespace Program.Tests
             Host.ClickOn(SameImage(images, wrong: true));
             Assert.Equal("c2o1b.mp4", Outcome());
         }
+
+        // ---- D_ElementSort: open the blue (left) or yellow (right) door for the falling item ----
+
+        static D_ElementSort DoorScene(int lives)
+        {
+            Start("cap4game3", 3);
+            Camera.main.gameObject.AddComponent<SelbeRio.Common.OBNORIXCam>();
+            GameObject item = Player.NewPrefab("item");
+            item.AddComponent<BoxCollider2D>();
+            item.AddComponent<Rigidbody2D>();
+            foreach (string color in new[] { "blue", "yellow" })
+            {
+                var kind = new GameObject(color);
+                kind.transform.SetParent(item.transform, false);
+                for (int i = 0; i < 2; i++) new GameObject(color + i).transform.SetParent(kind.transform, false);
+                kind.AddComponent<ObjectSequence>();
+            }
+            Host.Sprite("floor", new Vector3(0, -4, 0)).tag = "wall";
+            var game = new GameObject("game").AddComponent<D_ElementSort>();
+            game.baseSequence = item.AddComponent<ObjectSequence>();
+            game.Doors = new[] { Host.Sprite("blueDoor", new Vector3(-1.5f, 0, 0)), Host.Sprite("yellowDoor", new Vector3(1.5f, 0, 0)) };
+            game.relistenButton = Host.Sprite("relistenButton", new Vector3(-4, 4, 0));
+            game.clips = new[] { "blue0", "blue1", "yellow0", "yellow1" }.Select(n => Host.Clip(n)).ToArray();
+            game.goodFXClip = Host.Clip("good");
+            game.badFXClip = Host.Clip("bad");
+            game.clapFX = Host.Clip("clap");
+            game.toAsk = 3;
+            game.lifeHud = Lives(lives);
+            Player.Step();
+            return game;
+        }
+
+        /// <summary>Clicks the half of the screen of the falling item's colour (or the other one) once it can.</summary>
+        static void DoorClick(D_ElementSort game, bool wrong = false)
+        {
+            Assert.True(Player.RunUntil(() => Get<bool>(game, "canClick") && Get<ObjectSequence>(game, "spawnedSequence") != null, 5f));
+            bool blue = Get<ObjectSequence>(game, "spawnedSequence").CurrentChild.name == "blue";
+            Player.Click(new Vector3(blue != wrong ? -4 : 4, 0, 0));
+        }
+
+        [Fact]
+        public void ElementSortIsWonByOpeningTheDoorOfEachItemsColour()
+        {
+            D_ElementSort game = DoorScene(1);
+            Host.ClickOn(game.relistenButton); // the relisten button is no side of the screen
+            Assert.True(Get<bool>(game, "canClick"));
+            for (int i = 0; i < 3; i++)
+            {
+                DoorClick(game);
+                Assert.True(Player.RunUntil(() => Get<ObjectSequence>(game, "spawnedSequence") == null, 5f));
+            }
+            Assert.Equal("c4o3g.mp4", Outcome());
+            Assert.Equal(3, Debug.Lines.Count(l => l == "Good!"));
+        }
+
+        [Fact]
+        public void ElementSortIsLostByOpeningTheOtherDoor()
+        {
+            D_ElementSort game = DoorScene(1);
+            DoorClick(game, wrong: true);
+            Assert.Equal("c4o3b.mp4", Outcome());
+        }
     }
 }
