@@ -618,5 +618,73 @@ namespace Program.Tests
             DoorClick(game, wrong: true);
             Assert.Equal("c4o3b.mp4", Outcome());
         }
+
+        // ---- FacePuzzleGame: a face has one part hidden; click the piece that belongs to this face ----
+
+        /// <summary>A face piece: its face holds the parts, each part the same part of every face.</summary>
+        static FacePiece FacePart(string name, Vector3 position, int part)
+        {
+            GameObject go = Host.Sprite(name, position);
+            var face = new GameObject("face");
+            face.transform.SetParent(go.transform, false);
+            foreach (string partName in new[] { "eyes", "nose", "mouth" })
+            {
+                var parts = new GameObject(partName);
+                parts.transform.SetParent(face.transform, false);
+                for (int i = 0; i < 4; i++) new GameObject("face" + i).AddComponent<SpriteRenderer>().transform.SetParent(parts.transform, false);
+                parts.AddComponent<ObjectSequence>();
+            }
+            var piece = go.AddComponent<FacePiece>();
+            piece.face = face.AddComponent<ObjectSequence>();
+            piece.face.setCurrentChildIndex(part);
+            piece.questionMark = new GameObject("questionMark");
+            piece.questionMark.AddComponent<SpriteRenderer>();
+            piece.questionMark.transform.SetParent(go.transform, false);
+            return piece;
+        }
+
+        static FacePuzzleGame FaceScene(int lives)
+        {
+            Start("cap5game2", 4);
+            var game = new GameObject("game").AddComponent<FacePuzzleGame>();
+            game.mainFace = Enumerable.Range(0, 3).Select(p => FacePart("main" + p, new Vector3(0, 3 - p, 5), p)).ToArray();
+            game.pieces = Enumerable.Range(0, 4).Select(i => FacePart("piece" + i, new Vector3(i * 2 - 3, -3, 0), 0)).ToArray();
+            game.Rounds = 3;
+            game.goodStarsFX = Host.Effect();
+            game.goodFXClip = Host.Clip("good");
+            game.badFXClip = Host.Clip("bad");
+            game.lifeHud = Lives(lives);
+            return game;
+        }
+
+        /// <summary>A piece of the face the main face shows (or of another face), once pieces can be clicked.</summary>
+        static GameObject FacePieceFor(FacePuzzleGame game, bool wrong = false)
+        {
+            if (!Get<bool>(game, "canClick")) return null;
+            uint face = game.mainFace.First(f => !f.isQuestion).face.GetCurrentSavedComponent<ObjectSequence>().CurrentChildIndex;
+            return game.pieces.First(p => (p.face.GetCurrentSavedComponent<ObjectSequence>().CurrentChildIndex == face) != wrong).gameObject;
+        }
+
+        [Fact]
+        public void FacePuzzleIsWonByCompletingEachFace()
+        {
+            FacePuzzleGame game = FaceScene(1);
+            PlayUntilOver(() => FacePieceFor(game));
+            Assert.Equal("c5o2g.mp4", Outcome());
+            Assert.Equal(3, game.asked);
+        }
+
+        [Fact]
+        public void FacePuzzleIsLostByPiecesOfOtherFaces()
+        {
+            FacePuzzleGame game = FaceScene(2);
+            Assert.True(Player.RunUntil(() => FacePieceFor(game) != null, 5f));
+            GameObject wrong = FacePieceFor(game, wrong: true);
+            Host.ClickOn(wrong);
+            Host.ClickOn(wrong); // the same wrong piece again costs nothing
+            Assert.Equal(1, game.lifeHud._currentLifes);
+            Host.ClickOn(game.pieces.Select(p => p.gameObject).First(p => p != wrong && p != FacePieceFor(game)));
+            Assert.Equal("c5o2b.mp4", Outcome());
+        }
     }
 }
