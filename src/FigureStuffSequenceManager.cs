@@ -119,7 +119,6 @@ public class FigureStuffSequenceManager : MainGameScript
 		if(!setSequenceRandomizer.randomRule.hasNumbersLeft())
 		{
 			setSequenceRandomizer.randomRule.Reset();
-			return;
 		}
 
 		if(asked >= toAsk)

@@ -686,5 +686,83 @@ namespace Program.Tests
             Host.ClickOn(game.pieces.Select(p => p.gameObject).First(p => p != wrong && p != FacePieceFor(game)));
             Assert.Equal("c5o2b.mp4", Outcome());
         }
+
+        // ---- FigureStuffSequenceManager: count each kind of figure in a picture and click the number ----
+
+        static FigureStuffSequenceManager FigureScene(int lives)
+        {
+            Start("cap5game6", 4);
+            var sets = new GameObject("sets");
+            int[][][] counts = { new[] { new[] { 1, 2, 3, 4 }, new[] { 2, 2, 1, 3 } }, new[] { new[] { 4, 1, 1, 2 }, new[] { 3, 4, 2, 1 } } };
+            foreach (int[][] setCounts in counts)
+            {
+                var set = new GameObject("set");
+                set.transform.SetParent(sets.transform, false);
+                foreach (int[] c in setCounts)
+                {
+                    var figure = new GameObject("figure").AddComponent<FigureElement>();
+                    figure.transform.SetParent(set.transform, false);
+                    (figure.squares, figure.circles, figure.triangles, figure.rectangles) = (c[0], c[1], c[2], c[3]);
+                }
+                set.AddComponent<ObjectSequence>();
+            }
+            var controllers = Enumerable.Range(0, 4).Select(type => Add<FigureStuffController>("controller" + type, c =>
+            {
+                c.figureType = (FigureStuffController.FigureType)type;
+                c.moveDuration = 0.3f;
+                var figure = new GameObject("figure");
+                figure.transform.SetParent(c.transform, false);
+                Plain("number", 4, default, Host.Sprite("icon", default, figure.transform).transform);
+                figure.AddComponent<ObjectSequence>();
+                c.numbersLadder = new GameObject("ladder");
+                c.numbersLadder.transform.SetParent(c.transform, false);
+                c.numbersLadder.transform.localPosition = new Vector3(0, 8, 0);
+                c.squareButtonsSequence = Enumerable.Range(0, 4).Select(i =>
+                    Plain("button", 4, new Vector3(i * 2 - 3, 8, 0), c.numbersLadder.transform)).ToArray();
+                foreach (var button in c.squareButtonsSequence) button.gameObject.AddComponent<BoxCollider2D>();
+            })).ToArray();
+            var game = new GameObject("game").AddComponent<FigureStuffSequenceManager>();
+            game.figureStuffControllers = controllers;
+            game.figureSet_Sequence = sets.AddComponent<ObjectSequence>();
+            game.toAsk = 3; // more pictures than sets: the sets are drawn again
+            game.starsFXParticles = Host.Effect();
+            game.goodFXClip = Host.Clip("good");
+            game.badFXClip = Host.Clip("bad");
+            game.lifeHud = Lives(lives);
+            return game;
+        }
+
+        /// <summary>The number button of the ladder shown (or a wrong number), once it takes clicks.</summary>
+        static GameObject FigureNumber(FigureStuffSequenceManager game, bool wrong = false)
+        {
+            FigureStuffController c = game.figureStuffControllers.FirstOrDefault(x => Get<bool>(x, "interactable"));
+            if (c == null) return null;
+            int count = c.currentActivedElement.FiguresCountArray[(int)c.figureType];
+            return c.squareButtonsSequence.First(b => (b.CurrentChildIndex + 1 == count) != wrong).gameObject;
+        }
+
+        [Fact]
+        public void FigureStuffIsWonByCountingEveryKindOfFigure()
+        {
+            FigureStuffSequenceManager game = FigureScene(1);
+            int clicks = 0;
+            PlayUntilOver(() =>
+            {
+                GameObject next = FigureNumber(game);
+                if (next != null) clicks++;
+                return next;
+            });
+            Assert.Equal("c5o6g.mp4", Outcome());
+            Assert.Equal(12, clicks);
+        }
+
+        [Fact]
+        public void FigureStuffIsLostByAWrongNumber()
+        {
+            FigureStuffSequenceManager game = FigureScene(1);
+            Assert.True(Player.RunUntil(() => FigureNumber(game) != null, 5f));
+            Host.ClickOn(FigureNumber(game, wrong: true));
+            Assert.Equal("c5o6b.mp4", Outcome());
+        }
     }
 }

@@ -54,6 +54,16 @@ namespace Program.Tests
             return (T)f.GetValue(target);
         }
 
+        /// <summary>An ObjectSequence of plain sprites "0" … states-1 (no colliders: fewer contacts to work out).</summary>
+        public static SelbeRio.Visual.ObjectSequence Plain(string name, int states, Vector3 position, Transform parent)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            go.transform.position = position;
+            for (int i = 0; i < states; i++) new GameObject(i.ToString()).AddComponent<SpriteRenderer>().transform.SetParent(go.transform, false);
+            return go.AddComponent<SelbeRio.Visual.ObjectSequence>();
+        }
+
         public static LifeHUD Lives(int count)
         {
             return Add<LifeHUD>("lifeHud", h =>
