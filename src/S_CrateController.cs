@@ -24,7 +24,7 @@ public class S_CrateController : MonoBehaviour
 	
 	public void SetCratesLetters ()
 	{
-		S_Element mainElement = FindObjectOfType<S_Element> ();
+		S_Element mainElement = FindObjectOfType<S_ElementSpawner> ().SpawnedElement;
 
 		Randomizer rand0 = new Randomizer(Crates);
 		

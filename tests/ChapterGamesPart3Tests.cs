@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using SelbeRio.Visual;
 using UnityEngine;
 using Xunit;
@@ -68,6 +69,81 @@ namespace Program.Tests
             Host.ClickOn(first.clickableObjects[(shown + 1) % 3]);
             Host.ClickOn(first.clickableObjects[(shown + 2) % 3]);
             Assert.Equal("c5o2b.mp4", Host.Outcome());
+        }
+
+        // ---- S_LetterMain: open the crate with the travelling picture's letter ----
+
+        static readonly string[] Letters = { "m", "l", "t", "a", "s" };
+
+        static S_LetterMain LetterGame(int hearts)
+        {
+            GameObject prefab = Player.NewPrefab("Element");
+            foreach (string letter in Letters)
+            {
+                ObjectSequence pictures = Host.Sequence(letter, 0, Vector3.zero, prefab.transform);
+                var picture = new GameObject(letter + "_picture");
+                picture.transform.SetParent(pictures.transform, false);
+                picture.AddComponent<S_Letter>()._atachedLetter = letter;
+            }
+            prefab.AddComponent<Rigidbody2D>().isKinematic = true;
+            prefab.AddComponent<BoxCollider2D>().isTrigger = true;
+            S_Element element = prefab.AddComponent<S_Element>();
+            typeof(S_Element).GetField("_speed", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(element, 10f);
+
+            var crates = new S_Crate[3];
+            for (int i = 0; i < 3; i++)
+                crates[i] = Make<S_Crate>("crate" + i, c =>
+                {
+                    c.transform.position = new Vector3(2 - 3.5f * i, -1.3f, 0);
+                    c.gameObject.AddComponent<BoxCollider2D>();
+                    c._atachedDoor = new GameObject("door").transform;
+                    c._atachedDoor.SetParent(c.transform, false);
+                    c.atachedSequence = Host.Sequence("letters", 5, c.transform.position, c.transform);
+                    var wall = new GameObject("wall") { tag = "wall" };
+                    wall.transform.SetParent(c.transform, false);
+                    wall.AddComponent<BoxCollider2D>().isTrigger = true;
+                    c._rotation = 90; c._duration = 0.2f;
+                });
+            return Make<S_LetterMain>("S_Letter", g =>
+            {
+                g.lifeHud = Lives(hearts);
+                g.relistenButton = Host.Sprite("relisten", new Vector3(8, 4, 0));
+                g.crateClickFXClip = Host.Clip("click"); g.crateGoodFXClip = Host.Clip("good"); g.crateBadFXClip = Host.Clip("bad");
+                g.elementsClips = Letters.Select(l => Host.Clip(l + "_picture")).ToArray();
+                g.crateController = new GameObject("crates").AddComponent<S_CrateController>();
+                g.crateController._crates = crates;
+                g.spawner = new GameObject("spawner").AddComponent<S_ElementSpawner>();
+                g.spawner.pathController = new GameObject("path").AddComponent<S_PathController>();
+                g.spawner.crateController = g.crateController;
+                g.spawner.bigStarsFX = Host.Effect();
+                g.spawner.elementPrefab = element;
+                g.spawner.spawnPoint = new GameObject("spawn").transform;
+                g.spawner.spawnPoint.position = new Vector3(5, 4.5f, 0);
+                g.spawner.elementsToAsk = 3;
+            });
+        }
+
+        [Fact]
+        public void LetterPicturesDropIntoTheOpenCrateOfTheirLetterAndAreLostAtThePathEnd()
+        {
+            Begin(3, 4);
+            S_LetterMain game = LetterGame(1);
+            S_Element last = null;
+            for (int round = 0; round < 3; round++)
+            {
+                Assert.True(Player.RunUntil(() => game.spawner.SpawnedElement != null && game.spawner.SpawnedElement != last, 20));
+                last = game.spawner.SpawnedElement;
+                Player.Step();
+                S_Crate crate = game.crateController.Crates.Single(c => c.CrateLetter == last.AtachedLetter);
+                Host.ClickOn(crate.gameObject);
+                Assert.True(crate.isOpen);
+            }
+            Assert.Equal("c3o4g.mp4", Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+
+            Begin(3, 4);
+            LetterGame(1);
+            Assert.Equal("c3o4b.mp4", Host.Outcome());
         }
     }
 }
