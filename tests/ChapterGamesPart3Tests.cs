@@ -145,5 +145,68 @@ namespace Program.Tests
             LetterGame(1);
             Assert.Equal("c3o4b.mp4", Host.Outcome());
         }
+
+        // ---- SantaCandyGame: each match throws candy into the bag until the bar is full ----
+
+        [Fact]
+        public void SantaCandyIsWonWhenMatchesFillTheBag()
+        {
+            Begin(4, 6);
+            CandyCrushGame board = Board(5, 4);
+            Make<SantaCandyGame>("Santa", g =>
+            {
+                g.mainGame = board;
+                g.candyElementPrefabs = ((DefaultCandyGenerator)board.candyGenerator).candiePrefabs;
+                g.bag = new GameObject("bag").transform;
+                g.spawnPoint = new GameObject("spawn").transform;
+                g.bagPoints = new[] { new GameObject("in0").transform, new GameObject("in1").transform, new GameObject("in2").transform };
+                g.bagUpPoints = new[] { new GameObject("up").transform };
+                g.progressBar = new GameObject("progress").AddComponent<ScalingBar>();
+                g.progressBar.precentage = 60;
+                g.starsFX = Host.Effect();
+            });
+            PlayBoard(board, () => board == null || !board.gameEnabled);
+            Assert.Equal("c4o6g.mp4", Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+        }
+
+        // ---- CandyCrushMainScript: matches feed the plant's bars, which decay meanwhile ----
+
+        static CandyCrushGame PlantGame(int matches, float decayTime)
+        {
+            CandyCrushGame board = Board(5, 5);
+            ScalingBar[] bars = Enumerable.Range(0, 5).Select(i => new GameObject("bar" + i).AddComponent<ScalingBar>()).ToArray();
+            foreach (ScalingBar bar in bars) bar.precentage = 50;
+            Make<CandyCrushMainScript>("CandyCrushMain", g =>
+            {
+                g.matches = matches;
+                g.plantMain = Make<CandyCrushPlantSanity>("plant", p =>
+                {
+                    p.crushGame = board;
+                    p.WaterBar = bars[0]; p.SunBar = bars[1]; p.AirBar = bars[2]; p.HeatBar = bars[3]; p.SoilBar = bars[4];
+                    p.decayTime = decayTime; p.scaleIndex = 1;
+                });
+                g.flowerAnimManager = Make<FlowerAnimationManager>("flower", f =>
+                {
+                    f.FlowerAnim = f.gameObject.AddComponent<Animator>();
+                    f.AllBars = bars;
+                });
+            });
+            return board;
+        }
+
+        [Fact]
+        public void PlantGrowsOnMatchesAndWithersWhenABarDecays()
+        {
+            Begin(1, 5);
+            CandyCrushGame board = PlantGame(8, 1000);
+            PlayBoard(board, () => board == null);
+            Assert.Equal("c1o5g.mp4", Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+
+            Begin(1, 5);
+            PlantGame(100, 4);
+            Assert.Equal("c1o5b.mp4", Host.Outcome(5));
+        }
     }
 }
