@@ -1,8 +1,10 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using SelbeRio.Events;
 using SelbeRio.Visual;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using static Program.Tests.ChapterPart3Scene;
 
@@ -207,6 +209,56 @@ namespace Program.Tests
             Begin(1, 5);
             PlantGame(100, 4);
             Assert.Equal("c1o5b.mp4", Host.Outcome(5));
+        }
+
+        // ---- SateliteShooterMain: launch a satellite at each kind of orbiting planet ----
+
+        static bool Bare(ObjectSequence planet) { return planet.CurrentChild.transform.GetChild(0).GetChild(0).childCount == 0; }
+
+        [Fact]
+        public void SatellitesLaunchedAtEveryKindOfPlanetWin()
+        {
+            Begin(2, 7);
+            GameObject planets = Player.NewPrefab("Planete");
+            for (int i = 0; i < 8; i++)
+            {
+                GameObject kind = Host.Sprite(i.ToString(), Vector3.zero, planets.transform);
+                new GameObject("rotator").transform.SetParent(kind.transform, false);
+                new GameObject("anchor").transform.SetParent(kind.transform.GetChild(0), false);
+            }
+            GameObject satelite = Player.NewPrefab("Satelit");
+            for (int i = 0; i < 3; i++) new GameObject(i.ToString()).transform.SetParent(satelite.transform, false);
+            satelite.AddComponent<Rigidbody2D>().isKinematic = true;
+            satelite.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+            GameObject arrow = Host.Sprite("arrow", new Vector3(5, -4, 0));
+            Make<SateliteShooterMain>("SateliteShooter", g =>
+            {
+                g.goodFXClip = Host.Clip("good");
+                g.orbitSpeed = 8; g.sateliteFlyTime = 0.5f; g.spawnInterval = 3;
+                g.planetPrefab = planets.AddComponent<ObjectSequence>();
+                g.satelitePrefab = satelite.AddComponent<ObjectSequence>();
+                g.orbits = Enumerable.Range(0, 8).Select(i => Make<DG.Tweening.DOTweenPath>("orbit" + i, o =>
+                {
+                    o.transform.position = new Vector3(-8, 2, 0);
+                    o.path.wps = new[] { new Vector3(0, 2, 0), new Vector3(8, 2, 0) };
+                })).ToArray();
+                g.arrows = new[] { arrow };
+                g.SateliteSpawnPoints = new[] { new GameObject("from").transform };
+                g.SateliteSpawnPoints[0].position = new Vector3(0, -3, 0);
+                g.SateliteTargetPoints = new[] { new GameObject("to").transform };
+                g.SateliteTargetPoints[0].position = new Vector3(0, 4, 0);
+            });
+            Func<bool> over = () => SceneManager.GetActiveScene().name == "VideoPlayer";
+            for (int shot = 0; !over(); shot++)
+            {
+                Assert.True(shot < 30, "no end after 30 satellites");
+                Assert.True(Player.RunUntil(() => over() || UnityEngine.Object.FindObjectsOfType<ColliderEventSystem>().Length == 0
+                    && UnityEngine.Object.FindObjectsOfType<ObjectSequence>().Any(p => p.name.StartsWith("Planete") && Bare(p)
+                        && p.transform.position.x > -0.9f && p.transform.position.x < -0.5f), 30));
+                if (!over()) Host.ClickOn(arrow);
+            }
+            Assert.Equal("c2o7g.mp4", Host.Outcome());
+            Assert.Empty(Player.Exceptions);
         }
     }
 }
