@@ -260,5 +260,87 @@ namespace Program.Tests
             Assert.Equal("c2o7g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
         }
+
+        // ---- Soccer_TeamMain: pick the smaller team, fill it from the bench, then check ----
+
+        static void SetField(object target, string name, object value)
+        {
+            target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+        }
+
+        static ObjectSequence[] Players(string name, int count, Vector3 first, Transform parent)
+        {
+            var group = new GameObject(name).transform;
+            group.SetParent(parent, false);
+            var players = new ObjectSequence[count];
+            for (int i = 0; i < count; i++)
+            {
+                players[i] = Host.Sequence(name + i, 3, first + new Vector3(1.2f * i, 0, 0), group);
+                players[i].gameObject.AddComponent<BoxCollider2D>();
+                players[i].setCurrentChildIndex(0);
+                players[i].gameObject.SetActive(false);
+            }
+            return players;
+        }
+
+        static Soccer_TeamMain SoccerGame(int hearts)
+        {
+            var template = new GameObject("team");
+            template.SetActive(false);
+            Soccer_TeamController team = template.AddComponent<Soccer_TeamController>();
+            team.leftTeamPlayers = Players("left", 5, new Vector3(-6, 0, 0), template.transform);
+            team.rightTeamPlayers = Players("right", 5, new Vector3(1.2f, 0, 0), template.transform);
+            team.sittingPlayers = Players("bench", 4, new Vector3(-2, -3, 0), template.transform);
+            team.clickableShapes = new[] { -3.6f, 3.6f }.Select(x => Host.Sprite("side", new Vector3(x, 3, 0), template.transform).GetComponent<SpriteRenderer>()).ToArray();
+            SetField(team, "checkButton", Host.Sprite("check", new Vector3(0, 3, 0), template.transform));
+            SetField(team, "splashFX", Host.Effect());
+            return Make<Soccer_TeamMain>("Soccer", g =>
+            {
+                g.lifeHud = Lives(hearts);
+                g.clickClip = Host.Clip("click"); g.goodClip = Host.Clip("good"); g.badClip = Host.Clip("bad");
+                g._positions = new[] { 20f, 40f }.Select(x => { var t = new GameObject("at" + x).transform; t.position = new Vector3(x, 0, 0); return t; }).ToArray();
+                g._cam = Camera.main.transform;
+                g.teamController = team;
+                g.toAsk = 1;
+            });
+        }
+
+        static Soccer_TeamController NewTeam(Soccer_TeamController last)
+        {
+            Soccer_TeamController team = null;
+            Assert.True(Player.RunUntil(() => (team = UnityEngine.Object.FindObjectsOfType<Soccer_TeamController>().FirstOrDefault(t => t != last)) != null, 10));
+            Player.Step();
+            return team;
+        }
+
+        static GameObject Check(Soccer_TeamController team) { return team.transform.Find("check").gameObject; }
+
+        [Fact]
+        public void SoccerTeamsAreEvenedFromTheBenchAndLostOnWrongSidesAndChecks()
+        {
+            Begin(6, 3);
+            SoccerGame(3);
+            Soccer_TeamController team = null;
+            for (int round = 0; round < 2; round++)
+            {
+                team = NewTeam(team);
+                int left = team.leftTeamPlayers.Count(p => p.gameObject.activeSelf), right = team.rightTeamPlayers.Count(p => p.gameObject.activeSelf);
+                int small = left < right ? 0 : 1;
+                if (round == 0) Host.ClickOn(team.clickableShapes[1 - small].gameObject);
+                Host.ClickOn(team.clickableShapes[small].gameObject);
+                for (int i = 0; i < Math.Abs(left - right); i++)
+                    Host.ClickOn(team.sittingPlayers.First(p => p.gameObject.activeSelf).gameObject);
+                Host.ClickOn(Check(team));
+            }
+            Assert.Equal("c6o3g.mp4", Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+
+            Begin(6, 3);
+            SoccerGame(2);
+            team = NewTeam(null);
+            Host.ClickOn(team.clickableShapes[team.leftTeamPlayers.Count(p => p.gameObject.activeSelf) < team.rightTeamPlayers.Count(p => p.gameObject.activeSelf) ? 1 : 0].gameObject);
+            Host.ClickOn(Check(team));
+            Assert.Equal("c6o3b.mp4", Host.Outcome());
+        }
     }
 }
