@@ -53,7 +53,7 @@ public class SyllableSnowmanCountGame : MainGameScript
         jumpFXSoundclip = sManager.addSound(jumpFXClip, "SFX");
         sManager.addSounds(clips, "VOICE");
 
-        boardObjectRandomizer = new Randomizer(0, groupsCount);
+        boardObjectRandomizer = new Randomizer(0, groupsCount - 1);
         groupRandomizers = new Randomizer[groups.Count];
         for (int i = 0; i < groupRandomizers.Length; ++i)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using SelbeRio.Events;
@@ -341,6 +342,71 @@ namespace Program.Tests
             Host.ClickOn(team.clickableShapes[team.leftTeamPlayers.Count(p => p.gameObject.activeSelf) < team.rightTeamPlayers.Count(p => p.gameObject.activeSelf) ? 1 : 0].gameObject);
             Host.ClickOn(Check(team));
             Assert.Equal("c6o3b.mp4", Host.Outcome());
+        }
+
+        // ---- SyllableSnowmanCountGame: the snowman of the word's syllable count jumps ----
+
+        static SyllableSnowmanCountGame SnowmanGame(int hearts)
+        {
+            GameObject words = Player.NewPrefab("board");
+            for (int i = 0; i < 4; i++) Host.Sprite("word" + i, Vector3.zero, words.transform);
+            ObjectBoardController board = words.AddComponent<ObjectBoardController>();
+            board.moveDuration = 0.5f; board.START_Y = 8; board.SCREEN_Y = 2;
+            return Make<SyllableSnowmanCountGame>("Snowmen", g =>
+            {
+                g.lifeHud = Lives(hearts);
+                g.clips = Host.Clips("word", 4);
+                g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad"); g.jumpFXClip = Host.Clip("jump");
+                g.starsFX = Host.Effect();
+                g.relistenButton = Host.Sprite("relisten", new Vector3(8, 4, 0));
+                g.snowmans = new[] { -3f, 3f }.Select(x =>
+                {
+                    SnowmanController snowman = Host.Sprite("snowman", new Vector3(x, -2, 0)).AddComponent<SnowmanController>();
+                    snowman.jumpDuration = 0.5f; snowman.jumpPower = 1; snowman.jumpValue = -2;
+                    snowman.scaleDuration = 0.2f; snowman.scaleValue = 0.8f;
+                    return (Snowman)snowman;
+                }).ToArray();
+                g.boardPrefab = board;
+                g.groupsCount = 2;
+                g.groups = new List<GroupDefinition> { new GroupDefinition { group = new[] { 0, 1 } }, new GroupDefinition { group = new[] { 2, 3 } } };
+                g.toAsk = 3;
+            });
+        }
+
+        /// <summary>The syllable group of the word on the board once the snowmen can be clicked.</summary>
+        static int WordGroup(ObjectBoardController last)
+        {
+            ObjectBoardController board = null;
+            Assert.True(Player.RunUntil(() => (board = UnityEngine.Object.FindObjectOfType<ObjectBoardController>()) != null && board != last
+                && Mathf.Approximately(board.transform.position.y, board.SCREEN_Y), 10));
+            Player.Step();
+            return board.CurrentChildIndex < 2 ? 0 : 1;
+        }
+
+        [Fact]
+        public void SnowmenJumpForTheWordsSyllablesAndWrongJumpsCostLives()
+        {
+            Begin(2, 9);
+            SyllableSnowmanCountGame game = SnowmanGame(3);
+            ObjectBoardController last = null;
+            for (int round = 0; round < 3; round++)
+            {
+                int group = WordGroup(last);
+                last = UnityEngine.Object.FindObjectOfType<ObjectBoardController>();
+                if (round == 0)
+                {
+                    Host.ClickOn(game.snowmans[1 - group].gameObject);
+                    Player.RunFor(1);
+                }
+                Host.ClickOn(game.snowmans[group].gameObject);
+            }
+            Assert.Equal("c2o9g.mp4", Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+
+            Begin(2, 9);
+            game = SnowmanGame(1);
+            Host.ClickOn(game.snowmans[1 - WordGroup(null)].gameObject);
+            Assert.Equal("c2o9b.mp4", Host.Outcome());
         }
     }
 }
