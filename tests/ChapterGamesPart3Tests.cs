@@ -408,5 +408,80 @@ namespace Program.Tests
             Host.ClickOn(game.snowmans[1 - WordGroup(null)].gameObject);
             Assert.Equal("c2o9b.mp4", Host.Outcome());
         }
+
+        // ---- TransportMediumGame: send each vehicle to its medium by its arrow or the medium ----
+
+        static readonly int[] VehicleMediums = { 0, 0, 1, 1, 2, 2 };
+
+        static TransportMediumGame TransportGame(int hearts)
+        {
+            GameObject bubble = Player.NewPrefab("bubble");
+            ObjectSequence vehicles = Host.Sequence("vehicles", 0, Vector3.zero, bubble.transform);
+            for (int i = 0; i < VehicleMediums.Length; i++)
+            {
+                var vehicle = new GameObject("vehicle" + i);
+                vehicle.transform.SetParent(vehicles.transform, false);
+                vehicle.AddComponent<Vehicle>().vehicleName = "vehicle" + i;
+            }
+            VehicleBubble prefab = bubble.AddComponent<VehicleBubble>();
+            prefab.vehicles = vehicles;
+            prefab.vehicleTypes = VehicleMediums;
+            Transform Holder(string name, float y, GameObject[] items)
+            {
+                var holder = new GameObject(name).transform;
+                for (int i = 0; i < 3; i++) items[i] = Host.Sprite(name + i, new Vector3(-4 + 4 * i, y, 0), holder);
+                return holder;
+            }
+            return Make<TransportMediumGame>("Transport", g =>
+            {
+                g.lifeHud = Lives(hearts);
+                g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad");
+                g.clips = Host.Clips("vehicle", VehicleMediums.Length);
+                g.arrows = new GameObject[3]; g.mediums = new GameObject[3];
+                g.arrowHolder = Holder("arrow", -3, g.arrows);
+                g.mediumHolder = Holder("medium", 3, g.mediums);
+                g.vehicleMidTargets = g.mediums.Select(m => m.transform).ToArray();
+                g.QuestionSpawnPoint = new GameObject("from").transform;
+                g.QuestionSpawnPoint.position = new Vector3(0, 8, 0);
+                g.QuestionTargetPoint = new GameObject("to").transform;
+                g.relistenButton = Host.Sprite("relisten", new Vector3(8, 4, 0));
+                g.bubuHead = Host.Sequence("bubu", 3, new Vector3(-8, 4, 0));
+                g.vehiclePrefab = prefab;
+                g.toAsk = 4;
+            });
+        }
+
+        /// <summary>The medium of the vehicle that has just come down to be sorted.</summary>
+        static int ShownMedium(VehicleBubble last)
+        {
+            VehicleBubble bubble = null;
+            Assert.True(Player.RunUntil(() => (bubble = UnityEngine.Object.FindObjectsOfType<VehicleBubble>().FirstOrDefault(b => b != last && b.transform.position == Vector3.zero)) != null, 10));
+            Player.Step();
+            return VehicleMediums[int.Parse(bubble.vehicles.CurrentChild.GetComponent<Vehicle>().vehicleName.Substring(7))];
+        }
+
+        [Fact]
+        public void VehiclesGoToTheirMediumByArrowOrMediumAndWrongOnesCostLives()
+        {
+            Begin(3, 8);
+            TransportMediumGame game = TransportGame(3);
+            VehicleBubble last = null;
+            for (int round = 0; round < 4; round++)
+            {
+                int medium = ShownMedium(last);
+                last = UnityEngine.Object.FindObjectsOfType<VehicleBubble>().First(b => b.transform.position == Vector3.zero);
+                if (round == 0) Host.ClickOn(game.arrows[(medium + 1) % 3]);
+                Host.ClickOn((round % 2 == 0 ? game.arrows : game.mediums)[medium]);
+            }
+            Assert.Equal("c3o8g.mp4", Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+
+            Begin(3, 8);
+            game = TransportGame(2);
+            int shown = ShownMedium(null);
+            Host.ClickOn(game.arrows[(shown + 1) % 3]);
+            Host.ClickOn(game.mediums[(shown + 2) % 3]);
+            Assert.Equal("c3o8b.mp4", Host.Outcome());
+        }
     }
 }
