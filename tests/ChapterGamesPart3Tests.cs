@@ -483,5 +483,78 @@ namespace Program.Tests
             Host.ClickOn(game.mediums[(shown + 2) % 3]);
             Assert.Equal("c3o8b.mp4", Host.Outcome());
         }
+
+        // ---- VowelsCountMain: click the wand with the number of vowels in the shown word ----
+
+        static readonly string[] VowelWords = { "urs", "casa", "pisica", "minge", "elefant" };
+        static readonly int[] VowelCounts = { 1, 2, 3, 2, 3 };
+
+        static VowelsWandEventListener[] VowelsGame(int hearts)
+        {
+            GameObject words = Player.NewPrefab("word");
+            foreach (string word in VowelWords) Host.Sprite(word, Vector3.zero, words.transform);
+            words.AddComponent<_2dxFX_DesintegrationFX>();
+            VowelsElement element = words.AddComponent<VowelsElement>();
+            SetField(element, "particle", new GameObject("particle"));
+            SetField(element, "elementMoveDuration", 0.5f);
+            var wands = new VowelsWandEventListener[3];
+            for (int i = 0; i < 3; i++)
+            {
+                wands[i] = Host.Sprite("wand" + (i + 1), new Vector3(-3 + 3 * i, -6, 0)).AddComponent<VowelsWandEventListener>();
+                SetField(wands[i], "wandNumber", i + 1);
+                SetField(wands[i], "Y_POSITION", -3f);
+                SetField(wands[i], "moveDuration", 0.3f);
+            }
+            Make<VowelsCountMain>("Vowels", g =>
+            {
+                g.lifeHud = Lives(hearts);
+                g.clips = VowelWords.Select(w => Host.Clip(w)).ToArray();
+                g.elementGoodClip = Host.Clip("good"); g.elementBadClip = Host.Clip("bad");
+                g.relistenButton = Host.Sprite("relisten", new Vector3(8, 4, 0));
+                g.elfSequence = Host.Sequence("elf", 2, new Vector3(-8, 4, 0));
+                g.vowelsSpanwer = Make<VowelsSpawner>("spawner", v =>
+                {
+                    SetField(v, "vowelsElementPrefab", element);
+                    SetField(v, "wands", wands.ToArray());
+                    SetField(v, "ELEMENT_SPAWN_Y", 8f);
+                    SetField(v, "ELEMENT_SCREEN_Y", 2f);
+                    SetField(v, "toAsk", 3);
+                });
+            });
+            return wands;
+        }
+
+        /// <summary>The number of vowels of the word shown once the wands are up.</summary>
+        static int ShownVowels(VowelsWandEventListener[] wands, ref VowelsElement last)
+        {
+            VowelsElement shown = null, before = last;
+            Assert.True(Player.RunUntil(() => (shown = UnityEngine.Object.FindObjectsOfType<VowelsElement>().FirstOrDefault(e => e != before)) != null && wands.All(w => w.Active), 10));
+            last = shown;
+            return VowelCounts[Array.IndexOf(VowelWords, shown.CurrentChild.name)];
+        }
+
+        [Fact]
+        public void VowelWandsAreWonByTheWordsVowelCountAndLostByWrongWands()
+        {
+            Begin(5, 4);
+            VowelsWandEventListener[] wands = VowelsGame(3);
+            VowelsElement last = null;
+            for (int round = 0; round < 3; round++)
+            {
+                int vowels = ShownVowels(wands, ref last);
+                if (round == 0) Host.ClickOn(wands[vowels % 3].gameObject);
+                Host.ClickOn(wands[vowels - 1].gameObject);
+            }
+            Assert.Equal("c5o4g.mp4", Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+
+            Begin(5, 4);
+            wands = VowelsGame(2);
+            last = null;
+            int count = ShownVowels(wands, ref last);
+            Host.ClickOn(wands[count % 3].gameObject);
+            Host.ClickOn(wands[(count + 1) % 3].gameObject);
+            Assert.Equal("c5o4b.mp4", Host.Outcome());
+        }
     }
 }
