@@ -556,5 +556,71 @@ namespace Program.Tests
             Host.ClickOn(wands[(count + 1) % 3].gameObject);
             Assert.Equal("c5o4b.mp4", Host.Outcome());
         }
+
+        // ---- ZumaGameController: click an object beside its like and the pair goes to the fir ----
+
+        static ZumaGameController ZumaGame(int hearts)
+        {
+            var points = new[] { -8f, 8f }.Select(x => { var t = new GameObject("point").transform; t.position = new Vector3(x, 0, 0); return t; }).ToArray();
+            Make<ZumaPath>("path", p =>
+            {
+                p.lineRenderer = p.gameObject.AddComponent<LineRenderer>();
+                p.pathes = new List<ZumaPath.PathPoint> { new ZumaPath.PathPoint { pointToObject = points[0], nextPoint = points[1] }, new ZumaPath.PathPoint { pointToObject = points[1] } };
+            });
+            GameObject wall = Host.Sprite("wall", new Vector3(-4, 0, 0));
+            wall.tag = "wall";
+            wall.AddComponent<Rigidbody2D>().isKinematic = true;
+            GameObject kinds = Player.NewPrefab("zuma");
+            for (int i = 0; i < 3; i++) Host.Sprite(i.ToString(), Vector3.zero, kinds.transform).GetComponent<BoxCollider2D>().isTrigger = true;
+            ZumaObject prefab = kinds.AddComponent<ZumaObject>();
+            prefab.speed = 2;
+            return Make<ZumaGameController>("Zuma", g =>
+            {
+                g.lifeHud = Lives(hearts);
+                g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad");
+                g.starsFX = Host.Effect(); g.poofFX = Host.Effect();
+                g.firObjects = Enumerable.Range(0, 6).Select(i => Host.Sequence("fir" + i, 3, new Vector3(-3 + i, 4, 0))).ToArray();
+                foreach (ObjectSequence fir in g.firObjects) fir.gameObject.SetActive(false);
+                g.zumaObjectPrefab = prefab;
+                g.spawnpoint = points[0];
+                g.rate = 1;
+            });
+        }
+
+        /// <summary>A clickable object of the line whose neighbours are both alike (false) or one of them alike (true).</summary>
+        static ZumaObject Clickable(ZumaGameController game, bool withLike)
+        {
+            ZumaObject found = null;
+            Assert.True(Player.RunUntil(() =>
+            {
+                var line = game.spawnedZumaObjects;
+                for (int i = 1; i < line.Count - 1; i++)
+                    if (line[i] != null && line[i].canClick && line[i - 1] != null && line[i + 1] != null
+                        && (line[i - 1].CurrentChildIndex == line[i].CurrentChildIndex || line[i + 1].CurrentChildIndex == line[i].CurrentChildIndex) == withLike)
+                        return (found = line[i]) != null;
+                return false;
+            }, 30));
+            return found;
+        }
+
+        [Fact]
+        public void ZumaPairsFillTheFirAndLoneObjectsCostLives()
+        {
+            Begin(4, 1);
+            ZumaGameController game = ZumaGame(2);
+            for (int pair = 0; pair < 2; pair++)
+            {
+                Host.ClickOn(Clickable(game, true).CurrentChild);
+                Player.RunFor(0.6f);
+            }
+            Assert.True(game.firObjects[0].gameObject.activeSelf);
+            Assert.Equal("c4o1g.mp4", Host.Outcome());
+            Assert.Empty(Player.Exceptions);
+
+            Begin(4, 1);
+            game = ZumaGame(1);
+            Host.ClickOn(Clickable(game, false).CurrentChild);
+            Assert.Equal("c4o1b.mp4", Host.Outcome());
+        }
     }
 }
