@@ -256,8 +256,7 @@ public class CandyCrushGame : MonoBehaviour
 				CandyCrushCell neighbour = checker(cell.position);
 				if (neighbour != null)
 				{
-					List<CandyCrushCell> List = getLinked(neighbour.position, cell.currentCandy.type);
-					if (List.Count >= 2)
+					if (wouldBeMatch(neighbour.position, cell.currentCandy.type, cell.position))
 					{
 						return true;
 					}
