@@ -2,7 +2,8 @@
  * The input pump behind GenericMouseEvent. Each frame it finds, among the 2D colliders under the
  * mouse, the nearest one whose GameObject has mouse event components, and hands them presses,
  * releases, clicks and double clicks, and, while captureMouseMouveEvents is on, enter, over and
- * exit. While captureEvents is off nothing is handed on. Made on first use and kept across scenes.
+ * exit. While captureEvents is off nothing is handed on. Made on first use in each scene, so a
+ * scene starts with capture on.
  */
 using System.Linq;
 using UnityEngine;
@@ -37,7 +38,6 @@ namespace SelbeRio.Events
                 if (instance == null)
                 {
                     GameObject go = new GameObject("MouseEventProccessor");
-                    DontDestroyOnLoad(go);
                     instance = go.AddComponent<MouseEventProccessor>();
                 }
                 return instance;
