@@ -57,8 +57,6 @@ namespace UnityEngine
         public Vector3 GetPosition(int index) { return m_Positions[index]; }
     }
 
-    public class MeshRenderer : Renderer { }
-
     public class TextMesh : Component
     {
         [SerializeField] string m_Text = "";
@@ -263,36 +261,26 @@ namespace UnityEngine
         }
     }
 
-    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
-    public enum ForceMode2D { Force = 0, Impulse = 1 }
-
     public class Rigidbody2D : Component
     {
         [SerializeField] public bool isKinematic;
         [SerializeField] public float gravityScale = 1f;
         [SerializeField] public float mass = 1f;
         [SerializeField] public Vector2 velocity;
-        [SerializeField] public float angularVelocity;
-        [SerializeField] public bool freezeRotation;
         bool m_HasTarget;
         float m_TargetRotation;
 
-        public RigidbodyType2D bodyType { get { return isKinematic ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } set { isKinematic = value != RigidbodyType2D.Dynamic; } }
         public float rotation { get { return transform.eulerAngles.z; } set { transform.rotation = Quaternion.Euler(0f, 0f, value); } }
         public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
 
-        public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
-
-        public void AddForce(Vector2 force, ForceMode2D mode)
+        public void AddForce(Vector2 force)
         {
             if (isKinematic) return;
-            velocity += mode == ForceMode2D.Impulse ? force / mass : force / mass * Time.fixedDeltaTime;
+            velocity += force / mass * Time.fixedDeltaTime;
         }
 
         /// <summary>The rotation is reached at the next physics step.</summary>
         public void MoveRotation(float angle) { m_HasTarget = true; m_TargetRotation = angle; }
-
-        public void MovePosition(Vector2 p) { position = p; }
 
         internal void Simulate(float dt)
         {
@@ -300,7 +288,6 @@ namespace UnityEngine
             if (isKinematic) return;
             velocity += Physics2D.gravity * gravityScale * dt;
             position += velocity * dt;
-            if (!freezeRotation && angularVelocity != 0f) rotation += angularVelocity * dt;
         }
     }
 
@@ -344,8 +331,6 @@ namespace UnityEngine
             if (!s_Playing.Contains(this)) s_Playing.Add(this);
         }
 
-        public void PlayOneShot(AudioClip c) { }
-
         public void Pause() { m_Playing = false; }
 
         public void UnPause() { if (clip != null) Play(); }
@@ -365,11 +350,6 @@ namespace UnityEngine
                 else { s.m_Time = s.clip.length; s.m_Playing = false; s_Playing.Remove(s); }
             }
         }
-    }
-
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
     }
 
     // ---- animation ----
@@ -392,9 +372,6 @@ namespace UnityEngine
         public void Play(string stateName) { Play(stateName, -1); }
 
         public void Play(string stateName, int layer) { m_State = stateName; }
-
-        public void SetTrigger(string name) { }
-        public void SetBool(string name, bool value) { }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {

@@ -224,21 +224,10 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInParent<T>()
-        {
-            var list = new List<T>();
-            for (Transform t = m_Transform; t != null; t = t.m_Parent) list.AddRange(t.m_GameObject.GetComponents<T>());
-            return list.ToArray();
-        }
-
         public static GameObject Find(string name)
         {
             return s_All.FirstOrDefault(g => !g.m_Destroyed && g.InScene && g.activeInHierarchy && g.m_Name == name);
         }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
@@ -264,7 +253,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>() { return m_GameObject.GetComponentsInParent<T>(); }
     }
 
     public class Behaviour : Component
@@ -307,8 +295,6 @@ namespace UnityEngine
         public void CancelInvoke() { Player.CancelInvoke(this, null); }
 
         public void CancelInvoke(string methodName) { Player.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking(string methodName) { return Player.IsInvoking(this, methodName); }
     }
 
     public class YieldInstruction
@@ -324,8 +310,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public class CustomYieldInstruction : YieldInstruction, IEnumerator
     {

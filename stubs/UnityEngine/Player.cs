@@ -387,11 +387,6 @@ namespace UnityEngine
             s_Invokes.RemoveAll(i => ReferenceEquals(i.target, target) && (method == null || i.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return s_Invokes.Any(i => ReferenceEquals(i.target, target) && i.method == method);
-        }
-
         static void RunInvokes()
         {
             foreach (Invocation i in s_Invokes.OrderBy(i => i.at).ToArray())
@@ -455,8 +450,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get { return s_DeltaTime; } }
         public static float fixedDeltaTime { get { return Player.FrameTime; } }
         public static float time { get { return (float)Player.time; } }
-        public static float timeSinceLevelLoad { get { return (float)(Player.time - SceneManager.s_LoadTime); } }
-        public static float unscaledTime { get { return (float)Player.time; } }
         public static int frameCount { get { return Player.frame; } }
         public static float timeScale { get; set; } = 1f;
     }

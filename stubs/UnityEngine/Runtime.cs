@@ -27,11 +27,8 @@ namespace UnityEngine
         public static void LogError(object message) { Write("Error: ", message); }
         public static void LogException(Exception exception) { Write("Exception: ", exception); }
         public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args)); }
         public static void Break() { }
     }
-
-    public enum RuntimePlatform { WindowsPlayer = 2, WindowsEditor = 7, Android = 11, LinuxPlayer = 13 }
 
     public static class Application
     {
@@ -43,7 +40,6 @@ namespace UnityEngine
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
         public static bool isMobilePlatform { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
         public static string dataPath { get { return Path.Combine(root, "Data"); } }
         public static string persistentDataPath { get { return Path.Combine(root, "Persistent"); } }
         public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
@@ -53,21 +49,6 @@ namespace UnityEngine
         public static void OpenURL(string url) { Requests.Add("OpenURL " + url); Debug.Log("[OpenURL] " + url); }
 
         public static void Quit() { Requests.Add("Quit"); Debug.Log("[Quit]"); }
-    }
-
-    public static class PlayerPrefs
-    {
-        static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
-        public static void SetInt(string key, int value) { s_Values[key] = value; }
-        public static void SetFloat(string key, float value) { s_Values[key] = value; }
-        public static void SetString(string key, string value) { s_Values[key] = value; }
-        public static int GetInt(string key, int defaultValue = 0) { return s_Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return s_Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
-        public static string GetString(string key, string defaultValue = "") { return s_Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-        public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { s_Values.Remove(key); }
-        public static void DeleteAll() { s_Values.Clear(); }
-        public static void Save() { }
     }
 
     public static class Resources
@@ -105,8 +86,6 @@ namespace UnityEngine
         static readonly JsonSerializerOptions s_Options = new JsonSerializerOptions { IncludeFields = true };
 
         public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, s_Options); }
-
-        public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), s_Options); }
     }
 
     public static class QualitySettings
@@ -253,8 +232,6 @@ namespace UnityEngine
     public sealed class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
     public sealed class SpaceAttribute : PropertyAttribute { public readonly float height; public SpaceAttribute() { height = 8; } public SpaceAttribute(float height) { this.height = height; } }
     public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-    public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
 
     // ---- Android bridge: only referenced by dead code on the desktop player ----
     public class AndroidJavaObject : IDisposable
@@ -296,25 +273,19 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         static Scene s_Active = new Scene("Init", -1);
-        internal static double s_LoadTime;
 
         public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         public static Scene GetActiveScene() { return s_Active; }
 
-        public static int sceneCountInBuildSettings { get { return Player.BuildScenes.Count; } }
-
         /// <summary>The scene loads at the start of the next frame, as in the player.</summary>
         public static void LoadScene(string sceneName) { Player.RequestScene(sceneName); }
-
-        public static void LoadScene(int sceneBuildIndex) { Player.RequestScene(Player.BuildScenes[sceneBuildIndex]); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName) { return Player.RequestScene(sceneName); }
 
         internal static void SetActive(string name)
         {
             s_Active = new Scene(name, Player.BuildScenes.IndexOf(name));
-            s_LoadTime = Player.time;
         }
 
         internal static void RaiseLoaded() { sceneLoaded?.Invoke(s_Active, LoadSceneMode.Single); }
@@ -348,7 +319,6 @@ namespace UnityEngine.Assertions
     public static class Assert
     {
         public static void IsTrue(bool condition, string message = null) { if (!condition) throw new Exception(message ?? "Assertion failed"); }
-        public static void IsNotNull(object value, string message = null) { if (value == null) throw new Exception(message ?? "Value was null"); }
     }
 }
 
