@@ -18,14 +18,14 @@ namespace Program.Tests
 
         static ObjectSequence[] MusicalGame(int hearts)
         {
-            var instruments = Enumerable.Range(0, 3).Select(i => Clickable("instrument" + i, 3, new Vector3(-3 + 3 * i, 0, 0))).ToArray();
-            Make<MusicalGame>("MusicalGame", g =>
+            var instruments = Enumerable.Range(0, 3).Select(i => Host.Clickable("instrument" + i, 3, new Vector3(-3 + 3 * i, 0, 0))).ToArray();
+            Host.Make<MusicalGame>("MusicalGame", g =>
             {
                 g.instruments = instruments;
                 g.instrumentSounds = Host.Clips("kind", 3);
                 g.correctSound = Host.Clip("correct"); g.wrongSound = Host.Clip("wrong");
                 g.relistenButton = Host.Sprite("relisten", new Vector3(6, -3, 0));
-                g.lifeHUD = Lives(hearts);
+                g.lifeHUD = Host.Lives(hearts);
             });
             return instruments;
         }
@@ -45,7 +45,7 @@ namespace Program.Tests
         [Fact]
         public void MusicalGameIsWonByRepeatingTwoSequencesOfEachLengthAndLostByWrongInstruments()
         {
-            Begin(1);
+            Host.CaietGame(3, 1, 1);
             ObjectSequence[] instruments = MusicalGame(3);
             Ear ear = Listen();
             int[] lengths = Enumerable.Range(0, 6).Select(q => RepeatHeard(instruments, ear, true)).ToArray();
@@ -54,7 +54,7 @@ namespace Program.Tests
             Assert.Equal("c3c3o1g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
 
-            Begin(1);
+            Host.CaietGame(3, 1, 1);
             instruments = MusicalGame(2);
             ear = Listen();
             Assert.True(Player.RunUntil(() => ear.Done, 10));
@@ -66,9 +66,9 @@ namespace Program.Tests
 
         static BuburuzaGame BuburuzaGame(int hearts)
         {
-            Buburuza Ladybird(string name, float y) => Make<Buburuza>(name, b =>
+            Buburuza Ladybird(string name, float y) => Host.Make<Buburuza>(name, b =>
                 b.dots = Enumerable.Range(0, 7).Select(i => Host.Sprite("dot" + i, new Vector3(-3 + i, y, 0), b.transform)).ToArray());
-            return Make<BuburuzaGame>("BuburuzaGame", g =>
+            return Host.Make<BuburuzaGame>("BuburuzaGame", g =>
             {
                 g.topBuburuza = Ladybird("top", 2); g.bottomBuburuza = Ladybird("bottom", -2);
                 g.topNumber = Host.Sequence("topNumber", 8, new Vector3(5, 2, 0));
@@ -78,7 +78,7 @@ namespace Program.Tests
                 g.checkButton = Host.Sprite("check", new Vector3(7, -4, 0));
                 g.goodEffect = Host.Effect();
                 g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad"); g.clickFXClip = Host.Clip("click");
-                g.toAsk = 3; g.lifeHUD = Lives(hearts);
+                g.toAsk = 3; g.lifeHUD = Host.Lives(hearts);
             });
         }
 
@@ -97,14 +97,14 @@ namespace Program.Tests
         [Fact]
         public void BuburuzaGameIsWonByMakingEightDotsAndLostByOtherSums()
         {
-            Begin(11);
+            Host.CaietGame(3, 1, 11);
             BuburuzaGame game = BuburuzaGame(3);
             for (int q = 0; q < 3; q++)
                 AnswerDots(game, top => 8 - top);
             Assert.Equal("c3c3o11g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
 
-            Begin(11);
+            Host.CaietGame(3, 1, 11);
             game = BuburuzaGame(2);
             AnswerDots(game, top => 0);
             Host.ClickOn(game.checkButton);
@@ -123,14 +123,14 @@ namespace Program.Tests
                 int n = Random.Range(0, 4);
                 for (int i = 0; i < 4; i++) Host.Sprite(i == n ? "N" : "A", new Vector3(-3 + 2 * i, -2, 0), word.transform);
             }
-            return Make<LetterNGame>("LetterNGame", g =>
+            return Host.Make<LetterNGame>("LetterNGame", g =>
             {
                 g.words = words;
                 g.images = Host.Sequence("images", 3, new Vector3(0, 2, 0));
                 g.imageClips = Enumerable.Range(0, 3).Select(i => Host.Clip(i.ToString())).ToArray();
                 g.relistenButton = Host.Sprite("relisten", new Vector3(6, 3, 0));
                 g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad");
-                g.toAsk = 3; g.lifeHUD = Lives(hearts);
+                g.toAsk = 3; g.lifeHUD = Host.Lives(hearts);
             });
         }
 
@@ -145,7 +145,7 @@ namespace Program.Tests
         [Fact]
         public void LetterNGameIsWonByFindingTheNOfEachWordAndLostByOtherLetters()
         {
-            Begin(12);
+            Host.CaietGame(3, 1, 12);
             LetterNGame game = LetterNGame(3);
             var shown = new System.Collections.Generic.List<uint>();
             for (int q = 0; q < 3; q++)
@@ -161,7 +161,7 @@ namespace Program.Tests
             Assert.Equal("c3c3o12g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
 
-            Begin(12);
+            Host.CaietGame(3, 1, 12);
             game = LetterNGame(2);
             MissingN(game);
             foreach (Transform letter in game.words.CurrentChild.transform.Cast<Transform>().Where(t => t.name != "N").Take(2).ToArray())
@@ -179,14 +179,14 @@ namespace Program.Tests
                 clock.hour = Host.Sequence("hour", 10, go.transform.position, go.transform);
                 return clock;
             }
-            return Make<ClockGame>("ClockGame", g =>
+            return Host.Make<ClockGame>("ClockGame", g =>
             {
                 g.digitalClock = Enumerable.Range(0, 3).Select(Digital).ToArray();
                 g.hourHand = new GameObject("hourHand").transform;
                 g.bubuMouth = Host.Sequence("bubuMouth", 3, new Vector3(6, 3, 0));
                 g.starFX = Host.Effect();
                 g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad");
-                g.toAsk = 3; g.lifeHUD = Lives(hearts);
+                g.toAsk = 3; g.lifeHUD = Host.Lives(hearts);
             });
         }
 
@@ -208,7 +208,7 @@ namespace Program.Tests
         [Fact]
         public void ClockGameIsWonByMatchingTheHandsAndLostByOtherHours()
         {
-            Begin(15);
+            Host.CaietGame(3, 1, 15);
             ClockGame game = ClockGame(3);
             int hour = 0;
             for (int q = 0; q < 3; q++)
@@ -221,7 +221,7 @@ namespace Program.Tests
             Assert.Equal("c3c3o15g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
 
-            Begin(15);
+            Host.CaietGame(3, 1, 15);
             game = ClockGame(2);
             hour = 0;
             foreach (Clock wrong in Clocks(game, ref hour, false))
@@ -248,14 +248,14 @@ namespace Program.Tests
             Transform arrow = new GameObject("arrow").transform;
             arrow.SetParent(archer.transform, false);
             arrow.localPosition = new Vector3(1, 0, 0);
-            return Make<BubuArcherGame>("BubuArcherGame", g =>
+            return Host.Make<BubuArcherGame>("BubuArcherGame", g =>
             {
                 g.archerTargets = Enumerable.Range(0, 3).Select(Target).ToArray();
                 g.arrow = arrow;
                 g.elementsClips = Host.Clips("good", 3).Concat(Host.Clips("bad", 3)).ToArray();
                 g.bubuHead = Host.Sequence("bubuHead", 2, new Vector3(-7, 0, 0));
                 g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad"); g.hitFX = Host.Clip("hit");
-                g.starsFX = Host.Effect(); g.toAsk = 2; g.lifeHud = Lives(hearts);
+                g.starsFX = Host.Effect(); g.toAsk = 2; g.lifeHud = Host.Lives(hearts);
             });
         }
 
@@ -271,7 +271,7 @@ namespace Program.Tests
         [Fact]
         public void BubuArcherGameIsWonByShootingGoodTargetsAndLostByBadOnes()
         {
-            Begin(5);
+            Host.CaietGame(3, 1, 5);
             BubuArcherGame game = BubuArcherGame(3);
             Transform archer = game.arrow.parent;
             for (int rounds = 0; SceneManager.GetActiveScene().name != "VideoPlayer"; rounds++)
@@ -291,7 +291,7 @@ namespace Program.Tests
             Assert.Equal("c3c3o5g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
 
-            Begin(5);
+            Host.CaietGame(3, 1, 5);
             game = BubuArcherGame(2);
             foreach (ObjectSequence bad in ArcherTargets(game, false))
                 Host.ClickOn(bad.gameObject);
@@ -309,14 +309,14 @@ namespace Program.Tests
                 image.AddComponent<_2dxFX_NewTeleportation2>()._Fade = 1;
             }
             foreach (string id in new[] { "JOBEN_MOVE", "JOBEN_SCALE" })
-                Make<DOTweenAnimation>(id, a =>
+                Host.Make<DOTweenAnimation>(id, a =>
                 {
                     a.target = bubu; a.id = id; a.duration = 0.5f; a.autoPlay = false; a.autoKill = false;
                     a.animationType = id == "JOBEN_MOVE" ? DOTweenAnimationType.Move : DOTweenAnimationType.Scale;
                     a.endValueV3 = id == "JOBEN_MOVE" ? new Vector3(-5, -2, 0) : Vector3.one * 2;
                 });
             var buttons = new[] { Host.Sprite("yes", new Vector3(-2, -3, 0)), Host.Sprite("no", new Vector3(2, -3, 0)) };
-            Make<BubuJobenGame>("BubuJobenGame", g =>
+            Host.Make<BubuJobenGame>("BubuJobenGame", g =>
             {
                 g.imageSequence = images;
                 g.imagesClips = images.children.Select(c => Host.Clip(c.name)).ToArray();
@@ -324,7 +324,7 @@ namespace Program.Tests
                 g.relistenButton = Host.Sprite("relisten", new Vector3(6, 3, 0));
                 g.bubuHead = Host.Sequence("bubuHead", 3, new Vector3(-6, 3, 0));
                 g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad");
-                g.starsFX = Host.Effect(); g.toAsk = 3; g.lifeHud = Lives(hearts);
+                g.starsFX = Host.Effect(); g.toAsk = 3; g.lifeHud = Host.Lives(hearts);
             });
             return buttons;
         }
@@ -342,7 +342,7 @@ namespace Program.Tests
         [Fact]
         public void BubuJobenGameIsWonByTellingWhichWordsHaveJAndLostByWrongAnswers()
         {
-            Begin(6);
+            Host.CaietGame(3, 1, 6);
             Transform bubu = new GameObject("bubu").transform;
             GameObject[] buttons = BubuJobenGame(3, bubu);
             Ear ear = Listen();
@@ -355,7 +355,7 @@ namespace Program.Tests
             Assert.Equal("c3c3o6g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
 
-            Begin(6);
+            Host.CaietGame(3, 1, 6);
             buttons = BubuJobenGame(1, new GameObject("bubu").transform);
             AnswerJ(Listen(), buttons, false);
             Assert.Equal("c3c3o6b.mp4", Host.Outcome());
@@ -364,19 +364,19 @@ namespace Program.Tests
 
         static CrayonsCountGame CrayonsCountGame(int hearts)
         {
-            ObjectSequence[] table = Enumerable.Range(0, 5).Select(i => Clickable("crayon" + i, 4, new Vector3(-6 + 3 * i, -3, 0))).ToArray();
+            ObjectSequence[] table = Enumerable.Range(0, 5).Select(i => Host.Clickable("crayon" + i, 4, new Vector3(-6 + 3 * i, -3, 0))).ToArray();
             foreach (ObjectSequence crayon in table)
                 foreach (GameObject colour in crayon.children) colour.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0);
             ObjectSequence[] box = Enumerable.Range(0, 5).Select(i => Host.Sequence("slot" + i, 4, new Vector3(-2 + i, 2, 0))).ToArray();
             foreach (ObjectSequence slot in box) slot.gameObject.SetActive(false);
-            return Make<CrayonsCountGame>("CrayonsCountGame", g =>
+            return Host.Make<CrayonsCountGame>("CrayonsCountGame", g =>
             {
                 g.tableCreyons = table; g.boxCrayons = box;
                 g.tick = Host.Sprite("tick", new Vector3(7, 0, 0));
                 g.box = new GameObject("box").transform;
                 g.minEnabledCrayons = 1; g.maxEnabledCrayons = 4; g.toAsk = 2;
                 g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad"); g.clickFXClip = Host.Clip("click");
-                g.starsFX = Host.Effect(); g.lifeHud = Lives(hearts);
+                g.starsFX = Host.Effect(); g.lifeHud = Host.Lives(hearts);
             });
         }
 
@@ -401,7 +401,7 @@ namespace Program.Tests
         [Fact]
         public void CrayonsCountGameIsWonByFillingTheBoxAndLostByWrongCounts()
         {
-            Begin(7);
+            Host.CaietGame(3, 1, 7);
             CrayonsCountGame game = CrayonsCountGame(3);
             for (int rounds = 0, empty; (empty = EmptySlots(game)) >= 0; rounds++)
             {
@@ -412,7 +412,7 @@ namespace Program.Tests
             Assert.Equal("c3c3o7g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
 
-            Begin(7);
+            Host.CaietGame(3, 1, 7);
             game = CrayonsCountGame(2);
             int missing = EmptySlots(game);
             PickCrayons(game, 0);
@@ -428,7 +428,7 @@ namespace Program.Tests
             for (int i = 0; i < 4; i++) images.children[i].name = words[i];
             GameObject[] buttons = Enumerable.Range(0, 5).Select(i => Host.Sprite("button" + i, new Vector3(-6 + 3 * i, -3, 0))).ToArray();
             foreach (GameObject button in buttons) Host.Sprite("highlight", button.transform.position, button.transform).SetActive(false);
-            Make<FoundGLetterInWord>("FoundGLetterInWord", g =>
+            Host.Make<FoundGLetterInWord>("FoundGLetterInWord", g =>
             {
                 g.imagesSequence = images;
                 g.imageClips = words.Select(w => Host.Clip(w)).ToArray();
@@ -436,7 +436,7 @@ namespace Program.Tests
                 g.bubbleSequence = Host.Sequence("bubble", 6, new Vector3(5, 2, 0));
                 g.relistenButton = Host.Sprite("relisten", new Vector3(7, 4, 0));
                 g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad"); g.enterFXClip = Host.Clip("enter");
-                g.starsFX = Host.Effect(); g.toAsk = 2; g.lifeHud = Lives(hearts);
+                g.starsFX = Host.Effect(); g.toAsk = 2; g.lifeHud = Host.Lives(hearts);
             });
             return buttons;
         }
@@ -454,7 +454,7 @@ namespace Program.Tests
         [Fact]
         public void FoundGLetterInWordIsWonByTheRightButtonGroupAndLostByTheOther()
         {
-            Begin(8);
+            Host.CaietGame(3, 1, 8);
             GameObject[] buttons = FoundGLetterGame(3);
             Ear ear = Listen();
             GameObject[] right;
@@ -470,7 +470,7 @@ namespace Program.Tests
             Assert.Equal("c3c3o8g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
 
-            Begin(8);
+            Host.CaietGame(3, 1, 8);
             buttons = FoundGLetterGame(2);
             foreach (GameObject wrong in GButtons(Listen(), buttons, false).Take(2))
                 Host.ClickOn(wrong);

@@ -14,8 +14,9 @@ namespace Program.Tests
 
         static HopscotchGame Hopscotch(int levels, int hearts)
         {
-            var game = Game<HopscotchGame>("c3cap2caiet3game9");
-            game.lifeHud = Lives(hearts);
+            Host.CaietGame(3, 2, 9);
+            var game = Host.Controller<HopscotchGame>();
+            game.lifeHud = Host.Lives(hearts);
             game.starsFX = Host.Effect(0.2f);
             game.camTransform = Camera.main.transform;
             game.elementsClips = Voices("good0", "good1", "bad0", "bad1");
@@ -59,7 +60,7 @@ namespace Program.Tests
             HopscotchGame game = Hopscotch(2, 3);
             foreach (HopscotchLevel level in game.levels)
             {
-                Until(() => level.gameObject.activeSelf && Mathf.Approximately(Camera.main.transform.position.x, level.transform.position.x));
+                Host.Until(() => level.gameObject.activeSelf && Mathf.Approximately(Camera.main.transform.position.x, level.transform.position.x));
                 ObjectSequence[] squares = level.GetComponentsInChildren<ObjectSequence>().Where(s => s.transform.parent == level.transform).ToArray();
                 // a square selected and unselected again is not counted
                 Host.ClickOn(squares[0].gameObject);
@@ -87,12 +88,13 @@ namespace Program.Tests
 
         static ImagesWithLetterFGame LetterF(int hearts)
         {
-            var game = Game<ImagesWithLetterFGame>("c3cap2caiet3game10");
-            game.lifeHud = Lives(hearts);
+            Host.CaietGame(3, 2, 10);
+            var game = Host.Controller<ImagesWithLetterFGame>();
+            game.lifeHud = Host.Lives(hearts);
             game.starsFX = Host.Effect(0.2f);
             game.goodFXClip = game.badFXClip = Host.Clip("fx");
             string[] names = { "fox", "fig", "cat", "dog" };
-            game.imageSequencePrefab = Prefab("image", names);
+            game.imageSequencePrefab = Host.PrefabSequence("image", names);
             game.clips = Voices(names);
             game.clickableButtons = new[] { Host.Sprite("hasF", new Vector3(-3, -3, 0)), Host.Sprite("noF", new Vector3(3, -3, 0)) };
             foreach (GameObject b in game.clickableButtons) Image("hover", b.transform).SetActive(false);
@@ -114,7 +116,7 @@ namespace Program.Tests
         static ObjectSequence Pitched(ObjectSequence last)
         {
             ObjectSequence image = null;
-            Until(() => (image = Object.FindObjectsOfType<ObjectSequence>().FirstOrDefault(s => s.name == "image(Clone)" && s != last)) != null);
+            Host.Until(() => (image = Object.FindObjectsOfType<ObjectSequence>().FirstOrDefault(s => s.name == "image(Clone)" && s != last)) != null);
             return image;
         }
 
@@ -153,11 +155,12 @@ namespace Program.Tests
 
         static Ingredient[] Ingredients(int hearts, Ingredient.Type type)
         {
-            var game = Game<IngredientsGame>("c3cap2caiet3game11");
-            game.lifeHud = Lives(hearts);
+            Host.CaietGame(3, 2, 11);
+            var game = Host.Controller<IngredientsGame>();
+            game.lifeHud = Host.Lives(hearts);
             game.starsFX = Host.Effect(0.2f);
             game.goodFXClip = game.badFXClip = Host.Clip("fx");
-            ObjectSequence prefab = Prefab("ingredients", Enumerable.Range(0, 30).Select(i => "food" + i).ToArray());
+            ObjectSequence prefab = Host.PrefabSequence("ingredients", Enumerable.Range(0, 30).Select(i => "food" + i).ToArray());
             prefab.gameObject.AddComponent<BoxCollider2D>();
             foreach (GameObject food in prefab.children)
             {
@@ -168,7 +171,7 @@ namespace Program.Tests
             game.spawnPoints = Enumerable.Range(0, 12).Select(i => new GameObject("spawn" + i) { transform = { position = new Vector3(-5 + 2 * (i % 6), -2 * (i / 6), 0) } }.transform).ToArray();
             game.stars = Enumerable.Range(0, 8).Select(i => Host.Sequence("star" + i, 2, new Vector3(-7 + 2 * i, 4, 0))).ToArray();
             // an ingredient answers once it has faded in
-            Until(() => Object.FindObjectsOfType<Ingredient>().Length == 12 && Object.FindObjectsOfType<Ingredient>().All(x => x._Fade == 0f));
+            Host.Until(() => Object.FindObjectsOfType<Ingredient>().Length == 12 && Object.FindObjectsOfType<Ingredient>().All(x => x._Fade == 0f));
             return Object.FindObjectsOfType<Ingredient>().Where(x => x.ingredientType == type).ToArray();
         }
 
@@ -201,8 +204,9 @@ namespace Program.Tests
 
         static MaskFitGame MaskFit(int hearts)
         {
-            var game = Game<MaskFitGame>("c3cap2caiet3game12");
-            game.lifeHud = Lives(hearts);
+            Host.CaietGame(3, 2, 12);
+            var game = Host.Controller<MaskFitGame>();
+            game.lifeHud = Host.Lives(hearts);
             game.starsFX = Host.Effect(1f);
             game.bubbleFX = Host.Effect(0.1f);
             game.goodFXClip = game.badFXClip = Host.Clip("fx");
@@ -221,7 +225,7 @@ namespace Program.Tests
         static GameObject Copy(MaskFitGame game, GameObject last, bool hidden, out GameObject[] shapes)
         {
             GameObject copy = null;
-            Until(() => (copy = GameObject.Find("leftMask(Clone)")) != null && copy != last && copy.transform.position.x == 4.5f);
+            Host.Until(() => (copy = GameObject.Find("leftMask(Clone)")) != null && copy != last && copy.transform.position.x == 4.5f);
             shapes = game.leftMask.GetComponentsInChildren<ObjectSequence>()
                 .Where(s => (s.CurrentChild.GetComponent<SpriteRenderer>().color.a == 0) == hidden)
                 .Select(s => copy.transform.Find(s.name).GetComponent<ObjectSequence>().CurrentChild).ToArray();
@@ -238,7 +242,7 @@ namespace Program.Tests
                 copy = Copy(game, copy, true, out GameObject[] missing);
                 Assert.InRange(missing.Length, game.min + 1, game.max + 1);
                 foreach (GameObject piece in missing) Host.ClickOn(piece);
-                Until(() => SceneManager.GetActiveScene().name == "VideoPlayer" || GameObject.Find("leftMask(Clone)") != copy);
+                Host.Until(() => SceneManager.GetActiveScene().name == "VideoPlayer" || GameObject.Find("leftMask(Clone)") != copy);
             }
             Assert.Equal("c3c3o12g.mp4", Host.Outcome());
             Assert.Equal(3, game.lifeHud._currentLifes);
@@ -261,13 +265,13 @@ namespace Program.Tests
 
         static dynamic YesNo(System.Type type, int scene, string letter, int with, int without, int hearts)
         {
-            Host.Start("c3cap2caiet3game" + scene);
+            Host.CaietGame(3, 2, scene);
             dynamic game = new GameObject(type.Name).AddComponent(type);
-            game.lifeHud = Lives(hearts);
+            game.lifeHud = Host.Lives(hearts);
             game.starsFX = Host.Effect(0.2f);
             game.goodFXClip = game.badFXClip = Host.Clip("fx");
             string[] names = Enumerable.Range(0, with + without).Select(i => (i < with ? letter : "b") + i).ToArray();
-            ObjectSequence images = Prefab("images", names);
+            ObjectSequence images = Host.PrefabSequence("images", names);
             foreach (GameObject image in images.children) image.AddComponent<_2dxFX_NewTeleportation2>()._Fade = 1f;
             game.imageSequence = images;
             game.imagesClips = Voices(names);
@@ -281,7 +285,7 @@ namespace Program.Tests
         static GameObject Shown(GameObject last)
         {
             GameObject shown = null;
-            Until(() => (shown = Object.FindObjectsOfType<ObjectSequence>().Where(s => s.name == "images(Clone)")
+            Host.Until(() => (shown = Object.FindObjectsOfType<ObjectSequence>().Where(s => s.name == "images(Clone)")
                 .Select(s => s.CurrentChild).FirstOrDefault(c => c != last && c.GetComponent<_2dxFX_NewTeleportation2>()._Fade == 0f)) != null);
             return shown;
         }
@@ -326,8 +330,9 @@ namespace Program.Tests
 
         static WasteCollectGame Waste(int hearts)
         {
-            var game = Game<WasteCollectGame>("c3cap2caiet3game15");
-            game.lifeHud = Lives(hearts);
+            Host.CaietGame(3, 2, 15);
+            var game = Host.Controller<WasteCollectGame>();
+            game.lifeHud = Host.Lives(hearts);
             game.effectFX = Host.Effect(0.1f);
             game.goodFXClip = game.badFXClip = game.clickFXClip = Host.Clip("fx");
             GameObject prefab = Player.NewPrefab("waste");
@@ -379,7 +384,7 @@ namespace Program.Tests
                     Host.ClickOn(game.answers[1]);
                 }
                 Host.ClickOn(game.answers[kind]);
-                if (kind < 2) Until(() => Pieces(kind).Length == 0);
+                if (kind < 2) Host.Until(() => Pieces(kind).Length == 0);
             }
             Assert.Equal("c3c3o15g.mp4", Host.Outcome());
             Assert.Equal(2, game.lifeHud._currentLifes);
@@ -399,8 +404,9 @@ namespace Program.Tests
 
         static ZooCountGame Zoo(int hearts)
         {
-            var game = Game<ZooCountGame>("c3cap2caiet3game16");
-            game.lifeHud = Lives(hearts);
+            Host.CaietGame(3, 2, 16);
+            var game = Host.Controller<ZooCountGame>();
+            game.lifeHud = Host.Lives(hearts);
             game.starsFX = Host.Effect(0.2f);
             game.goodFXClip = game.badFXClip = Host.Clip("fx");
             string[] kinds = { "lion", "bear", "zebra" };
@@ -438,7 +444,7 @@ namespace Program.Tests
             ZooCountGame game = Zoo(3);
             for (int round = 0; round < game.toAsk; round++)
             {
-                Until(() => game.truck.canClick);
+                Host.Until(() => game.truck.canClick);
                 int up = game.upCageAnimals.Count(a => a.gameObject.activeSelf);
                 Assert.Equal(up.ToString(), game.truck.upCageNumber.CurrentChild.name);
                 // down takes an animal back to the truck
@@ -457,7 +463,7 @@ namespace Program.Tests
         public void ZooCountIsLostByCheckingWrongSumsOncePerLife()
         {
             ZooCountGame game = Zoo(2);
-            Until(() => game.truck.canClick);
+            Host.Until(() => game.truck.canClick);
             Host.ClickOn(game.checkButton);
             Host.ClickOn(game.checkButton);
             Assert.Equal(1, game.lifeHud._currentLifes);

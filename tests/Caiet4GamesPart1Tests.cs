@@ -25,17 +25,17 @@ namespace Program.Tests
         // G1: count the marks on the dinosaur and click the button with that number.
         static GameObject[] DinoMark(int hearts)
         {
-            Begin(1);
-            DinoMarkGame game = Game<DinoMarkGame>();
+            Host.CaietGame(4, 1, 1);
+            DinoMarkGame game = Host.Controller<DinoMarkGame>();
             game.toAsk = 2;
             game.goodFXClip = Host.Clip("good");
             game.badFXClip = Host.Clip("bad");
             game.starsFX = Host.Effect();
             game.markPositions = Spots(5, 3).Concat(Spots(5, 1)).ToArray();
-            game.markPrefab = PrefabSequence("mark", 3);
+            game.markPrefab = Host.PrefabSequence("mark", 3);
             game.dino = Host.Sequence("dino", 3, new Vector3(6, 0, 0));
             game.buttons = Row(-3, "b8", "b9", "b10");
-            game.lifeHUD = Lives(hearts);
+            game.lifeHUD = Host.Lives(hearts);
             Player.RunFor(0.1f);
             return game.buttons;
         }
@@ -70,8 +70,8 @@ namespace Program.Tests
         // G2: hear a category, select every egg showing it, press check.
         static DinoEggGame DinoEggs(int hearts)
         {
-            Begin(2);
-            DinoEggGame game = Game<DinoEggGame>();
+            Host.CaietGame(4, 1, 2);
+            DinoEggGame game = Host.Controller<DinoEggGame>();
             game.goodFXClip = Host.Clip("good");
             game.badFXClip = Host.Clip("bad");
             game.Clips = Host.Clips("kind", 3, 3f);
@@ -80,7 +80,7 @@ namespace Program.Tests
             game.eggsOPositions = Spots(3, 2);
             game.checkButton = Host.Sprite("check", new Vector3(0, -3, 0));
             game.relistenButton = Host.Sprite("relisten", new Vector3(3, -3, 0));
-            game.openEggPrefab = PrefabSequence("openEgg", 3);
+            game.openEggPrefab = Host.PrefabSequence("openEgg", 3);
             GameObject egg = Player.NewPrefab("egg");
             egg.AddComponent<BoxCollider2D>();
             game.eggPrefab = egg.AddComponent<DinoEgg>();
@@ -95,7 +95,7 @@ namespace Program.Tests
             game.rounds = 2;
             game.goodEggsMin = 2;
             game.goodEggsMax = 3;
-            game.lifeHUD = Lives(hearts);
+            game.lifeHUD = Host.Lives(hearts);
             Player.RunFor(0.1f);
             return game;
         }
@@ -127,8 +127,8 @@ namespace Program.Tests
         [Fact]
         public void MemoryShapeIsWonByPairingShapesWithWordsAndAMismatchTurnsBack()
         {
-            Begin(3);
-            MemoryShapeGame game = Game<MemoryShapeGame>();
+            Host.CaietGame(4, 1, 3);
+            MemoryShapeGame game = Host.Controller<MemoryShapeGame>();
             game.starsFX = Host.Effect();
             game.matchClip = Host.Clip("match");
             game.turnClip = Host.Clip("turn");
@@ -180,8 +180,8 @@ namespace Program.Tests
         // G4: make 10: set the bottom number with + and − so that top + bottom = 10, then check.
         static CastleMathGame Castle(int hearts)
         {
-            Begin(4);
-            CastleMathGame game = Game<CastleMathGame>();
+            Host.CaietGame(4, 1, 4);
+            CastleMathGame game = Host.Controller<CastleMathGame>();
             game.goodFXClip = Host.Clip("good");
             game.badFXClip = Host.Clip("bad");
             game.starsFX = Host.Effect();
@@ -196,7 +196,7 @@ namespace Program.Tests
             game.elementPosition1 = Spots(1, 3)[0];
             game.elementPosition2 = Spots(1, 4)[0];
             game.toAsk = 2;
-            game.lifeHUD = Lives(hearts);
+            game.lifeHUD = Host.Lives(hearts);
             Player.RunFor(0.1f);
             return game;
         }
@@ -240,8 +240,8 @@ namespace Program.Tests
         // G5: fill the blinking gap in a row of consecutive numbers with an answer bulb.
         static RoboNumberSortGame Robo(int hearts)
         {
-            Begin(5);
-            RoboNumberSortGame game = Game<RoboNumberSortGame>();
+            Host.CaietGame(4, 1, 5);
+            RoboNumberSortGame game = Host.Controller<RoboNumberSortGame>();
             game.goodFXClip = Host.Clip("good");
             game.badFXClip = Host.Clip("bad");
             game.starsFX = Host.Effect();
@@ -249,7 +249,7 @@ namespace Program.Tests
             game.answerLightBulbs = Enumerable.Range(0, 3).Select(i => Bulb("answer" + i, new Vector3(-2 + 2 * i, -2, 0))).ToArray();
             game.robo = Host.Sequence("robo", 3, new Vector3(6, 0, 0));
             game.toAsk = 3;
-            game.lifeHUD = Lives(hearts);
+            game.lifeHUD = Host.Lives(hearts);
             Player.RunFor(0.1f);
             return game;
         }
@@ -298,8 +298,8 @@ namespace Program.Tests
         // G6: continue a repeating pattern of shapes by choosing the shape hidden under "?".
         static LogicShapeGame Logic(int hearts)
         {
-            Begin(6);
-            LogicShapeGame game = Game<LogicShapeGame>();
+            Host.CaietGame(4, 1, 6);
+            LogicShapeGame game = Host.Controller<LogicShapeGame>();
             game.goodFXClip = Host.Clip("good");
             game.badFXClip = Host.Clip("bad");
             game.starsFX = Host.Effect();
@@ -308,7 +308,7 @@ namespace Program.Tests
             game.qMark = Host.Sprite("?", new Vector3(0, 4, 0));
             game.robo = Host.Sequence("robo", 3, new Vector3(6, -2, 0));
             game.toAsk = 3;
-            game.lifeHUD = Lives(hearts);
+            game.lifeHUD = Host.Lives(hearts);
             Player.RunFor(0.1f);
             return game;
         }
@@ -355,8 +355,8 @@ namespace Program.Tests
         // G7: hear the pictured word and click the circle with its first letter.
         static BubuImageLetterGame BubuLetters(int hearts)
         {
-            Begin(7);
-            BubuImageLetterGame game = Game<BubuImageLetterGame>();
+            Host.CaietGame(4, 1, 7);
+            BubuImageLetterGame game = Host.Controller<BubuImageLetterGame>();
             string[] words = { "Ana", "Bec", "Cal", "Dor" };
             game.Clips = words.Select(w => Host.Clip(w)).ToArray();
             game.goodFXClip = Host.Clip("good");
@@ -364,7 +364,7 @@ namespace Program.Tests
             game.starsFX = Host.Effect();
             game.spawnPosition = Spots(1, 3)[0];
             game.relistenButton = Host.Sprite("relisten", new Vector3(6, 3, 0));
-            game.imagePrefab = PrefabSequence("images", 0);
+            game.imagePrefab = Host.PrefabSequence("images", 0);
             foreach (string w in words) new GameObject(w).transform.SetParent(game.imagePrefab.transform, false);
             game.answerCircle = Row(-1, "circle0", "circle1", "circle2");
             foreach (GameObject circle in game.answerCircle)
@@ -376,7 +376,7 @@ namespace Program.Tests
             }
             game.bubu = Host.Sequence("bubu", 3, new Vector3(6, -3, 0));
             game.toAsk = 2;
-            game.lifeHUD = Lives(hearts);
+            game.lifeHUD = Host.Lives(hearts);
             Player.RunFor(0.1f);
             return game;
         }
@@ -411,8 +411,8 @@ namespace Program.Tests
         // G8: an addition with crayon pictures: type the result on the keyboard and press check.
         static CrayonsCalcGame Crayons(int hearts)
         {
-            Begin(8);
-            CrayonsCalcGame game = Game<CrayonsCalcGame>();
+            Host.CaietGame(4, 1, 8);
+            CrayonsCalcGame game = Host.Controller<CrayonsCalcGame>();
             game.goodFXClip = Host.Clip("good");
             game.badFXClip = Host.Clip("bad");
             game.starsFX = Host.Effect();
@@ -422,17 +422,17 @@ namespace Program.Tests
             game.firstCrayonsArray = Enumerable.Range(0, 4).Select(i => Host.Sequence("crayon", 3, new Vector3(-6 + i, 4, 0))).ToArray();
             game.secondCrayonsArray = Enumerable.Range(0, 4).Select(i => Host.Sequence("crayon", 3, new Vector3(i, 4, 0))).ToArray();
             game.resultCrayonsArray = Enumerable.Range(0, 8).Select(i => Host.Sequence("crayon", 3, new Vector3(-6 + i, 5, 0))).ToArray();
-            game.keyboard = Game<MathKeyboard>();
+            game.keyboard = Host.Controller<MathKeyboard>();
             game.keyboard.numberKeys = Row(-3, "1", "2", "3", "4", "5", "6", "7", "8");
             game.keyboard.DeleteKey = Host.Sprite("delete", new Vector3(-6, -5, 0));
-            game.simpleCalc = Game<SimpleCalcGenerator>();
+            game.simpleCalc = Host.Controller<SimpleCalcGenerator>();
             game.simpleCalc.firstTermRange = new NumberRange(1, 4);
             game.simpleCalc.secondTermRange = new NumberRange(1, 4);
             game.simpleCalc.resultRange = new NumberRange(2, 8);
-            game._blinker = Game<Games.Blinker>();
+            game._blinker = Host.Controller<Games.Blinker>();
             game.checkButton = Host.Sprite("check", new Vector3(6, -5, 0));
             game.toAsk = 2;
-            game.lifeHUD = Lives(hearts);
+            game.lifeHUD = Host.Lives(hearts);
             Player.RunFor(0.1f);
             return game;
         }
@@ -480,17 +480,17 @@ namespace Program.Tests
         // G9: hear a description and click the matching bench, two a round; a character sits on it.
         static FindGoodBankGame Banks(int hearts)
         {
-            Begin(9);
-            FindGoodBankGame game = Game<FindGoodBankGame>();
+            Host.CaietGame(4, 1, 9);
+            FindGoodBankGame game = Host.Controller<FindGoodBankGame>();
             game.goodFXClip = Host.Clip("good");
             game.badFXClip = Host.Clip("bad");
             game.starsFX = Host.Effect();
-            game.charactersPrefab = PrefabSequence("character", 3);
+            game.charactersPrefab = Host.PrefabSequence("character", 3);
             game.clips = Host.Clips("bank", 4);
             game.banks = Row(-1, "bank1_1", "bank2_2", "bank3_3", "bank4_1");
             game.relistenButton = Host.Sprite("relisten", new Vector3(6, 3, 0));
             game.toAsk = 2;
-            game.lifeHUD = Lives(hearts);
+            game.lifeHUD = Host.Lives(hearts);
             Player.RunFor(0.1f);
             return game;
         }

@@ -14,7 +14,7 @@ namespace Program.Tests
         // G10: a subtraction with crossed-out crayons; the result is typed on the keys, then checked.
         static Games.Game10.ObjectSubstractionCalcGame SubtractionScene(int hearts)
         {
-            S.Start(10);
+            Host.CaietGame(4, 1, 10);
             var game = new GameObject("game").AddComponent<Games.Game10.ObjectSubstractionCalcGame>();
             game.toAsk = 2;
             game.goodFXClip = Host.Clip("good");
@@ -36,7 +36,7 @@ namespace Program.Tests
             game.simpleCalc.firstTermRange = new NumberRange(2, 9);
             game.simpleCalc.secondTermRange = new NumberRange(1, 8);
             game.simpleCalc.resultRange = new NumberRange(1, 9);
-            game.lifeHUD = S.Lives(hearts);
+            game.lifeHUD = Host.Lives(hearts);
             Player.Step();
             return game;
         }
@@ -47,8 +47,8 @@ namespace Program.Tests
             var game = SubtractionScene(3);
             for (int round = 0; round < game.toAsk; round++)
             {
-                S.Until(() => S.Get<bool>(game, "canClick"));
-                SimpleCalc calc = S.Get<SimpleCalc>(game, "_calc");
+                Host.Until(() => Host.Get<bool>(game, "canClick"));
+                SimpleCalc calc = Host.Get<SimpleCalc>(game, "_calc");
                 Assert.Equal(calc.FirstTerm, game.firstCrayonsArray.Count(c => c.gameObject.activeSelf));
                 Host.ClickOn(game.keyboard.numberKeys[calc.getResult() - 1]);
                 Host.ClickOn(game.checkButton);
@@ -70,7 +70,7 @@ namespace Program.Tests
         // G11: the syllable clouds are swapped two by two into the order of the balloon's word.
         static Games.Game11.BalloonWordGame BalloonScene(int hearts)
         {
-            S.Start(11);
+            Host.CaietGame(4, 1, 11);
             const int words = 3, syllables = 3;
             var game = new GameObject("game").AddComponent<Games.Game11.BalloonWordGame>();
             game.toAsk = 2;
@@ -95,7 +95,7 @@ namespace Program.Tests
             }
             game.checkButton = Host.Sprite("check", new Vector3(4, 2, 0));
             game.relistenButton = Host.Sprite("relisten", new Vector3(6, 2, 0));
-            game.lifeHUD = S.Lives(hearts);
+            game.lifeHUD = Host.Lives(hearts);
             Player.Step();
             return game;
         }
@@ -108,7 +108,7 @@ namespace Program.Tests
             var game = BalloonScene(3);
             for (int round = 0; round < game.toAsk; round++)
             {
-                S.Until(() => S.Get<bool>(game, "canClick"));
+                Host.Until(() => Host.Get<bool>(game, "canClick"));
                 for (int place = 0; place < game.clouds.Length; place++)
                 {
                     ObjectSequence there = game.clouds.OrderBy(c => c.transform.localPosition.x).ElementAt(place);
@@ -117,7 +117,7 @@ namespace Program.Tests
                     Host.ClickOn(there.gameObject);
                     Assert.True(there.transform.GetChild(0).gameObject.activeSelf);
                     Host.ClickOn(wanted.gameObject);
-                    S.Until(() => S.Get<bool>(game, "canClick"));
+                    Host.Until(() => Host.Get<bool>(game, "canClick"));
                 }
                 Host.ClickOn(game.checkButton);
             }
@@ -136,7 +136,7 @@ namespace Program.Tests
         // G12: table glasses are put on the right pan (and taken back) until the balance shows what is asked.
         static Games.Game12.BalanceGlassCountGame BalanceScene(int hearts)
         {
-            S.Start(12);
+            Host.CaietGame(4, 1, 12);
             var game = new GameObject("game").AddComponent<Games.Game12.BalanceGlassCountGame>();
             game.toAsk = 3;
             game.goodFXClip = Host.Clip("good");
@@ -149,7 +149,7 @@ namespace Program.Tests
             foreach (GameObject g in game.balance.leftGlasses.Concat(game.balance.rightGlasses)) g.SetActive(false);
             game.glasses = Enumerable.Range(0, 6).Select(i => Host.Sprite("glass" + i, new Vector3(-6 + 2 * i, -2, 0))).ToArray();
             game.checkButton = Host.Sprite("check", new Vector3(6, -4, 0));
-            game.lifeHUD = S.Lives(hearts);
+            game.lifeHUD = Host.Lives(hearts);
             Player.Step();
             return game;
         }
@@ -166,7 +166,7 @@ namespace Program.Tests
             var game = BalanceScene(3);
             for (int round = 0; round < game.toAsk; round++)
             {
-                S.Until(() => S.Get<bool>(game, "canClick"));
+                Host.Until(() => Host.Get<bool>(game, "canClick"));
                 Assert.False(game.checkButton.activeSelf);
                 int left = game.balance.leftGlasses.Count(g => g.activeSelf);
                 int need = game.questionType == Games.Game12.QuestionType.ANGLE_LEFT ? 1
@@ -197,7 +197,7 @@ namespace Program.Tests
         // G13: an addition or a subtraction of fruits; the child picks the result among three answers.
         static Games.Game13.FruitCalcGame FruitScene(int hearts)
         {
-            S.Start(13);
+            Host.CaietGame(4, 1, 13);
             var game = new GameObject("game").AddComponent<Games.Game13.FruitCalcGame>();
             game.toAsk = 3;
             game.goodFXClip = Host.Clip("good");
@@ -233,15 +233,15 @@ namespace Program.Tests
             game.AnswerButtons = new ObjectSequence[3];
             for (int i = 0; i < 3; i++)
             {
-                game.AnswerButtons[i] = S.Clickable("answer" + i, 10, new Vector3(-4 + 4 * i, -2, 0));
+                game.AnswerButtons[i] = Host.Clickable("answer" + i, 10, new Vector3(-4 + 4 * i, -2, 0));
                 game.AnswerButtons[i].gameObject.AddComponent<SelbeRio.GameUtil.ObjectResetter>();
             }
-            game.lifeHUD = S.Lives(hearts);
+            game.lifeHUD = Host.Lives(hearts);
             Player.Step();
             return game;
         }
 
-        static int FruitResult(Games.Game13.FruitCalcGame game) { return S.Get<Games.Game13.FruitCalc>(game, "currentCalc").calc.getResult(); }
+        static int FruitResult(Games.Game13.FruitCalcGame game) { return Host.Get<Games.Game13.FruitCalc>(game, "currentCalc").calc.getResult(); }
 
         [Fact]
         public void G13TheRightResultAmongThreeAnswersIsChosen()
@@ -249,7 +249,7 @@ namespace Program.Tests
             var game = FruitScene(3);
             for (int round = 0; round < game.toAsk; round++)
             {
-                S.Until(() => S.Get<bool>(game, "canClick"));
+                Host.Until(() => Host.Get<bool>(game, "canClick"));
                 Assert.All(game.AnswerButtons, b => Assert.Equal(-2f, b.transform.position.y));
                 Host.ClickOn(game.AnswerButtons.Single(b => b.CurrentChildIndex == FruitResult(game)).gameObject);
             }
@@ -268,7 +268,7 @@ namespace Program.Tests
         // G14: as many scoops on the cornet as the pictured object's number, then check.
         static Games.Game14.MouseIcecreamGame IcecreamScene(int hearts)
         {
-            S.Start(14);
+            Host.CaietGame(4, 1, 14);
             var game = new GameObject("game").AddComponent<Games.Game14.MouseIcecreamGame>();
             game.toAsk = 3;
             game.goodFXClip = Host.Clip("good");
@@ -292,14 +292,14 @@ namespace Program.Tests
             game.checkButton = Host.Sprite("check", new Vector3(5, -3, 0));
             game.relistenButton = Host.Sprite("relisten", new Vector3(7, -3, 0));
             game.mouseMouth = Host.Sequence("mouth", 3, new Vector3(-20, 8, 0));
-            game.lifeHUD = S.Lives(hearts);
+            game.lifeHUD = Host.Lives(hearts);
             Player.Step();
             return game;
         }
 
         static int Asked(Games.Game14.MouseIcecreamGame game)
         {
-            return int.Parse(S.Get<ObjectSequence>(game, "currentObject").CurrentChild.name.Split('_')[0]);
+            return int.Parse(Host.Get<ObjectSequence>(game, "currentObject").CurrentChild.name.Split('_')[0]);
         }
 
         static void Scoops(Games.Game14.MouseIcecreamGame game, int count)
@@ -313,7 +313,7 @@ namespace Program.Tests
             var game = IcecreamScene(3);
             for (int round = 0; round < game.toAsk; round++)
             {
-                S.Until(() => S.Get<bool>(game, "canClick"));
+                Host.Until(() => Host.Get<bool>(game, "canClick"));
                 Assert.Equal(0u, game.globe.CurrentChildIndex);
                 int asked = Asked(game);
                 Scoops(game, asked);
@@ -341,7 +341,7 @@ namespace Program.Tests
         // G15: the paper hiding the spoken letter is clicked, one letter after another.
         static Games.Game15.LetterPaperGame PaperScene(int hearts)
         {
-            S.Start(15);
+            Host.CaietGame(4, 1, 15);
             string[] glyphs = { "A", "B", "Ce" };
             var game = new GameObject("game").AddComponent<Games.Game15.LetterPaperGame>();
             game.toAsk = glyphs.Length;
@@ -359,14 +359,14 @@ namespace Program.Tests
             }
             game.mouseMouth = Host.Sequence("mouth", 3, new Vector3(-20, 8, 0));
             game.relistenButton = Host.Sprite("relisten", new Vector3(6, -3, 0));
-            game.lifeHUD = S.Lives(hearts);
+            game.lifeHUD = Host.Lives(hearts);
             Player.Step();
             return game;
         }
 
         static GameObject PaperOfSpokenLetter(Games.Game15.LetterPaperGame game, bool right)
         {
-            string spoken = S.Get<SelbeRio.Sound.SoundClip>(game, "playingClip").Name;
+            string spoken = Host.Get<SelbeRio.Sound.SoundClip>(game, "playingClip").Name;
             return game.papers[System.Array.FindIndex(game.letters, l => (l.CurrentChild.name.ToLower() == spoken) == right)];
         }
 
@@ -395,7 +395,7 @@ namespace Program.Tests
         // G16: the two gophers holding the neighbours of the centre number are pressed.
         static Games.Game16.BeeGoferNeighborNumberGame GoferScene(int hearts)
         {
-            S.Start(16);
+            Host.CaietGame(4, 1, 16);
             var game = new GameObject("game").AddComponent<Games.Game16.BeeGoferNeighborNumberGame>();
             game.toAsk = 2;
             game.goodFXClip = Host.Clip("good");
@@ -415,7 +415,7 @@ namespace Program.Tests
                 gofer.AddComponent<BoxCollider2D>();
                 gofer.AddComponent<SelbeRio.GameUtil.ObjectResetter>();
             }
-            game.lifeHUD = S.Lives(hearts);
+            game.lifeHUD = Host.Lives(hearts);
             Player.Step();
             return game;
         }
@@ -433,7 +433,7 @@ namespace Program.Tests
             var game = GoferScene(3);
             for (int round = 0; round < game.toAsk; round++)
             {
-                S.Until(() => S.Get<bool>(game, "canClick"));
+                Host.Until(() => Host.Get<bool>(game, "canClick"));
                 ObjectSequence[] neighbours = game.gofers.Skip(1).Where(g => IsNeighbour(game, g)).ToArray();
                 Assert.Equal(2, neighbours.Length);
                 Assert.All(game.gofers.Skip(1), g => Assert.Equal(1u, g.CurrentChildIndex));
@@ -455,7 +455,7 @@ namespace Program.Tests
         // G17: the flower carrying the spoken shape is pressed and the bee flies to it.
         static Games.Game17.FlowerBeeShapeGame FlowerScene(int hearts)
         {
-            S.Start(17);
+            Host.CaietGame(4, 1, 17);
             string[] shapes = { "cerc", "patrat", "triunghi" };
             var game = new GameObject("game").AddComponent<Games.Game17.FlowerBeeShapeGame>();
             game.toAsk = shapes.Length;
@@ -477,14 +477,14 @@ namespace Program.Tests
             game.relisteButton = Host.Sprite("relisten", new Vector3(6, -3, 0));
             game.distance = 5;
             game.time = 1;
-            game.lifeHUD = S.Lives(hearts);
+            game.lifeHUD = Host.Lives(hearts);
             Player.Step();
             return game;
         }
 
         static GameObject FlowerLook(Games.Game17.FlowerBeeShapeGame game, bool right)
         {
-            string spoken = S.Get<string>(game, "currentSongName");
+            string spoken = Host.Get<string>(game, "currentSongName");
             GameObject flower = game.Flowers.First(f => (f.GetComponentsInChildren<ObjectSequence>()[1].CurrentChild.name == spoken) == right);
             return flower.GetComponentsInChildren<ObjectSequence>()[0].CurrentChild;
         }
@@ -495,10 +495,10 @@ namespace Program.Tests
             var game = FlowerScene(3);
             for (int round = 0; round < game.toAsk; round++)
             {
-                S.Until(() => S.Get<bool>(game, "canClick"));
+                Host.Until(() => Host.Get<bool>(game, "canClick"));
                 GameObject look = FlowerLook(game, true);
                 Host.ClickOn(look);
-                S.Until(() => game.Bee.transform.position == look.transform.position + new Vector3(0, 2, 0));
+                Host.Until(() => game.Bee.transform.position == look.transform.position + new Vector3(0, 2, 0));
             }
             Assert.Equal(S.Won(17), Host.Outcome());
             Assert.Empty(Player.Exceptions);
@@ -542,7 +542,7 @@ namespace Program.Tests
 
         static Games.Game18.SeasonsGame SeasonsScene(int hearts)
         {
-            S.Start(18);
+            Host.CaietGame(4, 1, 18);
             var game = new GameObject("game").AddComponent<Games.Game18.SeasonsGame>();
             game.toAsk = 2;
             game.goodFXClip = Host.Clip("good");
@@ -561,7 +561,7 @@ namespace Program.Tests
                 WayLevel("level0", (1, 0, right), (0, 0, up), (0, 1, right), (0, 2, right)),
                 WayLevel("level1", (0, 0, right), (0, 1, right), (1, 1, down), (1, 2, right)) };
             game.gridWayLevels[1].gameObject.SetActive(false);
-            game.lifeHUD = S.Lives(hearts);
+            game.lifeHUD = Host.Lives(hearts);
             Player.Step();
             return game;
         }
@@ -572,7 +572,7 @@ namespace Program.Tests
             var game = SeasonsScene(3);
             foreach (Games.Game18.GridWay level in game.gridWayLevels)
             {
-                S.Until(() => S.Get<bool>(game, "canClick") && level.gameObject.activeSelf);
+                Host.Until(() => Host.Get<bool>(game, "canClick") && level.gameObject.activeSelf);
                 for (int k = 1; k < level.wayCells.Count; k++)
                 {
                     Assert.Equal(level.wayCells[k].cellArrowType, game.currentAskedArrowType);
@@ -580,7 +580,7 @@ namespace Program.Tests
                     Host.ClickOn(level.wayCells[k].gameObject);
                     Assert.Equal(1u, level.wayCells[k].CurrentChildIndex);
                 }
-                S.Until(() => game.character.transform.position == level.wayCells.Last().transform.position);
+                Host.Until(() => game.character.transform.position == level.wayCells.Last().transform.position);
             }
             Assert.Equal(S.Won(18), Host.Outcome());
             Assert.Empty(Player.Exceptions);

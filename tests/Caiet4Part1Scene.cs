@@ -1,51 +1,13 @@
-// Scene building shared by the tests of the workbook 4 games G1–G9: the game's scene by name, lives,
-// prefab sequences, rows of clickable sprites, and what the child hears.
+// Scene building the tests of the workbook 4 games G1–G9 share beyond Host: rows of clickable sprites,
+// spots, what the child hears and the outcome.
 using System.Linq;
-using SelbeRio.GameUtil;
 using SelbeRio.Sound;
-using SelbeRio.Visual;
 using UnityEngine;
 
 namespace Program.Tests
 {
     static class Caiet4Part1Scene
     {
-        /// <summary>A fresh player in the game's scene, named as the app names it.</summary>
-        public static void Begin(int game)
-        {
-            Host.Start("c4cap1caiet4game" + game);
-        }
-
-        /// <summary>The game's controller on its own object; its fields are set before its Start runs.</summary>
-        public static T Game<T>() where T : Component
-        {
-            return new GameObject(typeof(T).Name).AddComponent<T>();
-        }
-
-        /// <summary>A life display with one heart per life (its Awake counts them).</summary>
-        public static LifeHUD Lives(int hearts)
-        {
-            var go = new GameObject("Lives");
-            go.SetActive(false);
-            LifeHUD hud = go.AddComponent<LifeHUD>();
-            hud.hearts = Enumerable.Range(0, hearts).Select(i => Host.Sprite("heart" + i, new Vector3(i, 6, 0), go.transform).GetComponent<SpriteRenderer>()).ToArray();
-            go.SetActive(true);
-            return hud;
-        }
-
-        /// <summary>A prefab ObjectSequence (outside the scene until instantiated) with children named 0 … states-1.</summary>
-        public static ObjectSequence PrefabSequence(string name, int states)
-        {
-            GameObject prefab = Player.NewPrefab(name);
-            for (int i = 0; i < states; i++)
-            {
-                var child = new GameObject(i.ToString());
-                child.transform.SetParent(prefab.transform, false);
-                child.AddComponent<SpriteRenderer>().sprite = new Sprite();
-            }
-            return prefab.AddComponent<ObjectSequence>();
-        }
-
         /// <summary>Clickable sprites with the given names in a row at height y, 2 units apart.</summary>
         public static GameObject[] Row(float y, params string[] names)
         {

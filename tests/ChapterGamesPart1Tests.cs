@@ -13,8 +13,8 @@ namespace Program.Tests
 
         static A_LetterElement[] LetterScene(int lives)
         {
-            Start("cap2game5", 1);
-            Add<A_LetterHeadManager>("head", h => h.headAnimation = h.gameObject.AddComponent<Animator>());
+            Host.ChapterGame(2, 5);
+            Host.Make<A_LetterHeadManager>("head", h => h.headAnimation = h.gameObject.AddComponent<Animator>());
             var names = new System.Collections.Generic.List<string>();
             var elements = new A_LetterElement[3];
             for (int i = 0; i < 3; i++)
@@ -39,11 +39,11 @@ namespace Program.Tests
                 elements[i] = go.AddComponent<A_LetterElement>();
             }
             var sequence = new GameObject("letterSequence").AddComponent<A_LetterSequence>();
-            Set(sequence, "letterElements", elements);
+            Host.Set(sequence, "letterElements", elements);
             var game = new GameObject("game").AddComponent<A_LetterChoose>();
             game.bigStarFX = Host.Effect();
-            game.lifeHud = Lives(lives);
-            Set(game, "letterSequence", sequence);
+            game.lifeHud = Host.Lives(lives);
+            Host.Set(game, "letterSequence", sequence);
             game.clips = names.Select(n => Host.Clip(n)).ToArray();
             game.elementGoodClickClip = Host.Clip("good");
             game.elementBadClickClip = Host.Clip("bad");
@@ -83,14 +83,14 @@ namespace Program.Tests
 
         static BearGameQuestionManager BearScene(int lives)
         {
-            Start("cap1game2", 0);
-            Add<AskedQuestions>("askedQuestions");
+            Host.ChapterGame(1, 2);
+            Host.Make<AskedQuestions>("askedQuestions");
             var bear = Host.Sprite("bear", new Vector3(0, -3, 0));
-            Add<Bear>(bear, b =>
+            Host.Make<Bear>(bear, b =>
             {
-                Set(b, "distance", 10f);
-                Set(b, "speed", 1f);
-                Set(b, "desintegrationFX", bear.AddComponent<_2dxFX_DesintegrationFX>());
+                Host.Set(b, "distance", 10f);
+                Host.Set(b, "speed", 1f);
+                Host.Set(b, "desintegrationFX", bear.AddComponent<_2dxFX_DesintegrationFX>());
             });
             var sets = new GameObject("sets");
             for (int i = 0; i < 2; i++)
@@ -106,25 +106,25 @@ namespace Program.Tests
                 }
                 var definition = set.AddComponent<SetDefinition>();
                 definition.setSounds = places.Select(n => Host.Clip(n)).ToArray();
-                Set(definition, "placeNameArray", places);
+                Host.Set(definition, "placeNameArray", places);
             }
             var game = new GameObject("game").AddComponent<BearGameQuestionManager>();
             game.relisteButton = Host.Sprite("relisten", new Vector3(0, 4, 0));
-            game.lifeHud = Lives(lives);
+            game.lifeHud = Host.Lives(lives);
             game._elementGoodClickClip = Host.Clip("good");
             game._elementBadClickClip = Host.Clip("bad");
-            Set(game, "setsSequences", sets.AddComponent<ObjectSequence>());
-            Set(game, "toAsk", 1);
+            Host.Set(game, "setsSequences", sets.AddComponent<ObjectSequence>());
+            Host.Set(game, "toAsk", 1);
             return game;
         }
 
         /// <summary>The place the game asks for (or, with wrong, another one) once it takes clicks.</summary>
         static GameObject AskedPlace(BearGameQuestionManager game, bool wrong = false)
         {
-            var set = Get<SetDefinition>(game, "setDefinition");
+            var set = Host.Get<SetDefinition>(game, "setDefinition");
             if (set == null || !set.canClick || Bear.Instance.bearState != Bear.BearState.READY
                 || !SelbeRio.Events.MouseEventProccessor.Instance.captureEvents) return null;
-            string asked = Get<string[]>(set, "placeNameArray")[set.currentAskedPlace];
+            string asked = Host.Get<string[]>(set, "placeNameArray")[set.currentAskedPlace];
             return set.GetComponentsInChildren<ClickableShape>().First(s => (s.ShapePlaceString == asked) != wrong).gameObject;
         }
 
@@ -157,7 +157,7 @@ namespace Program.Tests
 
         static DG.Tweening.DOTweenAnimation Tween(GameObject go)
         {
-            return Add<DG.Tweening.DOTweenAnimation>(go, t =>
+            return Host.Make<DG.Tweening.DOTweenAnimation>(go, t =>
             {
                 t.animationType = DG.Tweening.DOTweenAnimationType.Scale;
                 t.endValueV3 = new Vector3(1.2f, 1.2f, 1f);
@@ -169,7 +169,7 @@ namespace Program.Tests
 
         static BubuKitchener_LevelGenerator KitchenScene(int lives)
         {
-            Start("cap3game2", 2);
+            Host.ChapterGame(3, 2);
             // The ingredients: name and whether it is healthy.
             var healthy = new System.Collections.Generic.Dictionary<string, bool>
                 { { "tomato", true }, { "cheese", true }, { "flour", true }, { "egg", true }, { "sugar", false } };
@@ -201,39 +201,39 @@ namespace Program.Tests
             var screen = new GameObject("sanityScreen");
             screen.SetActive(false);
             var sanity = screen.AddComponent<BubuKitchener_ProductsSanityScreenChecker>();
-            Set(sanity, "hands", new[] { -3, 3 }.Select(x =>
+            Host.Set(sanity, "hands", new[] { -3, 3 }.Select(x =>
             {
                 GameObject hand = Host.Sprite("hand", new Vector3(x, 2, 0), screen.transform);
                 Object.DestroyImmediate(hand.GetComponent<BoxCollider2D>());
                 hand.AddComponent<PolygonCollider2D>();
                 return hand;
             }).ToArray());
-            Set(sanity, "plate", new GameObject("plate").transform);
-            Set(sanity, "splashFX", Host.Effect());
-            Add<BubuKitchener_BubuController>("bubu", b =>
+            Host.Set(sanity, "plate", new GameObject("plate").transform);
+            Host.Set(sanity, "splashFX", Host.Effect());
+            Host.Make<BubuKitchener_BubuController>("bubu", b =>
             {
                 b.bubuFaceSequence = Host.Sequence("face", 3);
-                Set(b, "armAnimation", Tween(new GameObject("arm")));
+                Host.Set(b, "armAnimation", Tween(new GameObject("arm")));
             });
             var generator = new GameObject("levelGenerator").AddComponent<BubuKitchener_LevelGenerator>();
-            Set(generator, "sanityScreen", sanity);
-            Set(generator, "productRemoveFX", Host.Effect());
-            Set(generator, "foodTypeSeqeunce", food.AddComponent<ObjectSequence>());
-            Set(generator, "clickableProducts", products);
-            Set(generator, "toAsk", 3);
+            Host.Set(generator, "sanityScreen", sanity);
+            Host.Set(generator, "productRemoveFX", Host.Effect());
+            Host.Set(generator, "foodTypeSeqeunce", food.AddComponent<ObjectSequence>());
+            Host.Set(generator, "clickableProducts", products);
+            Host.Set(generator, "toAsk", 3);
             var kids = new GameObject("kids");
             Host.Sequence("boy", 2, default, kids.transform);
             Host.Sequence("girl", 2, default, kids.transform);
-            Add<BubuKitchenerMain>("game", g =>
+            Host.Make<BubuKitchenerMain>("game", g =>
             {
-                Set(g, "bk__levelGenerator", generator);
+                Host.Set(g, "bk__levelGenerator", generator);
                 g.kids = kids.AddComponent<ObjectSequence>();
                 g.relistenButton = Host.Sprite("relisten", new Vector3(0, 4, 0));
                 g.clips = new[] { new MultidimensionalAudioClipArray(1), new MultidimensionalAudioClipArray(2) };
                 g.clips[0].elements[0] = Host.Clip("SBpizza0");
                 g.clips[1].elements[0] = Host.Clip("pancake0");
                 g.clips[1].elements[1] = Host.Clip("SBpancake1");
-                g.lifeHud = Lives(lives);
+                g.lifeHud = Host.Lives(lives);
                 g.elementBadClip = Host.Clip("bad");
                 g.elementGoodClip = Host.Clip("good");
             });
@@ -243,19 +243,19 @@ namespace Program.Tests
         /// <summary>The next right click: an ordered ingredient, or the hand that judges the dish.</summary>
         static GameObject KitchenMove(BubuKitchener_LevelGenerator generator)
         {
-            var sanity = Get<BubuKitchener_ProductsSanityScreenChecker>(generator, "sanityScreen");
-            var hands = Get<GameObject[]>(sanity, "hands");
-            var dish = Get<ObjectSequence>(sanity, "currentSetSequence");
+            var sanity = Host.Get<BubuKitchener_ProductsSanityScreenChecker>(generator, "sanityScreen");
+            var hands = Host.Get<GameObject[]>(sanity, "hands");
+            var dish = Host.Get<ObjectSequence>(sanity, "currentSetSequence");
             if (sanity.IsActive)
             {
                 if (dish == null || hands.Any(h => !h.GetComponent<Collider2D>().enabled)) return null;
                 bool good = dish.CurrentChild.GetComponentsInChildren<BubuKitchener_ProductID>().All(p => p.itsHealthy);
                 return hands[good ? 0 : 1];
             }
-            var ordered = Get<BubuKitchener_ProductID[]>(generator, "askedProductsArr");
+            var ordered = Host.Get<BubuKitchener_ProductID[]>(generator, "askedProductsArr");
             if (ordered == null) return null;
             var asked = ordered.Select(p => p.name).ToArray();
-            return Get<BubuKitchener_ClickableProduct[]>(generator, "clickableProducts")
+            return Host.Get<BubuKitchener_ClickableProduct[]>(generator, "clickableProducts")
                 .Where(p => p.gameObject.activeSelf && asked.Contains(p.name)).Select(p => p.gameObject).FirstOrDefault();
         }
 
@@ -279,8 +279,8 @@ namespace Program.Tests
         {
             BubuKitchener_LevelGenerator generator = KitchenScene(1);
             Player.Step();
-            var asked = Get<BubuKitchener_ProductID[]>(generator, "askedProductsArr").Select(p => p.name).ToArray();
-            Host.ClickOn(Get<BubuKitchener_ClickableProduct[]>(generator, "clickableProducts").First(p => !asked.Contains(p.name)).gameObject);
+            var asked = Host.Get<BubuKitchener_ProductID[]>(generator, "askedProductsArr").Select(p => p.name).ToArray();
+            Host.ClickOn(Host.Get<BubuKitchener_ClickableProduct[]>(generator, "clickableProducts").First(p => !asked.Contains(p.name)).gameObject);
             Assert.Equal("c3o2b.mp4", Outcome());
         }
 
@@ -288,7 +288,7 @@ namespace Program.Tests
 
         static BusGameManaager BusScene(int lives)
         {
-            Start("cap4game1", 3);
+            Host.ChapterGame(4, 1);
             var busObject = new GameObject("bus");
             busObject.transform.position = new Vector3(-8, 0, 0);
             var bus = busObject.AddComponent<Bus>();
@@ -310,7 +310,7 @@ namespace Program.Tests
             game.badFXClip = Host.Clip("bad");
             game.clickFXClip = Host.Clip("click");
             game.starsFX = Host.Effect();
-            game.lifeHud = Lives(lives);
+            game.lifeHud = Host.Lives(lives);
             Player.Step();
             return game;
         }
@@ -318,7 +318,7 @@ namespace Program.Tests
         /// <summary>Places the sentence asks for (the question's index).</summary>
         static int BusAsked(BusGameManaager game)
         {
-            return Get<SelbeRio.GameUtil.Randomizer>(game, "questionRandomnes").randomRule.getLastBlock();
+            return Host.Get<SelbeRio.GameUtil.Randomizer>(game, "questionRandomnes").randomRule.getLastBlock();
         }
 
         [Fact]
@@ -328,7 +328,7 @@ namespace Program.Tests
             var asked = new System.Collections.Generic.List<int>();
             PlayUntilOver(() =>
             {
-                if (game.bus.busState == Bus.BusState.MOVING || !Get<bool>(game, "canClick")) return null;
+                if (game.bus.busState == Bus.BusState.MOVING || !Host.Get<bool>(game, "canClick")) return null;
                 if (game.bus.kidsCount < BusAsked(game)) return game.kids.First(k => k.activeSelf);
                 asked.Add(BusAsked(game));
                 return game.trafficLight;
@@ -351,7 +351,7 @@ namespace Program.Tests
 
         static C_SequenceGame CScene(int lives)
         {
-            Start("cap3game4", 2);
+            Host.ChapterGame(3, 4);
             GameObject prefab = Player.NewPrefab("sequence");
             string[][] words = { new[] { "cat", "car", "cup" }, new[] { "dog", "sun" } };
             foreach (string[] side in words)
@@ -377,14 +377,14 @@ namespace Program.Tests
             game.poofFX = Host.Effect();
             game.goodFXClip = Host.Clip("good");
             game.badFXClip = Host.Clip("bad");
-            game.lifeHud = Lives(lives);
+            game.lifeHud = Host.Lives(lives);
             return game;
         }
 
         /// <summary>The letter for a picture with c, the trash for the others; null until the picture has arrived.</summary>
         static GameObject CTarget(C_SequenceGame game, bool wrong = false)
         {
-            var spawned = Get<C_Sequence>(game, "spawnedSequence");
+            var spawned = Host.Get<C_Sequence>(game, "spawnedSequence");
             if (!game.canClick || spawned == null || spawned.sequenceState != C_Sequence.State.READY) return null;
             return (spawned.CurrentChildIndex == 0) != wrong ? game.c_letter : game.trash;
         }
@@ -418,7 +418,7 @@ namespace Program.Tests
 
         static CandySequenceRow[] CandyScene()
         {
-            Start("cap1game6", 0);
+            Host.ChapterGame(1, 6);
             var rows = new CandySequenceRow[3];
             for (int r = 0; r < 3; r++)
             {
@@ -445,7 +445,7 @@ namespace Program.Tests
             controller.swapFXClip = Host.Clip("swap");
             controller.badSwapFXClip = Host.Clip("badSwap");
             // The scene saves the list empty; the game fills it.
-            Add<CandySort>("game", g => { g.rowsController = controller; g.candiesIndexes = new System.Collections.Generic.List<int>(); });
+            Host.Make<CandySort>("game", g => { g.rowsController = controller; g.candiesIndexes = new System.Collections.Generic.List<int>(); });
             return rows;
         }
 
@@ -501,23 +501,23 @@ namespace Program.Tests
 
         static ClickableObjectSequence[] SameImageScene(int lives)
         {
-            Start("cap2game1", 1);
+            Host.ChapterGame(2, 1);
             var images = new ClickableObjectSequence[4];
             for (int i = 0; i < 4; i++)
             {
                 var go = Host.Sprite("image" + i, new Vector3(i < 2 ? -12 : 12, i % 2 == 0 ? 3 : -3, 0));
                 for (int j = 0; j < 5; j++) Host.Sprite("picture" + j, go.transform.position, go.transform);
                 images[i] = go.AddComponent<ClickableObjectSequence>();
-                Set(images[i], "overlay", new GameObject("overlay"));
+                Host.Set(images[i], "overlay", new GameObject("overlay"));
             }
             var manager = new GameObject("clickableManager").AddComponent<ClickableObjectGameplayManager>();
-            Set(manager, "starsFXEffect", Host.Effect());
-            Set(manager, "clickableObjects", images);
-            Set(manager, "mainSpriteObject", Host.Sequence("main", 5));
-            Set(manager, "toAsk", 3);
+            Host.Set(manager, "starsFXEffect", Host.Effect());
+            Host.Set(manager, "clickableObjects", images);
+            Host.Set(manager, "mainSpriteObject", Host.Sequence("main", 5));
+            Host.Set(manager, "toAsk", 3);
             var game = new GameObject("game").AddComponent<ClickableObjectsGameController>();
             game.clickableManager = manager;
-            Set(game, "lifeHud", Lives(lives));
+            Host.Set(game, "lifeHud", Host.Lives(lives));
             game._elementApearClip = Host.Clip("appear");
             game._elementGoodClickClip = Host.Clip("good");
             game._elementBadClickClip = Host.Clip("bad");
@@ -528,7 +528,7 @@ namespace Program.Tests
         /// <summary>A clickable picture equal to the main one (or, with wrong, one that differs).</summary>
         static GameObject SameImage(ClickableObjectSequence[] images, bool wrong = false)
         {
-            var main = Get<ObjectSequence>(Object.FindObjectOfType<ClickableObjectGameplayManager>(), "mainSpriteObject");
+            var main = Host.Get<ObjectSequence>(Object.FindObjectOfType<ClickableObjectGameplayManager>(), "mainSpriteObject");
             if (images.Any(i => !i.CanClick)) return null;
             return images.First(i => (i.CurrentChildIndex == main.CurrentChildIndex) != wrong).gameObject;
         }
@@ -561,7 +561,7 @@ namespace Program.Tests
 
         static D_ElementSort DoorScene(int lives)
         {
-            Start("cap4game3", 3);
+            Host.ChapterGame(4, 3);
             Camera.main.gameObject.AddComponent<SelbeRio.Common.OBNORIXCam>();
             GameObject item = Player.NewPrefab("item");
             item.AddComponent<BoxCollider2D>();
@@ -583,7 +583,7 @@ namespace Program.Tests
             game.badFXClip = Host.Clip("bad");
             game.clapFX = Host.Clip("clap");
             game.toAsk = 3;
-            game.lifeHud = Lives(lives);
+            game.lifeHud = Host.Lives(lives);
             Player.Step();
             return game;
         }
@@ -591,8 +591,8 @@ namespace Program.Tests
         /// <summary>Clicks the half of the screen of the falling item's colour (or the other one) once it can.</summary>
         static void DoorClick(D_ElementSort game, bool wrong = false)
         {
-            Assert.True(Player.RunUntil(() => Get<bool>(game, "canClick") && Get<ObjectSequence>(game, "spawnedSequence") != null, 5f));
-            bool blue = Get<ObjectSequence>(game, "spawnedSequence").CurrentChild.name == "blue";
+            Assert.True(Player.RunUntil(() => Host.Get<bool>(game, "canClick") && Host.Get<ObjectSequence>(game, "spawnedSequence") != null, 5f));
+            bool blue = Host.Get<ObjectSequence>(game, "spawnedSequence").CurrentChild.name == "blue";
             Player.Click(new Vector3(blue != wrong ? -4 : 4, 0, 0));
         }
 
@@ -601,11 +601,11 @@ namespace Program.Tests
         {
             D_ElementSort game = DoorScene(1);
             Host.ClickOn(game.relistenButton); // the relisten button is no side of the screen
-            Assert.True(Get<bool>(game, "canClick"));
+            Assert.True(Host.Get<bool>(game, "canClick"));
             for (int i = 0; i < 3; i++)
             {
                 DoorClick(game);
-                Assert.True(Player.RunUntil(() => Get<ObjectSequence>(game, "spawnedSequence") == null, 5f));
+                Assert.True(Player.RunUntil(() => Host.Get<ObjectSequence>(game, "spawnedSequence") == null, 5f));
             }
             Assert.Equal("c4o3g.mp4", Outcome());
             Assert.Equal(3, Debug.Lines.Count(l => l == "Good!"));
@@ -645,7 +645,7 @@ namespace Program.Tests
 
         static FacePuzzleGame FaceScene(int lives)
         {
-            Start("cap5game2", 4);
+            Host.ChapterGame(5, 2);
             var game = new GameObject("game").AddComponent<FacePuzzleGame>();
             game.mainFace = Enumerable.Range(0, 3).Select(p => FacePart("main" + p, new Vector3(0, 3 - p, 5), p)).ToArray();
             game.pieces = Enumerable.Range(0, 4).Select(i => FacePart("piece" + i, new Vector3(i * 2 - 3, -3, 0), 0)).ToArray();
@@ -653,14 +653,14 @@ namespace Program.Tests
             game.goodStarsFX = Host.Effect();
             game.goodFXClip = Host.Clip("good");
             game.badFXClip = Host.Clip("bad");
-            game.lifeHud = Lives(lives);
+            game.lifeHud = Host.Lives(lives);
             return game;
         }
 
         /// <summary>A piece of the face the main face shows (or of another face), once pieces can be clicked.</summary>
         static GameObject FacePieceFor(FacePuzzleGame game, bool wrong = false)
         {
-            if (!Get<bool>(game, "canClick")) return null;
+            if (!Host.Get<bool>(game, "canClick")) return null;
             uint face = game.mainFace.First(f => !f.isQuestion).face.GetCurrentSavedComponent<ObjectSequence>().CurrentChildIndex;
             return game.pieces.First(p => (p.face.GetCurrentSavedComponent<ObjectSequence>().CurrentChildIndex == face) != wrong).gameObject;
         }
@@ -691,7 +691,7 @@ namespace Program.Tests
 
         static FigureStuffSequenceManager FigureScene(int lives)
         {
-            Start("cap5game6", 4);
+            Host.ChapterGame(5, 6);
             var sets = new GameObject("sets");
             int[][][] counts = { new[] { new[] { 1, 2, 3, 4 }, new[] { 2, 2, 1, 3 } }, new[] { new[] { 4, 1, 1, 2 }, new[] { 3, 4, 2, 1 } } };
             foreach (int[][] setCounts in counts)
@@ -706,7 +706,7 @@ namespace Program.Tests
                 }
                 set.AddComponent<ObjectSequence>();
             }
-            var controllers = Enumerable.Range(0, 4).Select(type => Add<FigureStuffController>("controller" + type, c =>
+            var controllers = Enumerable.Range(0, 4).Select(type => Host.Make<FigureStuffController>("controller" + type, c =>
             {
                 c.figureType = (FigureStuffController.FigureType)type;
                 c.moveDuration = 0.3f;
@@ -728,14 +728,14 @@ namespace Program.Tests
             game.starsFXParticles = Host.Effect();
             game.goodFXClip = Host.Clip("good");
             game.badFXClip = Host.Clip("bad");
-            game.lifeHud = Lives(lives);
+            game.lifeHud = Host.Lives(lives);
             return game;
         }
 
         /// <summary>The number button of the ladder shown (or a wrong number), once it takes clicks.</summary>
         static GameObject FigureNumber(FigureStuffSequenceManager game, bool wrong = false)
         {
-            FigureStuffController c = game.figureStuffControllers.FirstOrDefault(x => Get<bool>(x, "interactable"));
+            FigureStuffController c = game.figureStuffControllers.FirstOrDefault(x => Host.Get<bool>(x, "interactable"));
             if (c == null) return null;
             int count = c.currentActivedElement.FiguresCountArray[(int)c.figureType];
             return c.squareButtonsSequence.First(b => (b.CurrentChildIndex + 1 == count) != wrong).gameObject;

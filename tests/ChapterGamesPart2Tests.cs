@@ -19,7 +19,7 @@ namespace Program.Tests
             Transform kind = Point("0", Vector3.zero, fish.transform);
             Host.Sprite("body", Vector3.zero, kind).tag = "Fish";
             Host.Sequence("letters", 3, Vector3.zero, kind);
-            Make<FishSpawner>("FishSpawner", s =>
+            Host.Make<FishSpawner>("FishSpawner", s =>
             {
                 s.fishPrefab = fish;
                 s.letterSequence = Host.Sequence("letterSequence", 3, new Vector3(0, -4, 0));
@@ -27,7 +27,7 @@ namespace Program.Tests
                 s.point_B = Point("B", new Vector3(4, 0, 0));
                 s.duration = 4; s.repeatRate = 0.5f; s.maxFishOnPath = 1;
             });
-            FishingHook hook = Make<FishingHook>("Hook", h =>
+            FishingHook hook = Host.Make<FishingHook>("Hook", h =>
             {
                 h.transform.position = new Vector3(0, 3, 0);
                 h.waveObject = Player.NewPrefab("Wave");
@@ -36,11 +36,11 @@ namespace Program.Tests
                 h.hookHead.AddComponent<Rigidbody2D>().isKinematic = true;
                 h.up_Y = 0; h.bottom_Y = 3; h.hookMuveDuration = 0.25f;
             });
-            return Make<FishingMain>("FishingMain", g =>
+            return Host.Make<FishingMain>("FishingMain", g =>
             {
                 g.clickFXClip = Host.Clip("click"); g.goodFXClip = Host.Clip("good");
                 g.endFXClip = Host.Clip("end"); g.badFXClip = Host.Clip("bad");
-                g.lifeHud = Lives(hearts); g.hook = hook; g.poofFX = Host.Effect(); g.ofFishing = toFish;
+                g.lifeHud = Host.Lives(hearts); g.hook = hook; g.poofFX = Host.Effect(); g.ofFishing = toFish;
             });
         }
 
@@ -58,7 +58,7 @@ namespace Program.Tests
         [Fact]
         public void FishingIsWonByHookingTargetLettersAndLostByOthers()
         {
-            Begin(3, 1);
+            Host.ChapterGame(3, 1);
             FishingMain game = FishingGame(3, 2);
             FishOne(true);
             FishOne(true);
@@ -66,7 +66,7 @@ namespace Program.Tests
             Assert.Equal("c3o1g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
 
-            Begin(3, 1);
+            Host.ChapterGame(3, 1);
             FishingGame(1, 2);
             FishOne(false);
             Assert.Equal("c3o1b.mp4", Host.Outcome());
@@ -78,7 +78,7 @@ namespace Program.Tests
         {
             Transform cam = Camera.main.transform;
             string[] names = { "A", "B" };
-            CanHolder[] cans = names.Select((n, i) => Make<CanHolder>("can" + n, c =>
+            CanHolder[] cans = names.Select((n, i) => Host.Make<CanHolder>("can" + n, c =>
             {
                 c.transform.localPosition = new Vector3(-2 + 4 * i, -3, 10);
                 c.gameObject.AddComponent<SpriteRenderer>().sprite = new Sprite();
@@ -93,11 +93,11 @@ namespace Program.Tests
             GardenFlower[] gardens = new GardenFlower[2];
             for (int g = 0; g < 2; g++)
             {
-                gardens[g] = Make<GardenFlower>("garden" + g, garden =>
+                gardens[g] = Host.Make<GardenFlower>("garden" + g, garden =>
                 {
                     garden.transform.position = new Vector3(20 * g, 0, 0);
                     var row = new MultidimensionalFlowerArray(2);
-                    for (int i = 0; i < 2; i++) row.elements[i] = Make<Flower>("flower" + names[i], f =>
+                    for (int i = 0; i < 2; i++) row.elements[i] = Host.Make<Flower>("flower" + names[i], f =>
                     {
                         f.transform.localPosition = new Vector3(-3 + 6 * i, 2, 0);
                         f.gameObject.AddComponent<SpriteRenderer>();
@@ -111,9 +111,9 @@ namespace Program.Tests
                 });
             }
             gardens[1].gameObject.SetActive(false);
-            return Make<FlowerMembership>("FlowerMembership", game =>
+            return Host.Make<FlowerMembership>("FlowerMembership", game =>
             {
-                game.lifeHud = Lives(hearts); game.goodFXClip = Host.Clip("good"); game.badFXClip = Host.Clip("bad");
+                game.lifeHud = Host.Lives(hearts); game.goodFXClip = Host.Clip("good"); game.badFXClip = Host.Clip("bad");
                 game.cans = cans; game.gardens = gardens; game.cam = cam;
             });
         }
@@ -128,14 +128,14 @@ namespace Program.Tests
         [Fact]
         public void FlowersAreWonByWateringWithTheMatchingCanAndLostByOthers()
         {
-            Begin(2, 4);
+            Host.ChapterGame(2, 4);
             FlowerMembership game = FlowerGame(3);
             for (int round = 0; round < 4; round++) Water(game, game.gardens[round / 2], true);
             Assert.Equal("c2o4g.mp4", Host.Outcome());
             Assert.Equal(3, game.lifeHud._currentLifes);
             Assert.Empty(Player.Exceptions);
 
-            Begin(2, 4);
+            Host.ChapterGame(2, 4);
             game = FlowerGame(1);
             Water(game, game.gardens[0], false);
             Assert.Equal("c2o4b.mp4", Host.Outcome());
@@ -147,9 +147,9 @@ namespace Program.Tests
         {
             Glove glove = Prefab<Glove>("Glove");
             for (int i = 0; i < 3; i++) Host.Sprite(i.ToString(), Vector3.zero, glove.transform);
-            return Make<GlovesSpawner>("GlovesSpawner", g =>
+            return Host.Make<GlovesSpawner>("GlovesSpawner", g =>
             {
-                g.lifeHud = Lives(hearts);
+                g.lifeHud = Host.Lives(hearts);
                 g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad"); g.succesFXClip = Host.Clip("success");
                 g.gloveFXParticle = Host.Effect();
                 g.glovePrefab = glove;
@@ -169,7 +169,7 @@ namespace Program.Tests
         [Fact]
         public void GlovesAreWonByPickingTheOddGloveAndLostByPairedOnes()
         {
-            Begin(4, 2);
+            Host.ChapterGame(4, 2);
             GlovesSpawner game = GlovesGame(3, 3, 5);
             PickGlove(3, true);
             PickGlove(5, true);
@@ -177,7 +177,7 @@ namespace Program.Tests
             Assert.Equal(2, game.step);
             Assert.Empty(Player.Exceptions);
 
-            Begin(4, 2);
+            Host.ChapterGame(4, 2);
             GlovesGame(1, 3);
             PickGlove(3, false);
             Assert.Equal("c4o2b.mp4", Host.Outcome());
@@ -188,7 +188,7 @@ namespace Program.Tests
         /// <summary>A crossing whose two arrows lead to next; null makes the goal.</summary>
         static I_ConnectionPoint Crossing(string name, Vector3 at, I_ConnectionPoint next)
         {
-            return Make<I_ConnectionPoint>(name, p =>
+            return Host.Make<I_ConnectionPoint>(name, p =>
             {
                 p.transform.position = at;
                 p.isLastPoint = next == null;
@@ -209,12 +209,12 @@ namespace Program.Tests
 
         static I_FairyStart FairyGame(int hearts)
         {
-            I_Fairy fairy = Make<I_Fairy>("Fairy", f => { f.transform.position = new Vector3(0, -4, 0); f.moveSpeed = 0.5f; });
+            I_Fairy fairy = Host.Make<I_Fairy>("Fairy", f => { f.transform.position = new Vector3(0, -4, 0); f.moveSpeed = 0.5f; });
             I_ConnectionPoint middle = Crossing("middle", new Vector3(0, 0, 0), Crossing("goal", new Vector3(0, 4, 0), null));
-            return Make<I_FairyStart>("I_FairyStart", g =>
+            return Host.Make<I_FairyStart>("I_FairyStart", g =>
             {
                 g._firstConnectionPoints = new[] { Crossing("first0", new Vector3(-5, -2, 0), middle), Crossing("first1", new Vector3(5, -2, 0), middle) };
-                g._fairy = fairy; g.lifeHud = Lives(hearts); g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad");
+                g._fairy = fairy; g.lifeHud = Host.Lives(hearts); g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad");
             });
         }
 
@@ -232,7 +232,7 @@ namespace Program.Tests
         [Fact]
         public void FairyIsWonByFollowingTheLetterIAndLostByOtherArrows()
         {
-            Begin(1, 6);
+            Host.ChapterGame(1, 6);
             I_FairyStart game = FairyGame(3);
             I_ConnectionPoint first = Guide(game._firstConnectionPoints, true);
             Guide(new[] { first._referencePoints[0] }, false);
@@ -241,7 +241,7 @@ namespace Program.Tests
             Assert.Equal(2, game.lifeHud._currentLifes);
             Assert.Empty(Player.Exceptions);
 
-            Begin(1, 6);
+            Host.ChapterGame(1, 6);
             game = FairyGame(1);
             Guide(game._firstConnectionPoints, false);
             Assert.Equal("c1o6b.mp4", Host.Outcome());
@@ -261,9 +261,9 @@ namespace Program.Tests
 
         static JarFruitManager JarGame(int hearts, params int[] levels)
         {
-            return Make<JarFruitManager>("JarFruitManager", g =>
+            return Host.Make<JarFruitManager>("JarFruitManager", g =>
             {
-                g.lifeHud = Lives(hearts);
+                g.lifeHud = Host.Lives(hearts);
                 g._elementClickClip = Host.Clip("click"); g._elementPickupClip = Host.Clip("pickup");
                 g.starsFX = Host.Effect();
                 g.jarSequences = Enumerable.Range(0, 8).Select(i => Fruits<JarSequence>("jar" + i, new Vector3(-7 + 2 * i, 2, 0), true)).ToArray();
@@ -292,14 +292,14 @@ namespace Program.Tests
         [Fact]
         public void JarsAreWonByContinuingThePatternAndLostByOtherFruits()
         {
-            Begin(5, 1);
+            Host.ChapterGame(5, 1);
             JarFruitManager game = JarGame(3, 2, 3, 3);
             foreach (int pattern in game.sequenceLevelCount)
                 for (int jar = 0; jar < 3; jar++) FillJar(game, pattern, true);
             Assert.Equal("c5o1g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
 
-            Begin(5, 1);
+            Host.ChapterGame(5, 1);
             game = JarGame(1, 2);
             FillJar(game, 2, false);
             Assert.Equal("c5o1b.mp4", Host.Outcome());
@@ -313,19 +313,19 @@ namespace Program.Tests
             ObjectSequence letters = Host.Sequence("letters", 3, Vector3.zero, leaf.transform);
             ObjectSequence shape = Host.Sequence("leaf", 2, Vector3.zero, leaf.transform);
             foreach (GameObject part in letters.children.Concat(shape.children)) part.AddComponent<_2dxFX_DesintegrationFX>();
-            Set(leaf, "leafLetterSequence", letters); Set(leaf, "leafSequence", shape);
-            Set(leaf, "moveDuration", 4f); Set(leaf, "jumpPower", 1f); Set(leaf, "jumpDuration", 0.5f);
-            LeafSpawner spawner = Make<LeafSpawner>("LeafSpawner", sp =>
+            Host.Set(leaf, "leafLetterSequence", letters); Host.Set(leaf, "leafSequence", shape);
+            Host.Set(leaf, "moveDuration", 4f); Host.Set(leaf, "jumpPower", 1f); Host.Set(leaf, "jumpDuration", 0.5f);
+            LeafSpawner spawner = Host.Make<LeafSpawner>("LeafSpawner", sp =>
             {
-                Set(sp, "leafPrefab", leaf);
-                Set(sp, "destinationTransforms", new[] { Point("left", new Vector3(-5, -8, 0)), Point("right", new Vector3(5, -8, 0)) });
-                Set(sp, "leafBasket", Point("basket", new Vector3(7, -4, 0)));
-                Set(sp, "leafeEffect", Host.Effect());
-                Set(sp, "spawnDelay", 0.3f); Set(sp, "RANDOM_X_LIMIT", 6f); Set(sp, "LEAF_SPAWN_Y", 7f);
+                Host.Set(sp, "leafPrefab", leaf);
+                Host.Set(sp, "destinationTransforms", new[] { Point("left", new Vector3(-5, -8, 0)), Point("right", new Vector3(5, -8, 0)) });
+                Host.Set(sp, "leafBasket", Point("basket", new Vector3(7, -4, 0)));
+                Host.Set(sp, "leafeEffect", Host.Effect());
+                Host.Set(sp, "spawnDelay", 0.3f); Host.Set(sp, "RANDOM_X_LIMIT", 6f); Host.Set(sp, "LEAF_SPAWN_Y", 7f);
             });
-            return Make<LeafGameMain>("LeafGameMain", g =>
+            return Host.Make<LeafGameMain>("LeafGameMain", g =>
             {
-                g.lifeHud = Lives(hearts); g.leafSpawner = spawner;
+                g.lifeHud = Host.Lives(hearts); g.leafSpawner = spawner;
                 g._elementClickClip = Host.Clip("click"); g._elementPickupClip = Host.Clip("pickup");
             });
         }
@@ -348,14 +348,14 @@ namespace Program.Tests
         [Fact]
         public void LeavesAreWonByTenLettersTAndLostByOthers()
         {
-            Begin(6, 3);
+            Host.ChapterGame(6, 3);
             LeafGameMain game = LeafGame(3);
             for (int i = 0; i < 10; i++) PickLeaf(true);
             Assert.Equal("c6o3g.mp4", Host.Outcome());
             Assert.Equal(3, game.lifeHud._currentLifes);
             Assert.Empty(Player.Exceptions);
 
-            Begin(6, 3);
+            Host.ChapterGame(6, 3);
             LeafGame(1);
             PickLeaf(false);
             Assert.Equal("c6o3b.mp4", Host.Outcome());
@@ -366,27 +366,27 @@ namespace Program.Tests
         static MouseLevelController MouseGame(int hearts)
         {
             string[] names = { "cheese", "hat", "boot" };
-            MouseLevel[] levels = Enumerable.Range(0, 2).Select(l => Make<MouseLevel>("level" + l, level =>
+            MouseLevel[] levels = Enumerable.Range(0, 2).Select(l => Host.Make<MouseLevel>("level" + l, level =>
             {
                 level.transform.position = new Vector3(20 * l, 0, 0);
-                level.clickableObjects = names.Select((n, i) => Make<ClickableObject>(n, o =>
+                level.clickableObjects = names.Select((n, i) => Host.Make<ClickableObject>(n, o =>
                 {
                     o.transform.localPosition = new Vector3(-4 + 4 * i, -1, 0);
                     o.gameObject.AddComponent<BoxCollider2D>();
                     o.mouseAnimator = Point("mouse", o.transform.position, o.transform).gameObject.AddComponent<Animator>();
-                    Set(o, "assignedString", n);
+                    Host.Set(o, "assignedString", n);
                 }, level.transform)).ToArray();
-                Set(level, "questions", names);
+                Host.Set(level, "questions", names);
                 level.levelClips = Host.Clips("question", 3);
-                Set(level, "starsFX", Host.Effect());
+                Host.Set(level, "starsFX", Host.Effect());
             })).ToArray();
             levels[1].gameObject.SetActive(false);
-            return Make<MouseLevelController>("MouseLevelController", g =>
+            return Host.Make<MouseLevelController>("MouseLevelController", g =>
             {
                 g.mouseLevels = levels;
-                Set(g, "_cam", Camera.main.transform);
-                Set(g, "levelIndex", -1);
-                g.lifeHud = Lives(hearts);
+                Host.Set(g, "_cam", Camera.main.transform);
+                Host.Set(g, "levelIndex", -1);
+                g.lifeHud = Host.Lives(hearts);
                 g.relistenButton = Host.Sprite("relistenButton", new Vector3(7, 4, 0));
                 g.badClips = Host.Clips("bad", 2); g.goodClip = Host.Clip("good"); g._mouseClip = Host.Clip("mouse");
             });
@@ -402,7 +402,7 @@ namespace Program.Tests
         [Fact]
         public void MouseLevelsAreWonByClickingTheNamedObjectsAndLostByOthers()
         {
-            Begin(2, 7);
+            Host.ChapterGame(2, 7);
             MouseLevelController game = MouseGame(3);
             Answer(game.mouseLevels[0], false);
             Answer(game.mouseLevels[0], true);
@@ -411,7 +411,7 @@ namespace Program.Tests
             Assert.Equal(2, game.lifeHud._currentLifes);
             Assert.Empty(Player.Exceptions);
 
-            Begin(2, 7);
+            Host.ChapterGame(2, 7);
             game = MouseGame(1);
             Answer(game.mouseLevels[0], false);
             Assert.Equal("c2o7b.mp4", Host.Outcome());
@@ -425,10 +425,10 @@ namespace Program.Tests
             for (int i = 0; i < 4; i++) Host.Sprite(i.ToString(), Vector3.zero, ozn.transform);
             ozn.border = Point("border", Vector3.zero, ozn.transform.GetChild(0)).gameObject;
             ozn.transform.localScale = Vector3.zero;
-            return Make<OznGame>("OznGame", g =>
+            return Host.Make<OznGame>("OznGame", g =>
             {
                 g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad"); g.clickFXClip = Host.Clip("click");
-                g.lifeHud = Lives(hearts);
+                g.lifeHud = Host.Lives(hearts);
                 g.oznDestroyFX = Host.Effect(); g.oznGoodFX = Host.Effect();
                 g.points = Enumerable.Range(0, 8).Select(i => Point("point" + i, new Vector3(-7 + 2 * i, 0, 0))).ToArray();
                 g.oznPrefab = ozn; g.toAsk = toAsk;
@@ -447,7 +447,7 @@ namespace Program.Tests
         [Fact]
         public void OznIsWonByPickingEachRoundsFiveAndLostByOthers()
         {
-            Begin(3, 5);
+            Host.ChapterGame(3, 5);
             OznGame game = OznBoard(3, 1);
             for (int round = 0; round <= game.toAsk; round++)
             {
@@ -461,7 +461,7 @@ namespace Program.Tests
             Assert.Equal(3, game.lifeHud._currentLifes);
             Assert.Empty(Player.Exceptions);
 
-            Begin(3, 5);
+            Host.ChapterGame(3, 5);
             OznBoard(1, 1);
             var (all, asked) = ShownOzn();
             Host.ClickOn(all.First(o => o.CurrentChildIndex != asked).gameObject);
@@ -487,9 +487,9 @@ namespace Program.Tests
                 }
                 group.gameObject.AddComponent<ObjectSequence>();
             }
-            return Make<PlateSequenceController>("PlateSequenceController", c =>
+            return Host.Make<PlateSequenceController>("PlateSequenceController", c =>
             {
-                c.lifeHud = Lives(hearts);
+                c.lifeHud = Host.Lives(hearts);
                 c.starsFX = Host.Effect(); c.sparkleFX = Host.Effect(); c.starsFXParicle = Host.Effect();
                 c.goodFXClip = Host.Clip("good"); c.badFXClip = Host.Clip("bad"); c.spawnFXClip = Host.Clip("spawn"); c.clapFX = Host.Clip("clap");
                 c.boxShapes = Enumerable.Range(0, 2).Select(b =>
@@ -538,7 +538,7 @@ namespace Program.Tests
         [Fact]
         public void PlatesAreWonByTheRightBoxAndPartAndLostByWrongBoxes()
         {
-            Begin(4, 6);
+            Host.ChapterGame(4, 6);
             UnityEngine.Random.InitState(2); // a seed with plates of both kinds: one and two parts missing
             PlateSequenceController game = PlateGame(3, 4);
             ObjectSequence plate = null;
@@ -547,7 +547,7 @@ namespace Program.Tests
             Assert.Equal(3, game.lifeHud._currentLifes);
             Assert.Empty(Player.Exceptions);
 
-            Begin(4, 6);
+            Host.ChapterGame(4, 6);
             game = PlateGame(1, 1);
             plate = NextPlate(null);
             int missing = ShownShape(plate).Cast<Transform>().Count(part => !part.gameObject.activeSelf);

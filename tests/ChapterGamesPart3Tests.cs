@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using SelbeRio.Events;
 using SelbeRio.Visual;
 using UnityEngine;
@@ -31,9 +30,9 @@ namespace Program.Tests
                 flag.clickableObjects[i] = Host.Sprite("part" + i, new Vector3(-3 + 3 * i, 0, 0), prefab.transform);
             }
             flag.SPAWN_Y = 10; flag.SCREEN_Y = 0; flag.moveDuration = 0.5f;
-            return Make<R_WordMainController>("R_Word", g =>
+            return Host.Make<R_WordMainController>("R_Word", g =>
             {
-                g.lifeHud = Lives(hearts);
+                g.lifeHud = Host.Lives(hearts);
                 g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad");
                 ParticleSystemCleaner stars = Host.Effect();
                 g.starsParticleFX = new[] { stars, stars, stars };
@@ -54,7 +53,7 @@ namespace Program.Tests
         [Fact]
         public void WordFlagsAreWonByClickingTheShownWordAndLostByWrongParts()
         {
-            Begin(5, 2);
+            Host.ChapterGame(5, 2);
             WordGame(3);
             for (int round = 0; round < 3; round++)
             {
@@ -66,7 +65,7 @@ namespace Program.Tests
             Assert.Equal("c5o2g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
 
-            Begin(5, 2);
+            Host.ChapterGame(5, 2);
             WordGame(2);
             var (first, shown) = ReadyFlag();
             Host.ClickOn(first.clickableObjects[(shown + 1) % 3]);
@@ -91,11 +90,11 @@ namespace Program.Tests
             prefab.AddComponent<Rigidbody2D>().isKinematic = true;
             prefab.AddComponent<BoxCollider2D>().isTrigger = true;
             S_Element element = prefab.AddComponent<S_Element>();
-            typeof(S_Element).GetField("_speed", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(element, 10f);
+            Host.Set(element, "_speed", 10f);
 
             var crates = new S_Crate[3];
             for (int i = 0; i < 3; i++)
-                crates[i] = Make<S_Crate>("crate" + i, c =>
+                crates[i] = Host.Make<S_Crate>("crate" + i, c =>
                 {
                     c.transform.position = new Vector3(2 - 3.5f * i, -1.3f, 0);
                     c.gameObject.AddComponent<BoxCollider2D>();
@@ -107,9 +106,9 @@ namespace Program.Tests
                     wall.AddComponent<BoxCollider2D>().isTrigger = true;
                     c._rotation = 90; c._duration = 0.2f;
                 });
-            return Make<S_LetterMain>("S_Letter", g =>
+            return Host.Make<S_LetterMain>("S_Letter", g =>
             {
-                g.lifeHud = Lives(hearts);
+                g.lifeHud = Host.Lives(hearts);
                 g.relistenButton = Host.Sprite("relisten", new Vector3(8, 4, 0));
                 g.crateClickFXClip = Host.Clip("click"); g.crateGoodFXClip = Host.Clip("good"); g.crateBadFXClip = Host.Clip("bad");
                 g.elementsClips = Letters.Select(l => Host.Clip(l + "_picture")).ToArray();
@@ -129,7 +128,7 @@ namespace Program.Tests
         [Fact]
         public void LetterPicturesDropIntoTheOpenCrateOfTheirLetterAndAreLostAtThePathEnd()
         {
-            Begin(3, 4);
+            Host.ChapterGame(3, 4);
             S_LetterMain game = LetterGame(1);
             S_Element last = null;
             for (int round = 0; round < 3; round++)
@@ -144,7 +143,7 @@ namespace Program.Tests
             Assert.Equal("c3o4g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
 
-            Begin(3, 4);
+            Host.ChapterGame(3, 4);
             LetterGame(1);
             Assert.Equal("c3o4b.mp4", Host.Outcome());
         }
@@ -154,9 +153,9 @@ namespace Program.Tests
         [Fact]
         public void SantaCandyIsWonWhenMatchesFillTheBag()
         {
-            Begin(4, 6);
+            Host.ChapterGame(4, 6);
             CandyCrushGame board = Board(5, 4);
-            Make<SantaCandyGame>("Santa", g =>
+            Host.Make<SantaCandyGame>("Santa", g =>
             {
                 g.mainGame = board;
                 g.candyElementPrefabs = ((DefaultCandyGenerator)board.candyGenerator).candiePrefabs;
@@ -180,16 +179,16 @@ namespace Program.Tests
             CandyCrushGame board = Board(5, 5);
             ScalingBar[] bars = Enumerable.Range(0, 5).Select(i => new GameObject("bar" + i).AddComponent<ScalingBar>()).ToArray();
             foreach (ScalingBar bar in bars) bar.precentage = 50;
-            Make<CandyCrushMainScript>("CandyCrushMain", g =>
+            Host.Make<CandyCrushMainScript>("CandyCrushMain", g =>
             {
                 g.matches = matches;
-                g.plantMain = Make<CandyCrushPlantSanity>("plant", p =>
+                g.plantMain = Host.Make<CandyCrushPlantSanity>("plant", p =>
                 {
                     p.crushGame = board;
                     p.WaterBar = bars[0]; p.SunBar = bars[1]; p.AirBar = bars[2]; p.HeatBar = bars[3]; p.SoilBar = bars[4];
                     p.decayTime = decayTime; p.scaleIndex = 1;
                 });
-                g.flowerAnimManager = Make<FlowerAnimationManager>("flower", f =>
+                g.flowerAnimManager = Host.Make<FlowerAnimationManager>("flower", f =>
                 {
                     f.FlowerAnim = f.gameObject.AddComponent<Animator>();
                     f.AllBars = bars;
@@ -201,13 +200,13 @@ namespace Program.Tests
         [Fact]
         public void PlantGrowsOnMatchesAndWithersWhenABarDecays()
         {
-            Begin(1, 5);
+            Host.ChapterGame(1, 5);
             CandyCrushGame board = PlantGame(8, 1000);
             PlayBoard(board, () => board == null);
             Assert.Equal("c1o5g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
 
-            Begin(1, 5);
+            Host.ChapterGame(1, 5);
             PlantGame(100, 4);
             Assert.Equal("c1o5b.mp4", Host.Outcome(5));
         }
@@ -219,7 +218,7 @@ namespace Program.Tests
         [Fact]
         public void SatellitesLaunchedAtEveryKindOfPlanetWin()
         {
-            Begin(2, 7);
+            Host.ChapterGame(2, 7);
             GameObject planets = Player.NewPrefab("Planete");
             for (int i = 0; i < 8; i++)
             {
@@ -232,13 +231,13 @@ namespace Program.Tests
             satelite.AddComponent<Rigidbody2D>().isKinematic = true;
             satelite.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
             GameObject arrow = Host.Sprite("arrow", new Vector3(5, -4, 0));
-            Make<SateliteShooterMain>("SateliteShooter", g =>
+            Host.Make<SateliteShooterMain>("SateliteShooter", g =>
             {
                 g.goodFXClip = Host.Clip("good");
                 g.orbitSpeed = 8; g.sateliteFlyTime = 0.5f; g.spawnInterval = 3;
                 g.planetPrefab = planets.AddComponent<ObjectSequence>();
                 g.satelitePrefab = satelite.AddComponent<ObjectSequence>();
-                g.orbits = Enumerable.Range(0, 8).Select(i => Make<DG.Tweening.DOTweenPath>("orbit" + i, o =>
+                g.orbits = Enumerable.Range(0, 8).Select(i => Host.Make<DG.Tweening.DOTweenPath>("orbit" + i, o =>
                 {
                     o.transform.position = new Vector3(-8, 2, 0);
                     o.path.wps = new[] { new Vector3(0, 2, 0), new Vector3(8, 2, 0) };
@@ -264,11 +263,6 @@ namespace Program.Tests
 
         // ---- Soccer_TeamMain: pick the smaller team, fill it from the bench, then check ----
 
-        static void SetField(object target, string name, object value)
-        {
-            target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
-        }
-
         static ObjectSequence[] Players(string name, int count, Vector3 first, Transform parent)
         {
             var group = new GameObject(name).transform;
@@ -293,11 +287,11 @@ namespace Program.Tests
             team.rightTeamPlayers = Players("right", 5, new Vector3(1.2f, 0, 0), template.transform);
             team.sittingPlayers = Players("bench", 4, new Vector3(-2, -3, 0), template.transform);
             team.clickableShapes = new[] { -3.6f, 3.6f }.Select(x => Host.Sprite("side", new Vector3(x, 3, 0), template.transform).GetComponent<SpriteRenderer>()).ToArray();
-            SetField(team, "checkButton", Host.Sprite("check", new Vector3(0, 3, 0), template.transform));
-            SetField(team, "splashFX", Host.Effect());
-            return Make<Soccer_TeamMain>("Soccer", g =>
+            Host.Set(team, "checkButton", Host.Sprite("check", new Vector3(0, 3, 0), template.transform));
+            Host.Set(team, "splashFX", Host.Effect());
+            return Host.Make<Soccer_TeamMain>("Soccer", g =>
             {
-                g.lifeHud = Lives(hearts);
+                g.lifeHud = Host.Lives(hearts);
                 g.clickClip = Host.Clip("click"); g.goodClip = Host.Clip("good"); g.badClip = Host.Clip("bad");
                 g._positions = new[] { 20f, 40f }.Select(x => { var t = new GameObject("at" + x).transform; t.position = new Vector3(x, 0, 0); return t; }).ToArray();
                 g._cam = Camera.main.transform;
@@ -319,7 +313,7 @@ namespace Program.Tests
         [Fact]
         public void SoccerTeamsAreEvenedFromTheBenchAndLostOnWrongSidesAndChecks()
         {
-            Begin(6, 3);
+            Host.ChapterGame(6, 3);
             SoccerGame(3);
             Soccer_TeamController team = null;
             for (int round = 0; round < 2; round++)
@@ -336,7 +330,7 @@ namespace Program.Tests
             Assert.Equal("c6o3g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
 
-            Begin(6, 3);
+            Host.ChapterGame(6, 3);
             SoccerGame(2);
             team = NewTeam(null);
             Host.ClickOn(team.clickableShapes[team.leftTeamPlayers.Count(p => p.gameObject.activeSelf) < team.rightTeamPlayers.Count(p => p.gameObject.activeSelf) ? 1 : 0].gameObject);
@@ -352,9 +346,9 @@ namespace Program.Tests
             for (int i = 0; i < 4; i++) Host.Sprite("word" + i, Vector3.zero, words.transform);
             ObjectBoardController board = words.AddComponent<ObjectBoardController>();
             board.moveDuration = 0.5f; board.START_Y = 8; board.SCREEN_Y = 2;
-            return Make<SyllableSnowmanCountGame>("Snowmen", g =>
+            return Host.Make<SyllableSnowmanCountGame>("Snowmen", g =>
             {
-                g.lifeHud = Lives(hearts);
+                g.lifeHud = Host.Lives(hearts);
                 g.clips = Host.Clips("word", 4);
                 g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad"); g.jumpFXClip = Host.Clip("jump");
                 g.starsFX = Host.Effect();
@@ -386,7 +380,7 @@ namespace Program.Tests
         [Fact]
         public void SnowmenJumpForTheWordsSyllablesAndWrongJumpsCostLives()
         {
-            Begin(2, 9);
+            Host.ChapterGame(2, 9);
             SyllableSnowmanCountGame game = SnowmanGame(3);
             ObjectBoardController last = null;
             for (int round = 0; round < 3; round++)
@@ -403,7 +397,7 @@ namespace Program.Tests
             Assert.Equal("c2o9g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
 
-            Begin(2, 9);
+            Host.ChapterGame(2, 9);
             game = SnowmanGame(1);
             Host.ClickOn(game.snowmans[1 - WordGroup(null)].gameObject);
             Assert.Equal("c2o9b.mp4", Host.Outcome());
@@ -432,9 +426,9 @@ namespace Program.Tests
                 for (int i = 0; i < 3; i++) items[i] = Host.Sprite(name + i, new Vector3(-4 + 4 * i, y, 0), holder);
                 return holder;
             }
-            return Make<TransportMediumGame>("Transport", g =>
+            return Host.Make<TransportMediumGame>("Transport", g =>
             {
-                g.lifeHud = Lives(hearts);
+                g.lifeHud = Host.Lives(hearts);
                 g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad");
                 g.clips = Host.Clips("vehicle", VehicleMediums.Length);
                 g.arrows = new GameObject[3]; g.mediums = new GameObject[3];
@@ -463,7 +457,7 @@ namespace Program.Tests
         [Fact]
         public void VehiclesGoToTheirMediumByArrowOrMediumAndWrongOnesCostLives()
         {
-            Begin(3, 8);
+            Host.ChapterGame(3, 8);
             TransportMediumGame game = TransportGame(3);
             VehicleBubble last = null;
             for (int round = 0; round < 4; round++)
@@ -476,7 +470,7 @@ namespace Program.Tests
             Assert.Equal("c3o8g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
 
-            Begin(3, 8);
+            Host.ChapterGame(3, 8);
             game = TransportGame(2);
             int shown = ShownMedium(null);
             Host.ClickOn(game.arrows[(shown + 1) % 3]);
@@ -495,30 +489,30 @@ namespace Program.Tests
             foreach (string word in VowelWords) Host.Sprite(word, Vector3.zero, words.transform);
             words.AddComponent<_2dxFX_DesintegrationFX>();
             VowelsElement element = words.AddComponent<VowelsElement>();
-            SetField(element, "particle", new GameObject("particle"));
-            SetField(element, "elementMoveDuration", 0.5f);
+            Host.Set(element, "particle", new GameObject("particle"));
+            Host.Set(element, "elementMoveDuration", 0.5f);
             var wands = new VowelsWandEventListener[3];
             for (int i = 0; i < 3; i++)
             {
                 wands[i] = Host.Sprite("wand" + (i + 1), new Vector3(-3 + 3 * i, -6, 0)).AddComponent<VowelsWandEventListener>();
-                SetField(wands[i], "wandNumber", i + 1);
-                SetField(wands[i], "Y_POSITION", -3f);
-                SetField(wands[i], "moveDuration", 0.3f);
+                Host.Set(wands[i], "wandNumber", i + 1);
+                Host.Set(wands[i], "Y_POSITION", -3f);
+                Host.Set(wands[i], "moveDuration", 0.3f);
             }
-            Make<VowelsCountMain>("Vowels", g =>
+            Host.Make<VowelsCountMain>("Vowels", g =>
             {
-                g.lifeHud = Lives(hearts);
+                g.lifeHud = Host.Lives(hearts);
                 g.clips = VowelWords.Select(w => Host.Clip(w)).ToArray();
                 g.elementGoodClip = Host.Clip("good"); g.elementBadClip = Host.Clip("bad");
                 g.relistenButton = Host.Sprite("relisten", new Vector3(8, 4, 0));
                 g.elfSequence = Host.Sequence("elf", 2, new Vector3(-8, 4, 0));
-                g.vowelsSpanwer = Make<VowelsSpawner>("spawner", v =>
+                g.vowelsSpanwer = Host.Make<VowelsSpawner>("spawner", v =>
                 {
-                    SetField(v, "vowelsElementPrefab", element);
-                    SetField(v, "wands", wands.ToArray());
-                    SetField(v, "ELEMENT_SPAWN_Y", 8f);
-                    SetField(v, "ELEMENT_SCREEN_Y", 2f);
-                    SetField(v, "toAsk", 3);
+                    Host.Set(v, "vowelsElementPrefab", element);
+                    Host.Set(v, "wands", wands.ToArray());
+                    Host.Set(v, "ELEMENT_SPAWN_Y", 8f);
+                    Host.Set(v, "ELEMENT_SCREEN_Y", 2f);
+                    Host.Set(v, "toAsk", 3);
                 });
             });
             return wands;
@@ -536,7 +530,7 @@ namespace Program.Tests
         [Fact]
         public void VowelWandsAreWonByTheWordsVowelCountAndLostByWrongWands()
         {
-            Begin(5, 4);
+            Host.ChapterGame(5, 4);
             VowelsWandEventListener[] wands = VowelsGame(3);
             VowelsElement last = null;
             for (int round = 0; round < 3; round++)
@@ -548,7 +542,7 @@ namespace Program.Tests
             Assert.Equal("c5o4g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
 
-            Begin(5, 4);
+            Host.ChapterGame(5, 4);
             wands = VowelsGame(2);
             last = null;
             int count = ShownVowels(wands, ref last);
@@ -562,7 +556,7 @@ namespace Program.Tests
         static ZumaGameController ZumaGame(int hearts)
         {
             var points = new[] { -8f, 8f }.Select(x => { var t = new GameObject("point").transform; t.position = new Vector3(x, 0, 0); return t; }).ToArray();
-            Make<ZumaPath>("path", p =>
+            Host.Make<ZumaPath>("path", p =>
             {
                 p.lineRenderer = p.gameObject.AddComponent<LineRenderer>();
                 p.pathes = new List<ZumaPath.PathPoint> { new ZumaPath.PathPoint { pointToObject = points[0], nextPoint = points[1] }, new ZumaPath.PathPoint { pointToObject = points[1] } };
@@ -574,9 +568,9 @@ namespace Program.Tests
             for (int i = 0; i < 3; i++) Host.Sprite(i.ToString(), Vector3.zero, kinds.transform).GetComponent<BoxCollider2D>().isTrigger = true;
             ZumaObject prefab = kinds.AddComponent<ZumaObject>();
             prefab.speed = 2;
-            return Make<ZumaGameController>("Zuma", g =>
+            return Host.Make<ZumaGameController>("Zuma", g =>
             {
-                g.lifeHud = Lives(hearts);
+                g.lifeHud = Host.Lives(hearts);
                 g.goodFXClip = Host.Clip("good"); g.badFXClip = Host.Clip("bad");
                 g.starsFX = Host.Effect(); g.poofFX = Host.Effect();
                 g.firObjects = Enumerable.Range(0, 6).Select(i => Host.Sequence("fir" + i, 3, new Vector3(-3 + i, 4, 0))).ToArray();
@@ -606,7 +600,7 @@ namespace Program.Tests
         [Fact]
         public void ZumaPairsFillTheFirAndLoneObjectsCostLives()
         {
-            Begin(4, 1);
+            Host.ChapterGame(4, 1);
             ZumaGameController game = ZumaGame(2);
             for (int pair = 0; pair < 2; pair++)
             {
@@ -617,7 +611,7 @@ namespace Program.Tests
             Assert.Equal("c4o1g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
 
-            Begin(4, 1);
+            Host.ChapterGame(4, 1);
             game = ZumaGame(1);
             Host.ClickOn(Clickable(game, false).CurrentChild);
             Assert.Equal("c4o1b.mp4", Host.Outcome());

@@ -1,9 +1,8 @@
-// Scene pieces the chapter games of part 3 share: the scene and its play list, a life counter.
+// Scene pieces the chapter games of part 3 share beyond Host: a match-3 board and a way to play it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using SelbeRio.GameUtil;
-using SelbeRio.Interface.InterfacePlayList;
 using UnityEngine;
 using Xunit;
 
@@ -11,39 +10,6 @@ namespace Program.Tests
 {
     static class ChapterPart3Scene
     {
-        /// <summary>Starts the scene "cap{chapter}game{level}" as the chapter's play list opens it:
-        /// the game action followed by its NONE placeholder.</summary>
-        public static void Begin(int chapter, int level)
-        {
-            string scene = "cap" + chapter + "game" + level;
-            Host.Start(scene);
-            Host.Chapter(chapter - 1, new InterfaceAction(ActionType.PLAYLIST, scene), new InterfaceAction(ActionType.NONE, ""));
-        }
-
-        /// <summary>A life counter with the given number of hearts.</summary>
-        public static LifeHUD Lives(int hearts)
-        {
-            var go = new GameObject("LifeHUD");
-            go.SetActive(false);
-            LifeHUD hud = go.AddComponent<LifeHUD>();
-            hud.hearts = new SpriteRenderer[hearts];
-            for (int i = 0; i < hearts; i++) hud.hearts[i] = Host.Sprite("heart" + i, new Vector3(-8 + i, 4, 0), go.transform).GetComponent<SpriteRenderer>();
-            go.SetActive(true);
-            return hud;
-        }
-
-        /// <summary>Adds a component to a new object that is inactive while its fields are set.</summary>
-        public static T Make<T>(string name, Action<T> setup, Transform parent = null) where T : Component
-        {
-            var go = new GameObject(name);
-            if (parent != null) go.transform.SetParent(parent, false);
-            go.SetActive(false);
-            T c = go.AddComponent<T>();
-            setup(c);
-            go.SetActive(true);
-            return c;
-        }
-
         /// <summary>A match-3 board of size×size cells filled by the default generator with candies of
         /// the given number of types.</summary>
         public static CandyCrushGame Board(int size, int types)
@@ -74,10 +40,10 @@ namespace Program.Tests
                 prefabs[t].sRenderers = new[] { p.AddComponent<SpriteRenderer>() };
                 prefabs[t].explodeEffectPrefab = Player.NewPrefab("explosion");
             }
-            return Make<CandyCrushGame>("CandyCrush", g =>
+            return Host.Make<CandyCrushGame>("CandyCrush", g =>
             {
                 g.grid = grid;
-                g.candyGenerator = Make<DefaultCandyGenerator>("generator", d => d.candiePrefabs = prefabs);
+                g.candyGenerator = Host.Make<DefaultCandyGenerator>("generator", d => d.candiePrefabs = prefabs);
                 g.ExplosionFX = Host.Clip("explosion"); g.clickFX = Host.Clip("click");
             });
         }

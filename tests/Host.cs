@@ -3,7 +3,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using SelbeRio.GameUtil;
 using SelbeRio.Interface;
 using SelbeRio.Interface.Events;
 using SelbeRio.Interface.InterfacePlayList;
@@ -133,6 +135,117 @@ namespace Program.Tests
             ActionList.chapters.Clear();
             for (int i = 0; i <= index; i++) ActionList.AddCapitol(new List<InterfaceAction>(actions));
             ActionList.currentChapterIndex = index;
+        }
+
+        /// <summary>Starts the chapter game scene "cap{chapter}game{level}" as the chapter's play list opens it:
+        /// the game action followed by its NONE placeholder.</summary>
+        public static void ChapterGame(int chapter, int level)
+        {
+            string scene = "cap" + chapter + "game" + level;
+            Start(scene);
+            Chapter(chapter - 1, new InterfaceAction(ActionType.PLAYLIST, scene), new InterfaceAction(ActionType.NONE, ""));
+        }
+
+        /// <summary>Starts a workbook game scene, named as the workbook names it: "c{caiet}cap{chapter}caiet{caiet}game{game}".</summary>
+        public static void CaietGame(int caiet, int chapter, int game)
+        {
+            Start("c" + caiet + "cap" + chapter + "caiet" + caiet + "game" + game);
+        }
+
+        /// <summary>A game's controller on its own object named after its type; its fields are set before its Start runs.</summary>
+        public static T Controller<T>() where T : Component
+        {
+            return new GameObject(typeof(T).Name).AddComponent<T>();
+        }
+
+        /// <summary>Adds a component whose fields are set before its Awake, as a scene's saved values are:
+        /// the object is inactive meanwhile, then as active as it was.</summary>
+        public static T Make<T>(GameObject go, Action<T> setup = null) where T : Component
+        {
+            bool active = go.activeSelf;
+            go.SetActive(false);
+            T c = go.AddComponent<T>();
+            setup?.Invoke(c);
+            go.SetActive(active);
+            return c;
+        }
+
+        /// <summary>Adds a component to a new object, optionally under a parent, whose fields are set before its Awake.</summary>
+        public static T Make<T>(string name, Action<T> setup = null, Transform parent = null) where T : Component
+        {
+            var go = new GameObject(name);
+            if (parent != null) go.transform.SetParent(parent, false);
+            return Make(go, setup);
+        }
+
+        /// <summary>A life counter with one heart per life (it counts them as it wakes); the hearts have no
+        /// collider, so they take no clicks or contacts.</summary>
+        public static LifeHUD Lives(int hearts)
+        {
+            return Make<LifeHUD>("LifeHUD", hud =>
+            {
+                hud.hearts = new SpriteRenderer[hearts];
+                for (int i = 0; i < hearts; i++)
+                {
+                    hud.hearts[i] = new GameObject("heart" + i).AddComponent<SpriteRenderer>();
+                    hud.hearts[i].transform.SetParent(hud.transform, false);
+                }
+            });
+        }
+
+        /// <summary>An ObjectSequence that is clicked as a whole (a collider on its own object).</summary>
+        public static ObjectSequence Clickable(string name, int states, Vector3 position, Transform parent = null)
+        {
+            ObjectSequence seq = Sequence(name, states, position, parent);
+            seq.gameObject.AddComponent<BoxCollider2D>();
+            return seq;
+        }
+
+        /// <summary>A prefab ObjectSequence (outside the scene until instantiated) whose states are sprites with the given names.</summary>
+        public static ObjectSequence PrefabSequence(string name, params string[] states)
+        {
+            GameObject prefab = Player.NewPrefab(name);
+            foreach (string state in states)
+            {
+                var child = new GameObject(state);
+                child.transform.SetParent(prefab.transform, false);
+                child.AddComponent<SpriteRenderer>().sprite = new Sprite();
+            }
+            return prefab.AddComponent<ObjectSequence>();
+        }
+
+        /// <summary>A prefab ObjectSequence whose states are sprites named 0 … states-1.</summary>
+        public static ObjectSequence PrefabSequence(string name, int states)
+        {
+            return PrefabSequence(name, Enumerable.Range(0, states).Select(i => i.ToString()).ToArray());
+        }
+
+        /// <summary>Sets a field by name, [SerializeField] private ones (of base classes too) as well.</summary>
+        public static void Set(object target, string field, object value)
+        {
+            Field(target, field).SetValue(target, value);
+        }
+
+        /// <summary>Reads a field by name, private ones too: a game's state, to answer it as the child would.</summary>
+        public static T Get<T>(object target, string field)
+        {
+            return (T)Field(target, field).GetValue(target);
+        }
+
+        static FieldInfo Field(object target, string field)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (f != null) return f;
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        /// <summary>Runs frames until the condition holds, failing the test when it never does.</summary>
+        public static void Until(Func<bool> condition, float maxSeconds = 20f)
+        {
+            Assert.True(Player.RunUntil(condition, maxSeconds), "the game did not get there");
         }
 
         /// <summary>Runs until the video player scene loads and returns the movie queued for it.</summary>
