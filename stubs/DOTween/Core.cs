@@ -35,11 +35,6 @@ namespace DG.Tweening.Core
             TweenExtensions.PlayBackwards(tween);
         }
 
-        public virtual void DOPlayForward()
-        {
-            TweenExtensions.PlayForward(tween);
-        }
-
         public virtual void DOPause()
         {
             TweenExtensions.Pause(tween);
@@ -58,11 +53,6 @@ namespace DG.Tweening.Core
         public virtual void DORestart()
         {
             TweenExtensions.Restart(tween);
-        }
-
-        public virtual void DOComplete()
-        {
-            TweenExtensions.Complete(tween);
         }
 
         public virtual void DOKill()

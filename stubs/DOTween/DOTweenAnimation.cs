@@ -79,12 +79,6 @@ namespace DG.Tweening
             base.DOPlayBackwards();
         }
 
-        public override void DOPlayForward()
-        {
-            CreateTween();
-            base.DOPlayForward();
-        }
-
         public override void DOPause()
         {
             CreateTween();
@@ -107,12 +101,6 @@ namespace DG.Tweening
         {
             CreateTween();
             base.DORestart();
-        }
-
-        public override void DOComplete()
-        {
-            CreateTween();
-            base.DOComplete();
         }
 
         public override void DOKill()

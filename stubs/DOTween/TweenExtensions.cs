@@ -25,15 +25,6 @@ namespace DG.Tweening
             }
         }
 
-        /// <summary>Sends the tween to its end, firing OnComplete (no effect on infinite loops).</summary>
-        public static void Complete(this Tween t)
-        {
-            if (t != null && !t.isComplete)
-            {
-                t.CompleteNow();
-            }
-        }
-
         public static T Play<T>(this T t) where T : Tween
         {
             if (t != null)

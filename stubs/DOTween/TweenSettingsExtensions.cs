@@ -87,15 +87,6 @@ namespace DG.Tweening
             return t;
         }
 
-        /// <summary>The object the tween belongs to (DOKill and safe mode look at it).</summary>
-        public static T SetTarget<T>(this T t, object target) where T : Tween
-        {
-            if (IsLive(t))
-            {
-                t.target = target;
-            }
-            return t;
-        }
 
         /// <summary>
         /// On a DOPath tween: orient the target toward the path ahead. Here it is recorded and changes
