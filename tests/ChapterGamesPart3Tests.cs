@@ -136,7 +136,7 @@ namespace Program.Tests
                 Assert.True(Player.RunUntil(() => game.spawner.SpawnedElement != null && game.spawner.SpawnedElement != last, 20));
                 last = game.spawner.SpawnedElement;
                 Player.Step();
-                S_Crate crate = game.crateController.Crates.Single(c => c.CrateLetter == last.AtachedLetter);
+                S_Crate crate = game.crateController.Crates.First(c => c.CrateLetter == last.AtachedLetter);
                 Host.ClickOn(crate.gameObject);
                 Assert.True(crate.isOpen);
             }
