@@ -72,6 +72,20 @@ namespace Program.Tests
             if (!path.Contains(folder)) Environment.SetEnvironmentVariable("PATH", folder + ":" + path);
         }
 
+        /// <summary>Puts the explorer.exe stand-in on the PATH with a log of its own; the function returned
+        /// waits for the stand-in's report and gives what it was asked to open.</summary>
+        public static Func<string> Explorer()
+        {
+            OnPath("explorer");
+            string log = Path.Combine(Path.GetTempPath(), "program-tests-explorer-" + Guid.NewGuid().ToString("N") + ".log");
+            Environment.SetEnvironmentVariable("EXPLORER_LOG", log);
+            return () =>
+            {
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(log) && File.ReadAllText(log).EndsWith("\n"), 5000));
+                return File.ReadAllText(log).Trim();
+            };
+        }
+
         /// <summary>Sets a private static field (a singleton's instance) back to null.</summary>
         public static void ClearStatic(Type type, string field)
         {

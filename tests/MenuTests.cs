@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Threading;
 using SelbeRio.Data;
 using SelbeRio.Events;
 using SelbeRio.Interface;
@@ -220,16 +219,12 @@ namespace Program.Tests
         public void TheFolderButtonAsksExplorerToOpenTheFolderBesideTheData()
         {
             StartMenu(owned: true);
-            string log = Path.Combine(Path.GetTempPath(), "program-tests-explorer.log");
-            File.Delete(log);
-            Environment.SetEnvironmentVariable("EXPLORER_LOG", log);
-            Host.OnPath("explorer");
+            Func<string> opened = Host.Explorer();
             GameObject folder = Host.Sprite("folder", new Vector3(2, 2, 0));
             folder.AddComponent<FolderButton>();
             Player.Step();
             Host.ClickOn(folder);
-            Assert.True(SpinWait.SpinUntil(() => File.Exists(log), 5000));
-            Assert.Equal(Path.GetFullPath(Application.dataPath + "/..") + "\\Resurse", File.ReadAllText(log).Trim());
+            Assert.Equal(Path.GetFullPath(Application.dataPath + "/..") + "\\Resurse", opened());
         }
     }
 }

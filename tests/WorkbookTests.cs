@@ -4,7 +4,6 @@
 // its page limit with the buy box.
 using System;
 using System.IO;
-using System.Threading;
 using SelbeRio.Interface;
 using SelbeRio.Interface.UI;
 using SelbeRio.Interface.Video;
@@ -131,14 +130,10 @@ namespace Program.Tests
         public void TheWorksheetButtonAsksExplorerToOpenTheWorksheet()
         {
             Open(owned: true);
-            string log = Path.Combine(Path.GetTempPath(), "program-tests-explorer.log");
-            File.Delete(log);
-            Environment.SetEnvironmentVariable("EXPLORER_LOG", log);
-            Host.OnPath("explorer");
+            Func<string> opened = Host.Explorer();
             Host.ClickOn(revista.nextBtn[0]);
             Host.ClickOn(book.workSheetsButtons[1]);
-            Assert.True(SpinWait.SpinUntil(() => File.Exists(log), 5000));
-            Assert.Equal(Path.GetFullPath(Application.dataPath + "/..") + "\\Fise\\c3fisa1.pdf", File.ReadAllText(log).Trim());
+            Assert.Equal(Path.GetFullPath(Application.dataPath + "/..") + "\\Fise\\c3fisa1.pdf", opened());
         }
 
         [Fact]
