@@ -21,8 +21,7 @@ namespace Program.Tests
         /// activation server stand-in behind the proxy setting and wmic's stand-in on the PATH.</summary>
         static void StartIn(string scene)
         {
-            if (Environment.GetEnvironmentVariable("http_proxy") == null)
-                Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + ActivationServer.Start());
+            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + ActivationServer.Start());
             Host.OnPath("wmic");
             Host.Start(scene);
             Host.ClearStatic(typeof(IDProvider), "instance");
