@@ -221,6 +221,7 @@ namespace Program.Tests
             CastleMathGame game = Castle(3);
             for (int q = 0; q < 2; q++)
             {
+                Assert.False(game.checkButton.activeSelf); // nothing to check before the child sets a number
                 int top = (int)game.topNumber.CurrentChildIndex + 1;
                 SetBottomAndCheck(game, 10 - top);
                 Assert.Equal(10 - top, (int)game.bottomNumber.CurrentChildIndex + 1);

@@ -223,6 +223,7 @@ namespace Games.Game4 {
 			bottomNumber.setCurrentChildIndex(0);
 
 			bottomNumber.gameObject.SetActive(false);
+			checkButton.SetActive(false);
 
 			character.setRandomCurrentChildIndex();
 
