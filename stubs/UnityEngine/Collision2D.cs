@@ -4,18 +4,12 @@ namespace UnityEngine
 {
     public class Collision2D
     {
-        internal Collision2D(Collider2D collider, Collider2D otherCollider)
+        internal Collision2D(Collider2D collider)
         {
             this.collider = collider;
-            this.otherCollider = otherCollider;
         }
 
         /// <summary>The incoming collider: the other one.</summary>
         public Collider2D collider { get; }
-        /// <summary>The collider of the object that receives the message.</summary>
-        public Collider2D otherCollider { get; }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
     }
 }

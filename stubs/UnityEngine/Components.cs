@@ -256,8 +256,8 @@ namespace UnityEngine
         static void Notify((Collider2D, Collider2D) pair, string message)
         {
             bool collision = message.StartsWith("OnCollision");
-            foreach (MonoBehaviour mb in pair.Item1.GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) Player.Send(mb, message, collision ? new Collision2D(pair.Item2, pair.Item1) : (object)pair.Item2);
-            foreach (MonoBehaviour mb in pair.Item2.GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) Player.Send(mb, message, collision ? new Collision2D(pair.Item1, pair.Item2) : (object)pair.Item1);
+            foreach (MonoBehaviour mb in pair.Item1.GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) Player.Send(mb, message, collision ? new Collision2D(pair.Item2) : (object)pair.Item2);
+            foreach (MonoBehaviour mb in pair.Item2.GetComponents<MonoBehaviour>()) if (mb.isActiveAndEnabled) Player.Send(mb, message, collision ? new Collision2D(pair.Item1) : (object)pair.Item1);
         }
     }
 

@@ -13,11 +13,6 @@ namespace UnityEngine
 
         float elapsed { get { return (float)(Player.time - m_PlayStart); } }
 
-        /// <summary>True while it still emits.</summary>
-        public bool isPlaying { get { return !m_Destroyed && elapsed < m_Duration; } }
-
-        public bool IsAlive() { return IsAlive(true); }
-
         /// <summary>True while it emits or any particle of it (and of its children's systems) still lives.</summary>
         public bool IsAlive(bool withChildren)
         {
