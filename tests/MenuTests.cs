@@ -103,10 +103,9 @@ namespace Program.Tests
             Assert.Equal(1, ActionList.currentChapterIndex);
         }
 
-        [Fact]
-        public void TheSettingsPanelAppliesAQualityLevelAndTheVoiceVolumeReachesItsLayer()
+        /// <summary>The settings panel and its menu button, as the menu holds them.</summary>
+        static SettingsCanvas SettingsPanel(MainInterface menu)
         {
-            MainInterface menu = StartMenu(owned: false);
             SettingsCanvas panel = Panel<SettingsCanvas>("Settings");
             panel.qualityText = new GameObject("quality").AddComponent<Text>();
             panel.qualityButtons = new[] { Button("less"), Button("more") };
@@ -115,6 +114,34 @@ namespace Program.Tests
             panel.voiceVolumeSlider = new GameObject("voice").AddComponent<Slider>();
             menu.settingsCanvas = panel;
             menu.settingsButton = Host.Sprite("settings", new Vector3(-4, -3, 0));
+            return panel;
+        }
+
+        [Fact]
+        public void ClosingTheTableOfContentsGivesTheMenuItsClicksBack()
+        {
+            MainInterface menu = StartMenu(owned: false);
+            SettingsCanvas settings = SettingsPanel(menu);
+            menu.cuprinsCanvas = Panel<CuprinsCanvas>("Cuprins");
+            menu.cuprinsCanvas.closeButton = Button("closeCuprins");
+            menu.cuprinsButton = Host.Sprite("cuprins", new Vector3(-2, -3, 0));
+            menu.Start();
+
+            Host.ClickOn(menu.cuprinsButton);
+            Assert.True(menu.cuprinsCanvas.gameObject.activeSelf);
+            Player.Step();
+            menu.cuprinsCanvas.closeButton.Click();
+            Assert.False(menu.cuprinsCanvas.gameObject.activeSelf);
+            Player.RunFor(0.3f);
+            Host.ClickOn(menu.settingsButton);
+            Assert.True(settings.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheSettingsPanelAppliesAQualityLevelAndTheVoiceVolumeReachesItsLayer()
+        {
+            MainInterface menu = StartMenu(owned: false);
+            SettingsCanvas panel = SettingsPanel(menu);
             menu.Start();
             int level = QualitySettings.GetQualityLevel();
 

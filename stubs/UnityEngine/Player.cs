@@ -395,7 +395,6 @@ namespace UnityEngine
                 if (i.repeat > 0) i.at += i.repeat;
                 else s_Invokes.Remove(i);
                 if (i.target.m_Destroyed) { s_Invokes.Remove(i); continue; }
-                if (!i.target.m_GameObject.activeInHierarchy) continue;
                 Send(i.target, i.method);
             }
         }
