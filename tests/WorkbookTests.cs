@@ -18,9 +18,11 @@ namespace Program.Tests
 {
     public class WorkbookTests : IDisposable
     {
-        // Page 2 holds a game (first button), a worksheet (second button) and a film; page 0 nothing.
+        // Page 2 holds a game (first button), a worksheet (second button) and a film; page 4 a game
+        // (second button); page 0 nothing.
         const string Chapters = "{\"chapterDefinitions\":[{\"pageIndex\":0,\"games\":[\"\",\"\"],\"workSheets\":[\"\",\"\"]},"
-            + "{\"pageIndex\":2,\"games\":[\"cap1caiet3game5\",\"\"],\"workSheets\":[\"\",\"c3fisa1.pdf\"],\"documentaryName\":\"c3doc1\",\"isChapter\":true}]}";
+            + "{\"pageIndex\":2,\"games\":[\"cap1caiet3game5\",\"\"],\"workSheets\":[\"\",\"c3fisa1.pdf\"],\"documentaryName\":\"c3doc1\",\"isChapter\":true},"
+            + "{\"pageIndex\":4,\"games\":[\"\",\"cap1caiet3game6\"],\"workSheets\":[\"\",\"\"]}]}";
 
         VirtualRevista revista;
         BookManager book;
@@ -63,6 +65,23 @@ namespace Program.Tests
             Assert.Equal("6_7", Page());
             Assert.Equal("6", revista.pageNumberField.text);
             Assert.Empty(Player.Exceptions);
+        }
+
+        [Fact]
+        public void TheLastDoublePageKeepsItsLeftPageAndItsButtonsPastTheEnd()
+        {
+            Open(owned: false);
+            Host.ClickOn(revista.nextChapterBtns[0]);
+            Assert.Equal("4", revista.pageNumberField.text);
+            Host.ClickOn(revista.nextBtn[0]);
+            Assert.Equal("4", revista.pageNumberField.text);
+            Assert.True(book.gameButtons[1].activeSelf);
+            revista.pageNumberField.text = "31";
+            revista.pageNumberField.onEndEdit.Invoke("31");
+            Assert.Equal("4_5", Page());
+            Assert.Equal("4", revista.pageNumberField.text);
+            Assert.True(book.gameButtons[1].activeSelf);
+            Assert.False(book.gameButtons[0].activeSelf);
         }
 
         [Fact]

@@ -471,9 +471,9 @@ namespace SelbeRio.Interface.VirtualRevista
 			}
 
 			int page = Int32.Parse (value);
-			page = page % 2 == 0 ? page : page - 1;
 			page = page < minPageNumber ? minPageNumber : page;
 			page = page > maxPageNumber ? maxPageNumber : page;
+			page = page % 2 == 0 ? page : page - 1;
 
 			pageNumberField.text = page + "";
 			LoadPage (page);
