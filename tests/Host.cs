@@ -33,6 +33,7 @@ namespace Program.Tests
             Debug.Lines.Clear();
             Player.Reset(scene);
             SoundManager.reset();
+            ClearStatic(typeof(SoundManager), "OnSoundManagerCreated");
             NavigationEventSystem.reset();
             ClearStatic(typeof(Navigator), "instance");
             MovieConfig.Consume();

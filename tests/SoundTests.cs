@@ -1,5 +1,9 @@
+using SelbeRio.Interface;
+using SelbeRio.Interface.Data;
+using SelbeRio.Interface.Navigation;
 using SelbeRio.Sound;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Program.Tests
@@ -26,6 +30,26 @@ namespace Program.Tests
             Assert.True(sm.IsPlaying(voice));
             sm.StopAll();
             Assert.False(sm.IsPlaying(voice));
+        }
+
+        [Fact]
+        public void TheSavedVolumesReachTheSoundManagerOfTheNextScene()
+        {
+            Host.Start("Init");
+            Host.Product(product => product.VERSION_STRING = "1.0.0.0");
+            SaveDataManager.getInstance().sfxVolume = 0.25f;
+            GameObject loadingScreen = Player.NewPrefab("LoadingScreen");
+            loadingScreen.AddComponent<LoadingScreen>();
+            new GameObject("INIT").AddComponent<GlobalInit>().loadingScreenPrefab = loadingScreen;
+            Player.Step();
+            SoundManager first = SoundManager.getInstance();
+            first.Play(first.addSound(Host.Clip("click"), SoundManager.SFX));
+            Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == "VideoPlayer", 10f));
+
+            SoundManager next = SoundManager.getInstance();
+            Assert.NotSame(first, next);
+            next.Play(next.addSound(Host.Clip("click"), SoundManager.SFX));
+            Assert.Equal(0.25f, next.getAudibleSoundsByLayer(SoundManager.SFX)[0].ActualVolume);
         }
     }
 }

@@ -34,10 +34,18 @@ public class GlobalInit : MonoBehaviour
              QualitySettings.SetQualityLevel(SaveDataManager.getInstance().QualityLevel);
           }
 
-          SoundManager.getInstance().getLayerByName("BACKGROUND").Volume = SaveDataManager.getInstance().backgroundVolume;
-          SoundManager.getInstance().getLayerByName("SFX").Volume = SaveDataManager.getInstance().sfxVolume;
-          SoundManager.getInstance().getLayerByName("VOICE").Volume = SaveDataManager.getInstance().voiceVolume;
+          SoundManager.OnSoundManagerCreated -= applySavedVolumes;
+          SoundManager.OnSoundManagerCreated += applySavedVolumes;
+          applySavedVolumes(SoundManager.getInstance());
           versionCheckDone(VersionCheckState.OK);
+      }
+
+      // Each new sound manager (one is made again after a scene's sound player unloads) gets the saved volumes.
+      static void applySavedVolumes(SoundManager sManager)
+      {
+          sManager.getLayerByName("BACKGROUND").Volume = SaveDataManager.getInstance().backgroundVolume;
+          sManager.getLayerByName("SFX").Volume = SaveDataManager.getInstance().sfxVolume;
+          sManager.getLayerByName("VOICE").Volume = SaveDataManager.getInstance().voiceVolume;
       }
 
       void versionCheckDone(VersionCheckState state)
