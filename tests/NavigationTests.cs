@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using SelbeRio.Interface;
 using SelbeRio.Interface.CapitolInterface;
+using SelbeRio.Interface.DebugUtils;
 using SelbeRio.Interface.Events;
 using SelbeRio.Interface.InterfacePlayList;
 using SelbeRio.Interface.Video;
@@ -138,6 +139,54 @@ namespace Program.Tests
             Assert.Empty(Player.Exceptions);
         }
 
+        [Fact]
+        public void GameControlRestartsTheChapterGameThatEnded()
+        {
+            Host.Start();
+            Host.Chapter(3, Lesson(1), new InterfaceAction(ActionType.PLAYLIST, "cap4game5"), None());
+            ActionList.currentChapter.currentIndex = 1;
+            ActionList.currentChapter.ProccessAction(false);
+            Open("cap4game5");
+            game.die(1);
+            Open("VideoPlayer");
+            Assert.Equal("c4o5g.mp4", Movie());
+            GameControl control = Host.Make<GameControl>("GameControl", c =>
+            {
+                c.continueButton = Host.Sprite("continueGame", new Vector3(-2, -3, 0));
+                c.restartButton = Host.Sprite("restartGame", new Vector3(2, -3, 0));
+            });
+            Player.Step();
+            Host.ClickOn(control.restartButton);
+            Open("cap4game5");
+            Assert.Empty(Player.Exceptions);
+        }
+
+        [Fact]
+        public void TheDebugIndicatorShowsHowTheGameOpenedByADebugButtonEnded()
+        {
+            foreach (int state in new[] { 1, 0 })
+            {
+                Host.Start("DebugMenu");
+                Host.Product();
+                Host.Chapter(0, Game(1), None());
+                var button = new GameObject("cap1game1");
+                button.SetActive(false);
+                new GameObject("label").AddComponent<Text>().transform.SetParent(button.transform, false);
+                button.AddComponent<Button>();
+                button.AddComponent<DebugSceneButton>();
+                button.SetActive(true);
+                button.GetComponent<Button>().Click();
+                Open("cap1game1");
+                game.die(state);
+                Open("VideoPlayer");
+                SceneManager.LoadScene("DebugMenu");
+                Player.Step();
+                DebugBuildStateIndicator indicator = Host.Make<DebugBuildStateIndicator>("Indicator", i => i.sRenderer = i.gameObject.AddComponent<SpriteRenderer>());
+                Player.Step();
+                Assert.Equal(state == 1 ? new Color(0, 1, 0) : new Color(1, 0, 0), indicator.sRenderer.color);
+            }
+        }
+
         static InterfaceAction Lesson(int n) { return new InterfaceAction(ActionType.MOVIE, "c1l" + n, ActionSubType.PART); }
 
         static InterfaceAction Game(int n) { return new InterfaceAction(ActionType.PLAYLIST, "cap1game" + n); }
@@ -188,7 +237,7 @@ namespace Program.Tests
                 selector.medieButton = medie = Host.Sprite("medie", new Vector3(-2, 0, 0));
                 selector.mareButton = mare = Host.Sprite("mare", new Vector3(2, 0, 0));
             }
-            else
+            else if (scene.name.StartsWith("cap"))
             {
                 game = new GameObject("Game").AddComponent<MainGameScript>();
                 close = Host.Sprite("close", new Vector3(4, 3, 0));

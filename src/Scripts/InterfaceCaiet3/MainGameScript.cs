@@ -26,6 +26,7 @@ namespace Scripts.InterfaceCaiet3
 				return;
 			}
 			gameIsDead = true;
+			SelbeRio.Interface.DebugUtils.DebugBuildGameEndState.lastState = state;
 			int bookIndex = int.Parse(SceneManager.GetActiveScene().name.Replace("caiet", string.Empty).Split(new string[] { "game" }, System.StringSplitOptions.None)[1]);
 
 			SoundManager.getInstance().StopAll();

@@ -30,6 +30,7 @@ namespace Scripts.InterfaceCaiet4
 				return;
 			}
 			gameIsDead=true;
+			SelbeRio.Interface.DebugUtils.DebugBuildGameEndState.lastState = state;
 			int caiet=Int32.Parse(SceneManager.GetActiveScene().name.Replace("caiet", string.Empty).Split(new string [] { "game" }, StringSplitOptions.None)[1]);
 
 			SoundManager.getInstance ().StopAll();

@@ -1,6 +1,7 @@
 /*
  * Ends a mini-game exactly once. It reads the level number from the active scene's name, stops all
- * sound and sends a gameOver analytics event. It then queues the chapter's win or lose movie as
+ * sound and sends a gameOver analytics event. It records the state for the debug indicator, and the
+ * chapter and level for GameControl's restart. It then queues the chapter's win or lose movie as
  * the pending MovieConfig, announces a movie navigation start, and lets the current chapter's
  * action list continue. A state of 1 picks the win movie; any other value picks the lose movie.
  */
@@ -40,6 +41,7 @@ namespace SelbeRio.Interface
                 return;
             }
             gameIsDead = true;
+            DebugUtils.DebugBuildGameEndState.lastState = state;
             // For a scene named "cap2game3", removing "cap" gives "2game3" and splitting on "game"
             // gives ["2","3"], so currentLevel is 3. A name without "game", or with a non-numeric
             // part, throws after gameIsDead is already set.
@@ -54,6 +56,8 @@ namespace SelbeRio.Interface
             // currentChapterIndex is zero-based, so chapter index 0, level 3 and state 1 give
             // "c1o3g".
             string targetMovie = "c" + chapterIdx + "o" + currentLevel;
+            GameControl.lastOutroCapIndex = chapterIdx;
+            GameControl.lastOutroGameIndex = currentLevel;
             if (state == 1)
             {
                 targetMovie += "g";
