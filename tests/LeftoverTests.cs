@@ -1,5 +1,9 @@
 using System.Collections.Generic;
+using SelbeRio.Characters;
+using SelbeRio.Common;
+using SelbeRio.Interface;
 using SelbeRio.Interface.DebugUtils;
+using SelbeRio.Interface.InterfacePlayList;
 using SelbeRio.Visual;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -24,6 +28,26 @@ namespace Program.Tests
             Player.RunFor(5f);
             Assert.Equal(1f - 4f, background.transform.position.x, 2);
             Assert.Equal(2f, background.transform.position.y);
+        }
+
+        [Fact]
+        public void FlappyCharJumpsOnAClickButNotOnAClickOnTheCloseButton()
+        {
+            Host.ChapterGame(1, 1);
+            ActionList.currentChapter.currentIndex = 1;
+            Camera.main.gameObject.AddComponent<OBNORIXCam>();
+            Host.Sprite("close", new Vector3(4, 3, 0)).AddComponent<GameCloseButton>();
+            FlappyChar flappy = new GameObject("char").AddComponent<FlappyChar>();
+            Rigidbody2D body = flappy.GetComponent<Rigidbody2D>();
+            body.gravityScale = 0f;
+            flappy.Init();
+            Player.Step();
+
+            Player.Click(new Vector3(-4, -3, 0));
+            float jumped = body.velocity.y;
+            Assert.True(jumped > 0f);
+            Host.ClickOn(GameObject.Find("close"));
+            Assert.Equal(jumped, body.velocity.y);
         }
 
         [Fact]

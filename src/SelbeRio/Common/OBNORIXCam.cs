@@ -1,6 +1,6 @@
 /*
  * The scene's camera. Keeps the width the scene was made for in view when the screen's aspect
- * changes, and gives the mouse in world space.
+ * changes, and gives the mouse's screen position.
  */
 using UnityEngine;
 
@@ -17,7 +17,7 @@ namespace SelbeRio.Common
 
 		public Vector3 mousePosition
 		{
-			get { return attachedCamera.ScreenToWorldPoint(Input.mousePosition); }
+			get { return Input.mousePosition; }
 		}
 
 		void Awake()
