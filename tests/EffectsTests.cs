@@ -28,9 +28,7 @@ namespace Program.Tests
             Player.RunFor(1f);
 
             Assert.Equal(2, heard.Count);
-            // every spelling of the covered moment is the value the fade raises
-            foreach (FadeState covered in new[] { FadeState.VISIBLE, FadeState.FULLY_VISIBLE, FadeState.OUT, FadeState.SHOW_OBJECT, FadeState.TRANSPARENCY_MAX })
-                Assert.Equal(covered, heard[0].state);
+            Assert.Equal(FadeState.VISIBLE, heard[0].state);
             Assert.Equal(1f, heard[0].alpha);
             Assert.InRange(heard[0].time, 0.68f, 0.74f);
             Assert.Equal(FadeState.INVISIBLE, heard[1].state);

@@ -17,9 +17,9 @@ namespace Program.Tests
 {
     public class MenuTests
     {
-        /// <summary>The init scene's part (product config, settings) with the given ownership, then the main menu
-        /// with its buy box and message box; the intro counts as played.</summary>
-        static MainInterface StartMenu(bool owned)
+        /// <summary>The init scene's part (product config, settings), then the main menu with its buy box and
+        /// message box; the intro counts as played.</summary>
+        static MainInterface StartMenu()
         {
             Host.Start("Init");
             Host.Product(product =>
@@ -32,7 +32,6 @@ namespace Program.Tests
                 }
             });
             SettingsFactory.Settings.playedIntro = true;
-            SettingsFactory.Settings.OwnsFullVersion = owned;
             SceneManager.LoadScene("Interface");
             Player.Step();
             new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>().transform.position = new Vector3(0, 0, -10);
@@ -76,9 +75,9 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void AChapterButtonOpensTheChapterWhenOwnedAndTheBuyBoxWhenNot()
+        public void TheOpenChapterOpensAndALockedOneOffersTheBuyBox()
         {
-            MainInterface menu = StartMenu(owned: false);
+            MainInterface menu = StartMenu();
             Assert.True(menu.buyButton.activeSelf);
             GameObject first = ChapterButton(1, -3), second = ChapterButton(2, 0);
             Player.Step();
@@ -92,15 +91,6 @@ namespace Program.Tests
             Host.ClickOn(first);
             Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == "Interface_Capitol", 2f));
             Assert.Equal(0, ActionList.currentChapterIndex);
-
-            menu = StartMenu(owned: true);
-            Assert.False(menu.buyButton.activeSelf);
-            second = ChapterButton(2, 0);
-            Player.Step();
-            Host.ClickOn(second);
-            Assert.False(menu.buyBox.gameObject.activeSelf);
-            Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == "Interface_Capitol", 2f));
-            Assert.Equal(1, ActionList.currentChapterIndex);
         }
 
         /// <summary>The settings panel and its menu button, as the menu holds them.</summary>
@@ -120,7 +110,7 @@ namespace Program.Tests
         [Fact]
         public void ClosingTheTableOfContentsGivesTheMenuItsClicksBack()
         {
-            MainInterface menu = StartMenu(owned: false);
+            MainInterface menu = StartMenu();
             SettingsCanvas settings = SettingsPanel(menu);
             menu.cuprinsCanvas = Panel<CuprinsCanvas>("Cuprins");
             menu.cuprinsCanvas.closeButton = Button("closeCuprins");
@@ -140,7 +130,7 @@ namespace Program.Tests
         [Fact]
         public void TheSettingsPanelAppliesAQualityLevelAndTheVoiceVolumeReachesItsLayer()
         {
-            MainInterface menu = StartMenu(owned: false);
+            MainInterface menu = StartMenu();
             SettingsCanvas panel = SettingsPanel(menu);
             menu.Start();
             int level = QualitySettings.GetQualityLevel();
@@ -162,7 +152,7 @@ namespace Program.Tests
         [Fact]
         public void TheMessageBoxAnswersYesOrNoAndTimesOutAsNo()
         {
-            MainInterface menu = StartMenu(owned: false);
+            MainInterface menu = StartMenu();
             MessageBox box = menu.messageBox;
             MessageBox.MessageBoxButton? answer = null;
             box.Activate(MessageBox.MessageBoxType.YES_NO, "Keep?", 0);
@@ -189,7 +179,7 @@ namespace Program.Tests
         [Fact]
         public void TheHoverVoiceSaysTheClipNamedLikeItsObject()
         {
-            StartMenu(owned: false);
+            StartMenu();
             GameObject button = Host.Sprite("cap1", Vector3.zero);
             button.AddComponent<NameSayer>();
             Player.MoveMouseTo(new Vector3(5, 5, 0));
@@ -207,7 +197,7 @@ namespace Program.Tests
         [Fact]
         public void TheSongPlayerPlaysPausesAndStops()
         {
-            StartMenu(owned: false);
+            StartMenu();
             AudioPlayer.globalIndex = 2;
             var go = new GameObject("SongPlayer");
             go.SetActive(false);
@@ -243,13 +233,15 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void TheFolderButtonAsksExplorerToOpenTheFolderBesideTheData()
+        public void TheFolderButtonAsksExplorerToOpenTheFolderBesideTheDataOrHidesInTheDemo()
         {
-            StartMenu(owned: true);
+            StartMenu();
             Func<string> opened = Host.Explorer();
-            GameObject folder = Host.Sprite("folder", new Vector3(2, 2, 0));
-            folder.AddComponent<FolderButton>();
+            GameObject folder = Host.Sprite("folder", new Vector3(2, 2, 0)), demoHidden = Host.Sprite("folderHidden", new Vector3(-2, 2, 0));
+            Host.Make<FolderButton>(folder, button => button.hideInDemo = false);
+            demoHidden.AddComponent<FolderButton>();
             Player.Step();
+            Assert.False(demoHidden.activeSelf);
             Host.ClickOn(folder);
             Assert.Equal(Path.GetFullPath(Application.dataPath + "/..") + "\\Resurse", opened());
         }

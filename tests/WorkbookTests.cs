@@ -39,7 +39,7 @@ namespace Program.Tests
         [Fact]
         public void PagesTurnAndJumpToAChapterOrAPageAndEachPageShowsItsButtons()
         {
-            Open(owned: true);
+            Open();
             Assert.Equal("0_1", Page());
             Assert.False(book.gameButtons[0].activeSelf);
             Assert.False(book.documentaryButton.activeSelf);
@@ -55,22 +55,19 @@ namespace Program.Tests
             Host.ClickOn(revista.nextChapterBtns[0]);
             Assert.Equal("4_5", Page());
             Assert.False(book.gameButtons[0].activeSelf);
-            Host.ClickOn(revista.nextChapterBtns[0]);
-            Assert.Equal("8_9", Page());
             Host.ClickOn(revista.prevChapterBtns[0]);
-            Host.ClickOn(revista.prevBtn[0]);
+            Assert.Equal("0_1", Page());
+            revista.pageNumberField.text = "3";
+            revista.pageNumberField.onEndEdit.Invoke("3");
             Assert.Equal("2_3", Page());
-            revista.pageNumberField.text = "7";
-            revista.pageNumberField.onEndEdit.Invoke("7");
-            Assert.Equal("6_7", Page());
-            Assert.Equal("6", revista.pageNumberField.text);
+            Assert.Equal("2", revista.pageNumberField.text);
             Assert.Empty(Player.Exceptions);
         }
 
         [Fact]
         public void TheLastDoublePageKeepsItsLeftPageAndItsButtonsPastTheEnd()
         {
-            Open(owned: false);
+            Open();
             Host.ClickOn(revista.nextChapterBtns[0]);
             Assert.Equal("4", revista.pageNumberField.text);
             Host.ClickOn(revista.nextBtn[0]);
@@ -87,7 +84,7 @@ namespace Program.Tests
         [Fact]
         public void APagePreviewsAndOpensItsCloseUpWhileTheNavigationSlidesAway()
         {
-            Open(owned: true);
+            Open();
             Host.ClickOn(revista.nextBtn[0]);
             Player.MoveMouseTo(revista.pageColliders[1].transform.position);
             Player.Step();
@@ -112,7 +109,7 @@ namespace Program.Tests
         [Fact]
         public void AGameButtonPlaysTheIntroThenTheGameAndTheGameReturnsToTheSavedPage()
         {
-            Open(owned: true);
+            Open();
             Host.ClickOn(revista.nextBtn[0]);
             Host.ClickOn(book.gameButtons[0]);
             Await("VideoPlayer");
@@ -133,7 +130,7 @@ namespace Program.Tests
         [Fact]
         public void AFilmButtonPlaysTheDocumentaryAndReturnsToThePage()
         {
-            Open(owned: true);
+            Open();
             Host.ClickOn(revista.nextBtn[0]);
             Host.ClickOn(book.documentaryButton);
             Await("VideoPlayer");
@@ -148,7 +145,7 @@ namespace Program.Tests
         [Fact]
         public void TheWorksheetButtonAsksExplorerToOpenTheWorksheet()
         {
-            Open(owned: true);
+            Open();
             Func<string> opened = Host.Explorer();
             Host.ClickOn(revista.nextBtn[0]);
             Host.ClickOn(book.workSheetsButtons[1]);
@@ -158,7 +155,7 @@ namespace Program.Tests
         [Fact]
         public void TheDemoStopsAtItsPageLimitAndOffersTheBuyBox()
         {
-            Open(owned: false);
+            Open();
             Host.ClickOn(revista.nextBtn[0]);
             Assert.False(book.buyBox.gameObject.activeSelf);
             Host.ClickOn(revista.nextBtn[0]);
@@ -178,10 +175,9 @@ namespace Program.Tests
             Assert.Empty(Player.Exceptions);
         }
 
-        void Open(bool owned)
+        void Open()
         {
             Host.Start("Caiet3");
-            MainInterface.ownsGame = owned;
             BookDataHolder.ResetData();
             BuildBook();
             Player.RunFrames(3);

@@ -4,7 +4,7 @@ namespace DG.Tweening
     /// <summary>A tween callback (OnComplete, OnKill).</summary>
     public delegate void TweenCallback();
 
-    /// <summary>Easing curves. The Flash family and INTERNAL_Custom fall back to linear.</summary>
+    /// <summary>Easing curves.</summary>
     public enum Ease
     {
         Unset,
@@ -39,12 +39,7 @@ namespace DG.Tweening
         InBounce,
         OutBounce,
         InOutBounce,
-        Flash,
-        InFlash,
-        OutFlash,
-        InOutFlash,
-        INTERNAL_Zero,
-        INTERNAL_Custom
+        INTERNAL_Zero
     }
 
     /// <summary>How a looping tween starts its next loop.</summary>
@@ -59,17 +54,14 @@ namespace DG.Tweening
     public enum PathType
     {
         Linear,
-        CatmullRom,
-        CubicBezier
+        CatmullRom
     }
 
     /// <summary>How DOPath orients its target (only used with SetLookAt).</summary>
     public enum PathMode
     {
-        Ignore,
         Full3D,
-        TopDown2D,
-        Sidescroller2D
+        TopDown2D
     }
 
     /// <summary>How a rotation tween reaches its end value.</summary>

@@ -406,7 +406,7 @@ namespace DG.Tweening
     /// <summary>
     /// DOPath: moves the (world) position through the waypoints, starting from where the target is when
     /// the tween starts, at constant speed along the path. CatmullRom curves through the points;
-    /// Linear and CubicBezier use straight segments.
+    /// Linear uses straight segments.
     /// </summary>
     internal sealed class PathTweener : Tweener
     {

@@ -20,23 +20,21 @@ namespace UnityEngine
         public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value; } }
         public Material sharedMaterial { get { return m_SharedMaterial ?? (m_SharedMaterial = new Material(Shader.Find("Sprites/Default"))); } set { m_SharedMaterial = value; m_Material = null; } }
         public Material material { get { return m_Material ?? (m_Material = new Material(sharedMaterial)); } set { m_Material = value; } }
-        public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 
-    public enum SpriteMaskInteraction { None = 0, VisibleInsideMask = 1, VisibleOutsideMask = 2 }
+    public enum SpriteMaskInteraction { None = 0 }
 
     public class SpriteRenderer : Renderer
     {
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] bool m_FlipX, m_FlipY;
+        [SerializeField] bool m_FlipX;
         [SerializeField] SpriteMaskInteraction m_MaskInteraction;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public Color color { get { return m_Color; } set { m_Color = value; } }
         public bool flipX { get { return m_FlipX; } set { m_FlipX = value; } }
-        public bool flipY { get { return m_FlipY; } set { m_FlipY = value; } }
         public SpriteMaskInteraction maskInteraction { get { return m_MaskInteraction; } set { m_MaskInteraction = value; } }
 
         public override Bounds bounds
@@ -54,7 +52,6 @@ namespace UnityEngine
         [SerializeField] Vector3[] m_Positions = new Vector3[0];
         public int positionCount { get { return m_Positions.Length; } set { Array.Resize(ref m_Positions, value); } }
         public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
-        public Vector3 GetPosition(int index) { return m_Positions[index]; }
     }
 
     public class TextMesh : Component
@@ -65,8 +62,6 @@ namespace UnityEngine
         public string text { get { return m_Text; } set { m_Text = value; } }
         public Font font { get { return m_Font; } set { m_Font = value; } }
         public Color color { get { return m_Color; } set { m_Color = value; } }
-        public int fontSize { get; set; }
-        public float characterSize { get; set; } = 1f;
     }
 
     public class Canvas : Behaviour
@@ -77,9 +72,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        [SerializeField] public bool orthographic = true;
         [SerializeField] public float orthographicSize = 5f;
-        [SerializeField] public Color backgroundColor = Color.black;
 
         /// <summary>The first enabled camera tagged MainCamera.</summary>
         public static Camera main
@@ -297,13 +290,10 @@ namespace UnityEngine
     {
         [SerializeField] float m_Length;
         public float length { get { return m_Length; } }
-        public int samples { get; private set; }
-        public int frequency { get; private set; }
-        public int channels { get; private set; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, m_Length = (float)lengthSamples / frequency };
+            return new AudioClip { name = name, m_Length = (float)lengthSamples / frequency };
         }
     }
 
@@ -313,8 +303,6 @@ namespace UnityEngine
         [SerializeField] public AudioClip clip;
         [SerializeField] public float volume = 1f;
         [SerializeField] public bool loop;
-        [SerializeField] public bool playOnAwake;
-        [SerializeField] public bool mute;
         [SerializeField] public float pitch = 1f;
         [SerializeField] public AudioMixerGroup outputAudioMixerGroup;
         bool m_Playing;
@@ -332,8 +320,6 @@ namespace UnityEngine
         }
 
         public void Pause() { m_Playing = false; }
-
-        public void UnPause() { if (clip != null) Play(); }
 
         public void Stop() { m_Playing = false; m_Time = 0f; }
 

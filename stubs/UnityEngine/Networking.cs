@@ -31,7 +31,7 @@ namespace UnityEngine.Networking
     {
         static HttpClient s_Client;
 
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+        public enum Result { InProgress, Success, ConnectionError, ProtocolError }
 
         public string url { get; }
         public string method { get; } = "GET";
@@ -40,8 +40,6 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public Result result { get; private set; } = Result.InProgress;
         public bool isDone { get; private set; }
-        public bool isNetworkError { get { return result == Result.ConnectionError; } }
-        public bool isHttpError { get { return result == Result.ProtocolError; } }
 
         UnityWebRequest(string url) { this.url = url; }
 

@@ -29,9 +29,6 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by the scripts' messages and coroutines (the engine logs them and goes on).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
-        /// <summary>The scenes in the build settings, in build index order.</summary>
-        public static readonly List<string> BuildScenes = new List<string>();
-
         sealed class Invocation
         {
             public MonoBehaviour target;
@@ -446,11 +443,8 @@ namespace UnityEngine
     {
         internal static float s_DeltaTime = Player.FrameTime;
         public static float deltaTime { get { return s_DeltaTime; } }
-        public static float unscaledDeltaTime { get { return s_DeltaTime; } }
         public static float fixedDeltaTime { get { return Player.FrameTime; } }
         public static float time { get { return (float)Player.time; } }
-        public static int frameCount { get { return Player.frame; } }
-        public static float timeScale { get; set; } = 1f;
     }
 
     public static class Input
@@ -466,10 +460,8 @@ namespace UnityEngine
 
         public static void Release(int button) { s_Held[button] = false; s_Up[button] = Player.frame + 1; }
 
-        public static bool GetMouseButton(int button) { return s_Held[button]; }
         public static bool GetMouseButtonDown(int button) { return s_Down[button] == Player.frame; }
         public static bool GetMouseButtonUp(int button) { return s_Up[button] == Player.frame; }
-        public static bool anyKeyDown { get { return GetMouseButtonDown(0) || GetMouseButtonDown(1); } }
 
         internal static void Reset()
         {

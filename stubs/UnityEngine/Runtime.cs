@@ -25,14 +25,13 @@ namespace UnityEngine
         public static void Log(object message) { Write("", message); }
         public static void LogWarning(object message) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
-        public static void LogException(Exception exception) { Write("Exception: ", exception); }
         public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
         public static void Break() { }
     }
 
     public static class Application
     {
-        /// <summary>The folder under which dataPath and persistentDataPath lie (UNITY_STUB_DATA, else a temporary folder).</summary>
+        /// <summary>The folder under which dataPath lies (UNITY_STUB_DATA, else a temporary folder).</summary>
         public static string root = Environment.GetEnvironmentVariable("UNITY_STUB_DATA") ?? Path.Combine(Path.GetTempPath(), "unity-stub");
         /// <summary>What the scripts asked the system to open or do, in order.</summary>
         public static readonly List<string> Requests = new List<string>();
@@ -41,10 +40,8 @@ namespace UnityEngine
         public static bool isEditor { get { return false; } }
         public static bool isMobilePlatform { get { return false; } }
         public static string dataPath { get { return Path.Combine(root, "Data"); } }
-        public static string persistentDataPath { get { return Path.Combine(root, "Persistent"); } }
         public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
         public static string version { get; set; } = "1.0";
-        public static string productName { get; set; } = "Program";
 
         public static void OpenURL(string url) { Requests.Add("OpenURL " + url); Debug.Log("[OpenURL] " + url); }
 
@@ -53,25 +50,15 @@ namespace UnityEngine
 
     public static class Resources
     {
-        /// <summary>Folder of the Resources files that ship (text assets), relative to the working folder.</summary>
-        public static string folder = Environment.GetEnvironmentVariable("UNITY_STUB_RESOURCES") ?? "Resources";
-
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
 
-        /// <summary>Art and sound are blank placeholders named by their path; a text asset is read from its file when one ships.</summary>
+        /// <summary>Art and sound are blank placeholders named by their path.</summary>
         public static Object Load(string path, Type systemTypeInstance)
         {
             Object o;
-            if (systemTypeInstance == typeof(TextAsset))
-            {
-                string file = Path.Combine(folder, path + ".json");
-                if (!File.Exists(file)) file = Path.Combine(folder, path + ".txt");
-                if (!File.Exists(file)) return null;
-                o = new TextAsset(File.ReadAllText(file));
-            }
-            else if (systemTypeInstance == typeof(AudioClip)) o = AudioClip.Create(path, 44100, 1, 44100, false);
+            if (systemTypeInstance == typeof(AudioClip)) o = AudioClip.Create(path, 44100, 1, 44100, false);
             else if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(Sprite)) o = new Sprite();
             else o = (Object)Activator.CreateInstance(systemTypeInstance, true);
             o.name = Path.GetFileName(path);
@@ -101,7 +88,6 @@ namespace UnityEngine
     {
         public int width;
         public int height;
-        public int refreshRate;
         public override string ToString() { return width + " x " + height; }
     }
 
@@ -109,13 +95,10 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-        public static Resolution[] resolutions { get; } = { new Resolution { width = 1280, height = 720 }, new Resolution { width = 1920, height = 1080 } };
-        public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
+        public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
     }
 
-    public enum CursorMode { Auto = 0, ForceSoftware = 1 }
+    public enum CursorMode { Auto = 0 }
 
     public static class Cursor
     {
@@ -143,8 +126,7 @@ namespace UnityEngine
         public Rect rect = new Rect(0, 0, 100, 100);
         public float pixelsPerUnit = 100f;
         public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)); } }
-        public Texture2D texture { get; private set; } = new Texture2D();
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit }; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return new Sprite { rect = rect, pixelsPerUnit = pixelsPerUnit }; }
     }
 
     public class Font : Object { }
@@ -170,7 +152,6 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
-        public float GetFloat(string name) { return m_Floats.TryGetValue(name, out float v) ? v : 0f; }
     }
 
     [Serializable]
@@ -259,20 +240,17 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum LoadSceneMode { Single = 0 }
 
     public struct Scene
     {
-        internal Scene(string name, int index) { this.name = name; buildIndex = index; }
+        internal Scene(string name) { this.name = name; }
         public string name { get; }
-        public int buildIndex { get; }
-        public bool isLoaded { get { return true; } }
-        public bool IsValid() { return name != null; }
     }
 
     public static class SceneManager
     {
-        static Scene s_Active = new Scene("Init", -1);
+        static Scene s_Active = new Scene("Init");
 
         public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
@@ -285,7 +263,7 @@ namespace UnityEngine.SceneManagement
 
         internal static void SetActive(string name)
         {
-            s_Active = new Scene(name, Player.BuildScenes.IndexOf(name));
+            s_Active = new Scene(name);
         }
 
         internal static void RaiseLoaded() { sceneLoaded?.Invoke(s_Active, LoadSceneMode.Single); }
@@ -294,7 +272,7 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok = 0, NotInitialized = 1, AnalyticsDisabled = 2 }
+    public enum AnalyticsResult { Ok = 0 }
 
     public static class Analytics
     {
@@ -318,7 +296,6 @@ namespace UnityEngine.Assertions
 {
     public static class Assert
     {
-        public static void IsTrue(bool condition, string message = null) { if (!condition) throw new Exception(message ?? "Assertion failed"); }
     }
 }
 
@@ -336,6 +313,5 @@ namespace TMPro
     /// <summary>Marker: the scripts import TextMeshPro's namespace but use nothing from it.</summary>
     public class TMP_Text : UnityEngine.MonoBehaviour
     {
-        public string text;
     }
 }

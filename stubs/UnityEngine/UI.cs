@@ -19,14 +19,12 @@ namespace UnityEngine.Events
         [NonSerialized] internal List<Delegate> m_Calls = new List<Delegate>();
         internal List<Delegate> Calls { get { return m_Calls ?? (m_Calls = new List<Delegate>()); } }
         public void RemoveAllListeners() { Calls.Clear(); }
-        public int GetPersistentEventCount() { return 0; }
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Calls.Add(call); }
-        public void RemoveListener(UnityAction call) { Calls.Remove(call); }
         public void Invoke() { foreach (UnityAction a in Calls.ToArray()) a(); }
     }
 
@@ -34,7 +32,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Calls.Remove(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Calls.ToArray()) a(arg0); }
     }
 }
@@ -46,10 +43,9 @@ namespace UnityEngine.EventSystems
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public GameObject selectedObject { get; set; }
     }
 
-    public enum EventTriggerType { PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4, Drag = 5, Drop = 6, Scroll = 7, UpdateSelected = 8, Select = 9, Deselect = 10, Move = 11, InitializePotentialDrag = 12, BeginDrag = 13, EndDrag = 14, Submit = 15, Cancel = 16 }
+    public enum EventTriggerType { PointerEnter = 0, PointerExit = 1, PointerClick = 4 }
 
     public class EventTrigger : MonoBehaviour
     {
@@ -67,12 +63,6 @@ namespace UnityEngine.EventSystems
 
         public List<Entry> triggers { get { return m_Delegates; } set { m_Delegates = value; } }
 
-        /// <summary>What the event system does when the pointer enters, leaves or clicks this object.</summary>
-        public void Raise(EventTriggerType type)
-        {
-            var data = new BaseEventData(EventSystem.current);
-            foreach (Entry e in m_Delegates.ToArray()) if (e.eventID == type) e.callback.Invoke(data);
-        }
     }
 
     public class EventSystem : UIBehaviour
@@ -92,7 +82,6 @@ namespace UnityEngine.UI
         [SerializeField] Material m_Material;
         public Color color { get { return m_Color; } set { m_Color = value; } }
         public virtual Material material { get { return m_Material ?? (m_Material = new Material(Shader.Find("UI/Default"))); } set { m_Material = value; } }
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
 
     public class MaskableGraphic : Graphic { }
@@ -113,11 +102,9 @@ namespace UnityEngine.UI
         [SerializeField] string m_Text = "";
         [SerializeField] int m_FontSize = 14;
         [SerializeField] Font m_Font;
-        [SerializeField] public bool resizeTextForBestFit;
         TextGenerator m_Generator;
 
         public virtual string text { get { return m_Text; } set { m_Text = value; } }
-        public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
         public Font font { get { return m_Font; } set { m_Font = value; } }
         /// <summary>Nothing is laid out: best fit reports the font size.</summary>
         public TextGenerator cachedTextGenerator { get { m_Generator = m_Generator ?? new TextGenerator(); m_Generator.fontSizeUsedForBestFit = m_FontSize; return m_Generator; } }
@@ -128,7 +115,6 @@ namespace UnityEngine.UI
         [SerializeField] bool m_Interactable = true;
         [SerializeField] Graphic m_TargetGraphic;
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
         public Image image { get { return m_TargetGraphic as Image ?? GetComponent<Image>(); } set { m_TargetGraphic = value; } }
         public bool IsInteractable() { return m_Interactable && isActiveAndEnabled; }
     }
@@ -187,7 +173,6 @@ namespace UnityEngine.UI
 
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public int caretPosition { get; set; }
 
         public string text
         {
@@ -201,10 +186,8 @@ namespace UnityEngine.UI
             }
         }
 
-        public void MoveTextEnd(bool shift) { caretPosition = m_Text.Length; }
+        public void MoveTextEnd(bool shift) { }
 
-        /// <summary>What the field does when the user ends editing (Enter or leaving the field).</summary>
-        public void EndEdit() { m_OnEndEdit.Invoke(m_Text); }
     }
 
     public class ScrollRect : UIBehaviour

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Video
 {
-    public enum VideoSource { VideoClip = 0, Url = 1 }
-
     public class VideoPlayer : Behaviour
     {
         public static float movieLength = float.TryParse(Environment.GetEnvironmentVariable("UNITY_STUB_MOVIE_SECONDS"), out float s) ? s : 3f;
@@ -16,7 +14,6 @@ namespace UnityEngine.Video
         public event EventHandler loopPointReached;
 
         [SerializeField] public string url = "";
-        [SerializeField] public VideoSource source = VideoSource.Url;
         [SerializeField] public bool isLooping;
         bool m_Playing;
 
