@@ -41,7 +41,6 @@ namespace UnityEngine
         public static bool isMobilePlatform { get { return false; } }
         public static string dataPath { get { return Path.Combine(root, "Data"); } }
         public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
-        public static string version { get; set; } = "1.0";
 
         public static void OpenURL(string url) { Requests.Add("OpenURL " + url); Debug.Log("[OpenURL] " + url); }
 
@@ -102,9 +101,7 @@ namespace UnityEngine
 
     public static class Cursor
     {
-        public static Texture2D current { get; private set; }
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { current = texture; }
-        public static bool visible { get; set; } = true;
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 
     public static class Gizmos
@@ -172,10 +169,6 @@ namespace UnityEngine
             return keys[keys.Length - 1].value;
         }
 
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-        }
     }
 
     [Serializable]
