@@ -73,5 +73,15 @@ namespace Program.Tests
             Assert.True(clone == null);
             Assert.Null(GameObject.Find("StarsFX(Clone)"));
         }
+
+        [Fact]
+        public void FloatingTextRisesFromWhereItIsMade()
+        {
+            Host.Start();
+            FloatingText.makeFloatingText("+1", new Vector3(3, 2, 0), Color.white, "font");
+            GameObject text = GameObject.Find("floatingT");
+            Assert.Equal(new Vector3(3, 2, 0), text.transform.position);
+            Assert.Equal("+1", text.GetComponent<TextMesh>().text);
+        }
     }
 }

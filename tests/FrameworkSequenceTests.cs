@@ -35,6 +35,9 @@ namespace Program.Tests
             string[] digits = Enumerable.Range(0, 10).Select(i => "d" + i).ToArray();
             var display = new GameObject("score").AddComponent<ObjectSequenceNumberDisplay>();
             display.numbers = new[] { Sequence<ObjectSequence>("tens", digits), Sequence<ObjectSequence>("units", digits) };
+            Player.Step();
+            Assert.False(display.numbers[0].gameObject.activeSelf);
+            Assert.Equal(new[] { "d0" }, Active(display.numbers[1]));
             display.currentNumber = 42;
             Player.Step();
             Assert.Equal(new[] { "d4" }, Active(display.numbers[0]));

@@ -111,6 +111,15 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AMovieOnThePlayListWithNoChapterChosenEndsInItsTargetScene()
+        {
+            Host.Start();
+            MovieConfig.Create("c1l1.mp4", "Interface_Capitol", string.Empty, true, true, false, false, true);
+            SceneManager.LoadScene("VideoPlayer");
+            Open("Interface_Capitol");
+        }
+
+        [Fact]
         public void DifficultyChoiceMovesTheListOn()
         {
             Host.Start();

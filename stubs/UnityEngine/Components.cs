@@ -54,6 +54,9 @@ namespace UnityEngine
         public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
     }
 
+    public class MeshRenderer : Renderer { }
+
+    [RequireComponent(typeof(MeshRenderer))]
     public class TextMesh : Component
     {
         [SerializeField] string m_Text = "";

@@ -1,6 +1,6 @@
 /*
- * Spawns a TextMesh with the given colour and a font loaded from Resources, then pushes it up and
- * right with a physics force.
+ * Spawns a TextMesh at the given position with the given colour and a font loaded from Resources,
+ * then pushes it up and right with a physics force.
  */
 using UnityEngine;
 
@@ -14,6 +14,7 @@ namespace SelbeRio.Visual {
 
     	public static void makeFloatingText(string text, Vector3 position, Color c, string font){
             GameObject textObj = new GameObject("floatingT");
+            textObj.transform.position = position;
             TextMesh tx = textObj.AddComponent<TextMesh>();
             tx.color = c;
             tx.font = Resources.Load(font, typeof(Font)) as Font;

@@ -25,9 +25,9 @@ namespace SelbeRio.Visual{
 		
 		public virtual void setNumber(int number) {
             
-            // Skips only when number equals both the shown and the recorded value; editing
-            // currentNumber directly makes them differ.
-            if (number == currentNumber && oldCurrentNumber == number)
+            // Skips only when number equals both the shown and the recorded value and no redraw is
+            // asked; editing currentNumber directly makes them differ.
+            if (number == currentNumber && oldCurrentNumber == number && !reDraw)
             {
                 return;
             }
