@@ -262,11 +262,12 @@ public class _2dxFX_Additive : MonoBehaviour
         // Created once and kept across disable and enable cycles.
         if (defaultMaterial == null) defaultMaterial = new Material(Shader.Find("Sprites/Default"));
 
-        // Without ForceMaterial, each enable builds a new private material and turns ActiveChange
-        // back on.
+        // Without ForceMaterial, each enable builds a new private material in place of the last one
+        // and turns ActiveChange back on.
         if (ForceMaterial == null)
         {
             ActiveChange = true;
+            if (tempMaterial != null) DestroyImmediate(tempMaterial);
             tempMaterial = new Material(Shader.Find(shader));
             tempMaterial.hideFlags = HideFlags.None;
 

@@ -59,10 +59,9 @@ namespace SelbeRio.Interface
 
                 gameObject.GetOrAddComponent<EventTrigger>().triggers.Add(entry);
                 gameObject.GetOrAddComponent<EventTrigger>().triggers.Add(entry2);
-                // Listeners are attached at indexes 0 and 1. These are the two entries just added
-                // only if the EventTrigger had no entries before.
-                gameObject.GetOrAddComponent<EventTrigger>().triggers[0].callback.AddListener(mouseEnter);
-                gameObject.GetOrAddComponent<EventTrigger>().triggers[1].callback.AddListener(mouseExit);
+                // Listeners are attached to the two entries just added.
+                callback.AddListener(mouseEnter);
+                callback2.AddListener(mouseExit);
 
             }
 

@@ -51,7 +51,16 @@ namespace SelbeRio.Interface
 
         void Awake()
         {
-            DontDestroyOnLoad(gameObject);
+            // A second copy, from the init scene loaded again, leaves the first in charge.
+            if (instance != null && instance != this)
+            {
+                Destroy(this);
+                return;
+            }
+            if (Application.isPlaying)
+            {
+                DontDestroyOnLoad(gameObject);
+            }
             instance = this;
 
             List<string> undefinedFields = new List<string>();

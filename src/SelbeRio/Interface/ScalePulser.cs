@@ -21,6 +21,7 @@ namespace SelbeRio.Interface
 
 		public void startPulsating(Vector3 scaleAmount, float duration )
 		{
+			endPulsating();
 			isShaking = true;
 			StartCoroutine(doScale(scaleAmount, duration));
 
@@ -28,6 +29,7 @@ namespace SelbeRio.Interface
 
         public void startPulsating()
         {
+            endPulsating();
             isShaking = true;
             StartCoroutine(doScale(defaultScaleAmount, defaultDuration));
 
@@ -49,6 +51,7 @@ namespace SelbeRio.Interface
 			if(isShaking)
 			{
 				pulsating.Kill(false);
+				StopAllCoroutines();
 				isShaking = false;
 			}
 

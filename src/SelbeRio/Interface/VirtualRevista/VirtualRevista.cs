@@ -499,7 +499,7 @@ namespace SelbeRio.Interface.VirtualRevista
 			pagesToCache.Add (currentDefinitionIndex);
 			for (int i = 1; i <= neighboringPagesToCache; i++)
 			{
-				if (currentDefinitionIndex - i > 0)
+				if (currentDefinitionIndex - i >= 0)
 				{
 					pagesToCache.Add (currentDefinitionIndex - i);
 				}
