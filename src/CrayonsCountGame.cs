@@ -139,6 +139,7 @@ public class CrayonsCountGame : MainGameScript<int>
 
         yield return new WaitForSeconds(0.3f);
 
+        asked++;
         if (asked >= toAsk)
         {
             Debug.Log("END GAME GOOD!");
@@ -146,7 +147,6 @@ public class CrayonsCountGame : MainGameScript<int>
             yield break;
         }
 
-        asked++;
         StartCoroutine(Ask());
     }
 

@@ -403,12 +403,14 @@ namespace Program.Tests
         {
             Host.CaietGame(3, 1, 7);
             CrayonsCountGame game = CrayonsCountGame(3);
-            for (int rounds = 0, empty; (empty = EmptySlots(game)) >= 0; rounds++)
+            int rounds = 0;
+            for (int empty; (empty = EmptySlots(game)) >= 0; rounds++)
             {
                 Assert.True(rounds < game.toAsk + 2, "the game did not end");
                 PickCrayons(game, empty);
                 Assert.All(game.boxCrayons, slot => Assert.True(slot.gameObject.activeSelf));
             }
+            Assert.Equal(game.toAsk, rounds);
             Assert.Equal("c3c3o7g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
 
