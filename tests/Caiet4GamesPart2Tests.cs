@@ -380,6 +380,7 @@ namespace Program.Tests
                 Host.ClickOn(paper);
                 Assert.Same(game.paperSprites[System.Array.IndexOf(game.papers, paper)], paper.GetComponent<SpriteRenderer>().sprite);
             }
+            Assert.Equal(game.toAsk, Host.Get<int>(game, "goodAnswerCount"));
             Assert.Equal(S.Won(15), Host.Outcome());
             Assert.Empty(Player.Exceptions);
         }

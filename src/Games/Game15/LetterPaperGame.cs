@@ -82,9 +82,9 @@ namespace Games.Game15 {
                         mouseMouth.setCurrentChildIndex(1);
                         //Made some stars!
                         Object.Instantiate<ParticleSystemCleaner>(starsFX, target.transform.position, transform.rotation);
-                        GetOneLetter(); //Ask a new letter
-
                         RegisterAnswer(true, target);
+
+                        GetOneLetter(); //Ask a new letter
                     }
                     else {
                         if (IsUniqueBadAnswer(target)) {
