@@ -571,7 +571,8 @@ namespace Program.Tests
         public void G18EachLevelsWayIsWalkedToTheExit()
         {
             var game = SeasonsScene(3);
-            foreach (Games.Game18.GridWay level in game.gridWayLevels)
+            game.toAsk = 3; // the first level's way is walked again
+            foreach (Games.Game18.GridWay level in game.gridWayLevels.Append(game.gridWayLevels[0]))
             {
                 Host.Until(() => Host.Get<bool>(game, "canClick") && level.gameObject.activeSelf);
                 for (int k = 1; k < level.wayCells.Count; k++)

@@ -140,12 +140,14 @@ namespace Games.Game18
 				for(int j = 0 ; j < _grid[i].elements.Length; j ++)
 				{
 					_grid[i][j].setCurrentChildIndex(0);
-					_grid[i][j].gameObject.AddComponent<WayCellMouseEventSystem>().MouseEvent += OnWayCellClick;
+					if (_grid[i][j].GetComponent<WayCellMouseEventSystem>() == null)
+						_grid[i][j].gameObject.AddComponent<WayCellMouseEventSystem>().MouseEvent += OnWayCellClick;
 				}
 			}
 			foreach(WayCell s in currentLevelWay)
 			{
 				s.setCurrentChildIndex(0);
+				s.used = false;
 			}
 
 
@@ -280,7 +282,7 @@ namespace Games.Game18
 				Debug.Log ("END GAME!");
 			} else 
 			{
-				currentLevelIndex ++;
+				currentLevelIndex = (currentLevelIndex + 1) % gridWayLevels.Length;
 				FSCreen.FadeInOut(0.7f, 0.5f);
 			}
 		}
