@@ -89,6 +89,13 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AnOperatorAfterTheEqualSignIsAParseError()
+        {
+            Assert.Equal(SimpleCalc.ParseResult.EMPTY_TERM, SimpleCalc.FromString("12=3+9", out SimpleCalc parsed));
+            Assert.Null(parsed);
+        }
+
+        [Fact]
         public void CloseNumbersAreDistinctNeighboursInsideTheRange()
         {
             for (int seed = 0; seed < 20; seed++)

@@ -139,7 +139,7 @@ namespace MathUtil
 			string beforeEqual = val.Split('=')[0];
 			string afterEqual = val.Split('=')[1];
 			string[] terms = beforeEqual.Split(operations[operationIndex]);
-			if (terms[0].Trim() == string.Empty || terms[1].Trim() == string.Empty || afterEqual.Trim() == string.Empty)
+			if (terms.Length < 2 || terms[0].Trim() == string.Empty || terms[1].Trim() == string.Empty || afterEqual.Trim() == string.Empty)
 			{
 				return ParseResult.EMPTY_TERM;
 			}
