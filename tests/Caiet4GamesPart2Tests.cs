@@ -178,6 +178,7 @@ namespace Program.Tests
                     Assert.Equal(6, game.glasses.Count(g => g.activeSelf));
                 }
                 PutOnPan(game, need);
+                Assert.Equal(need, game.balance.rightMass);
                 Assert.True(game.checkButton.activeSelf);
                 Host.ClickOn(game.checkButton);
             }

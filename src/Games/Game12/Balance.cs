@@ -117,7 +117,8 @@ namespace Games.Game12
 
 		public void SetRightGlassesCount(int count)
 		{
-			rightMass = count;
+			// The right pan holds only the glasses shown on it: the player puts them there
+			rightMass = getRightActivedGlasses();
 		}
 
 
