@@ -199,13 +199,13 @@ public class BubuArcherGame : MainGameScript<string> {
 
 	void BubuArcherGame_ParticleSystemDone(ParticleSystemEvent target)
 	{
+		asked ++;
 		if (asked >= toAsk) {
 			Debug.Log ("END GAME GOOD!");
 
 			die (WIN);
 			return;
 		}
-		asked ++;
 		DoAsk ();
 	}
 

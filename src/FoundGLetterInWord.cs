@@ -159,12 +159,12 @@ public class FoundGLetterInWord : MainGameScript<int>
 
 	void FoundGLetterInWord_ParticleSystemDone(ParticleSystemEvent target)
 	{
+		asked ++;
 		if (asked >= toAsk) {
 			Debug.Log("END GAME GOOD!");
 			die(WIN);
 			return;
 		}
-		asked ++;
 		Ask();
 	}
 	void Ask()

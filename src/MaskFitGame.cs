@@ -150,6 +150,7 @@ public class MaskFitGame : MainGameScript<GameObject>
 
     void MaskFitGame_ParticleSystemDone(ParticleSystemEvent target)
     {
+        round++;
         if (round >= rounds)
         {
             Debug.Log("END GAME GOOD!");
@@ -157,7 +158,6 @@ public class MaskFitGame : MainGameScript<GameObject>
             return;
         }
 
-        round++;
         Ask();
     }
 
