@@ -129,6 +129,7 @@ namespace Games.Game14 {
                             canClick = false;
                             Debug.Log("GOOD!");
                             GoodFXSoundClip.Play();
+                            CancelInvoke("ResetMouth");
                             mouseMouth.setCurrentChildIndex(1);
                             Object.Instantiate<ParticleSystemCleaner>(starsFX, Vector3.zero, transform.rotation).ParticleSystemDone += MouseIcecreamGame_ParticleSystemDone;
                         }

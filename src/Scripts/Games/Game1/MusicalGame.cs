@@ -355,9 +355,6 @@ namespace Scripts.Games.Game1
             currentPlaylist = new SoundPlaylist(clips.ToArray(), SoundManager.getInstance().DefaultGameObject);
             currentPlaylist.Play();
 
-            // record for global stats
-            RegisterQuestion(false);
-
             // set the colick functions to true
             canClick = true;
 

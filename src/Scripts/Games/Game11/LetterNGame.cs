@@ -105,6 +105,7 @@ namespace Scripts.Games.Game11
                         else
                         {
                             Debug.Log("end game bad!");
+                            this.canClick = false;
                             this.die(0);
                         }
                     }
