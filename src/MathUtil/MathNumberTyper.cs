@@ -82,6 +82,12 @@ namespace MathUtil
 			showCarret();
 		}
 
+		private void OnDestroy()
+		{
+			if (keyboard != null)
+				keyboard.MathKeyPressed -= Keyboard_MathKeyPressed;
+		}
+
 		private void Keyboard_MathKeyPressed(MathKeyType keyType, int keyValue, GameObject key)
 		{
 			if (!canType)
@@ -103,6 +109,7 @@ namespace MathUtil
 					currentTypingIndex--;
 				}
 				digits[currentTypingIndex].setCurrentChildIndex(NoValueIndex);
+				value = Value;
 				showCarret();
 			}
 		}

@@ -54,6 +54,7 @@ namespace MathUtil{
 		private const int MAX_GEN_ITTERATIONS = 1000;
 
 		public void Configure(){
+			configured = false;
 			operations = new List<MathOperation>();
 			// Flag i becomes MathOperation value i, so this array must follow the enum's order.
 			bool[] operationFlags = {useAddition, useSubstraction, useMultiplication, useDivision};
