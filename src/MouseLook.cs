@@ -31,6 +31,8 @@ public class MouseLook : MonoBehaviour
 
     public void Sleep(float seconds)
     {
+        if (sleepRoutine != null)
+            StopCoroutine(sleepRoutine);
         sleepRoutine = StartCoroutine(doSleep(seconds));
     }
 
