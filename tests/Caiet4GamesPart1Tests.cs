@@ -94,7 +94,7 @@ namespace Program.Tests
             game.eggPrefab.border.SetActive(false);
             game.rounds = 2;
             game.goodEggsMin = 2;
-            game.goodEggsMax = 3;
+            game.goodEggsMax = 2;
             game.lifeHUD = Host.Lives(hearts);
             Player.RunFor(0.1f);
             return game;

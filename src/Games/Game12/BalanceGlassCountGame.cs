@@ -101,7 +101,7 @@ namespace Games.Game12 {
             int value = questionRandom.getRandom(false);
             questionType = (QuestionType)value;
             //Randomize glass count
-            int glassCount = new Randomizer(4, 6, false).getRandom(false);
+            int glassCount = balanceGlassCountRandom.getRandom(false);
             switch (questionType) {
                 case QuestionType.ANGLE_LEFT:
                     balance.SetLeftGlassesCount(glassCount);

@@ -236,7 +236,7 @@ namespace Games.Game2 {
 			currentSelectedEggType = eggTypeRandom.getRandom (false); 
 
 			//Get a random number to see how many eggs to spawn
-			spawnedGoodEggs = Random.Range (goodEggsMin, goodEggsMax);
+			spawnedGoodEggs = Random.Range (goodEggsMin, goodEggsMax + 1);
 
 			//Create a bad score randomizer
 
