@@ -178,6 +178,7 @@ namespace Program.Tests
                     Assert.Equal(6, game.glasses.Count(g => g.activeSelf));
                 }
                 PutOnPan(game, need);
+                Assert.Equal(need, game.balance.rightMass);
                 Assert.True(game.checkButton.activeSelf);
                 Host.ClickOn(game.checkButton);
             }
@@ -380,6 +381,7 @@ namespace Program.Tests
                 Host.ClickOn(paper);
                 Assert.Same(game.paperSprites[System.Array.IndexOf(game.papers, paper)], paper.GetComponent<SpriteRenderer>().sprite);
             }
+            Assert.Equal(game.toAsk, Host.Get<int>(game, "goodAnswerCount"));
             Assert.Equal(S.Won(15), Host.Outcome());
             Assert.Empty(Player.Exceptions);
         }
@@ -570,7 +572,8 @@ namespace Program.Tests
         public void G18EachLevelsWayIsWalkedToTheExit()
         {
             var game = SeasonsScene(3);
-            foreach (Games.Game18.GridWay level in game.gridWayLevels)
+            game.toAsk = 3; // the first level's way is walked again
+            foreach (Games.Game18.GridWay level in game.gridWayLevels.Append(game.gridWayLevels[0]))
             {
                 Host.Until(() => Host.Get<bool>(game, "canClick") && level.gameObject.activeSelf);
                 for (int k = 1; k < level.wayCells.Count; k++)
