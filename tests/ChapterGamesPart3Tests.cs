@@ -211,6 +211,22 @@ namespace Program.Tests
             Assert.Equal("c1o5b.mp4", Host.Outcome(5));
         }
 
+        [Fact]
+        public void ABoardWhosePairNoSwapCompletesHasNoMoves()
+        {
+            Host.ChapterGame(1, 5);
+            CandyCrushGame board = Board(5, 4);
+            CandyCrushConfig.getInstance().RemixOnNoMoves = false;
+            int noMoves = 0;
+            board.NoMoreMoves += () => noMoves++;
+            Assert.True(Player.RunUntil(() => board.grid.grid.All(row => row.elements.All(c => c.HasCandy && c.isReady)), 20));
+            // Each candy its own kind but two neighbours of kind 0: no swap lines up three.
+            foreach (CandyCrushCell cell in board.grid) cell.currentCandy.type = 10 + cell.position.row * 5 + cell.position.col;
+            board.grid[0][0].currentCandy.type = board.grid[0][1].currentCandy.type = 0;
+            Player.Step();
+            Assert.Equal(1, noMoves);
+        }
+
         // ---- SateliteShooterMain: launch a satellite at each kind of orbiting planet ----
 
         static bool Bare(ObjectSequence planet) { return planet.CurrentChild.transform.GetChild(0).GetChild(0).childCount == 0; }
