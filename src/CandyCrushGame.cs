@@ -387,7 +387,7 @@ public class CandyCrushGame : MonoBehaviour
 
 	private bool wouldBeMatch(GridPoint position, int candyType, GridPoint ignorePosition)
 	{
-		List<CandyCrushCell> List = getLinked(position, candyType);
+		List<CandyCrushCell> List = getLinked(position, candyType, grid.getChild(ignorePosition));
 		CandyCrushCell cell = grid.getChild(ignorePosition);
 		List.Remove(cell);
 		if (List.Count >= 3)
@@ -429,7 +429,7 @@ public class CandyCrushGame : MonoBehaviour
 		return false;
 	}
 
-	private List<CandyCrushCell> getLinked(GridPoint position, int candyType)
+	private List<CandyCrushCell> getLinked(GridPoint position, int candyType, CandyCrushCell ignoreCell = null)
 	{
 		List<CandyCrushCell> List = new List<CandyCrushCell>();
 		List<CandyCrushCell> checkedCells = new List<CandyCrushCell>();
@@ -448,7 +448,7 @@ public class CandyCrushGame : MonoBehaviour
 					dontContinue = false;
 					foreach (CheckDirection checker in allCheckers)
 					{
-						var linkedCells = fillLinkedInDirection(cell.position, candyType, checker);
+						var linkedCells = fillLinkedInDirection(cell.position, candyType, checker, null, ignoreCell);
 						if (linkedCells.Count >= 2)
 						{
 							addCells.AddRange(linkedCells);
@@ -467,19 +467,19 @@ public class CandyCrushGame : MonoBehaviour
 		return List;
 	}
 	
-	private List<CandyCrushCell> fillLinkedInDirection(GridPoint position, int candyType, CheckDirection checker, List<CandyCrushCell> prevList = null)
+	private List<CandyCrushCell> fillLinkedInDirection(GridPoint position, int candyType, CheckDirection checker, List<CandyCrushCell> prevList = null, CandyCrushCell ignoreCell = null)
 	{
 		List<CandyCrushCell> checkedCells = prevList == null ? new List<CandyCrushCell>() : prevList;
 		List<CandyCrushCell> connectedCells = new List<CandyCrushCell>();
 		CandyCrushCell cell = checker(position);
-		if (cell != null && cell.HasCandy && cell.currentCandy.type == candyType && !checkedCells.Contains(cell))
+		if (cell != null && cell != ignoreCell && cell.HasCandy && cell.currentCandy.type == candyType && !checkedCells.Contains(cell))
 		{
 			connectedCells.Add(cell);
 			checkedCells.Add(cell);
 		}
 		foreach (CandyCrushCell iter in connectedCells)
 		{
-			fillLinkedInDirection(iter.position, candyType, checker, checkedCells);
+			fillLinkedInDirection(iter.position, candyType, checker, checkedCells, ignoreCell);
 		}
 		return checkedCells;
 	}
