@@ -336,7 +336,7 @@ public class CandyCrushGame : MonoBehaviour
 				cell.currentCandy.Explode();
 			}
 			Dictionary<int, int> countList = new Dictionary<int, int>();
-			CandyCrushElement representativeElement = null;
+			Dictionary<int, CandyCrushElement> representativeElements = new Dictionary<int, CandyCrushElement>();
 			foreach (CandyCrushElement element in listOfDestroyedElements)
 			{
 				if (countList.ContainsKey(element.type))
@@ -346,7 +346,7 @@ public class CandyCrushGame : MonoBehaviour
 				else
 				{
 					countList.Add(element.type, 1);
-					representativeElement = element;
+					representativeElements.Add(element.type, element);
 				}
 			}
 			foreach (int keyvalue in countList.Keys)
@@ -358,7 +358,7 @@ public class CandyCrushGame : MonoBehaviour
 				}
 				if (MatchDone != null)
 				{
-					MatchDone(keyvalue, countList[keyvalue], representativeElement);
+					MatchDone(keyvalue, countList[keyvalue], representativeElements[keyvalue]);
 				}
 			}
 		}
