@@ -29,6 +29,7 @@ public class CandyCrushGame : MonoBehaviour
 	private CheckDirection[] allCheckers;
 	private CheckDirection[][] groupedChekcers;
 	private bool isMixing = false;
+	private bool noMovesRaised = false;
 	private SoundManager sManager;
 	private SoundClip ExplosionFXClip;
 	private SoundClip clickFXClip;
@@ -180,16 +181,21 @@ public class CandyCrushGame : MonoBehaviour
 		checkMatches();
 		if (!hasValidMoves())
 		{
-			if(NoMoreMoves != null)
+			if(NoMoreMoves != null && !noMovesRaised)
 			{
 				NoMoreMoves();
 			}
+			noMovesRaised = true;
 			if (config.RemixOnNoMoves)
 			{
 				Debug.Break();
 				isMixing = true;
 				StartCoroutine(Remix());
 			}
+		}
+		else
+		{
+			noMovesRaised = false;
 		}
 	}
 	
