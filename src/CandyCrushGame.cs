@@ -214,7 +214,7 @@ public class CandyCrushGame : MonoBehaviour
 			Randomizer elementRandom = new Randomizer(allElements, false);
 			foreach (CandyCrushCell cell in grid)
 			{
-				cell.AddCandy(allElements[elementRandom.getRandom(false)]);
+				cell.AddCandy(allElements[elementRandom.getRandom(false)], false);
 			}
 			if (hasMatchOnBoard() && !config.canHaveIntialMatches)
 			{
