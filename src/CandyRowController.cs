@@ -181,6 +181,7 @@ public class CandyRowController : MonoBehaviour {
 
         Transform fcParent = firstCandy.transform.parent;
         int fcSiblingIndex = firstCandy.transform.GetSiblingIndex();
+        int scSiblingIndex = secondCandy.transform.GetSiblingIndex();
 
         Vector3 mPoint = Vector3.zero;
 
@@ -189,16 +190,16 @@ public class CandyRowController : MonoBehaviour {
             if (firstCandy.atachedRow.isMidRow)
             {
                 if (secondCandy.transform.position.y > firstCandy.transform.position.y)
-                    mPoint = firstCandy.atachedRow.midPoints[0].localPosition;
+                    mPoint = firstCandy.atachedRow.midPoints[0].position;
                 else
-                    mPoint = firstCandy.atachedRow.midPoints[1].localPosition;
+                    mPoint = firstCandy.atachedRow.midPoints[1].position;
             }
             else
             {
                 if (secondCandy.atachedRow.isMidRow)
-                    mPoint = firstCandy.atachedRow.midPoints[0].localPosition;
+                    mPoint = firstCandy.atachedRow.midPoints[0].position;
                 else
-                    mPoint = secondCandy.atachedRow.midPoints[0].localPosition;
+                    mPoint = secondCandy.atachedRow.midPoints[0].position;
             }
 
             firstCandy.transform.SetParent(secondCandy.transform.parent);
@@ -207,7 +208,7 @@ public class CandyRowController : MonoBehaviour {
             secondCandy.transform.SetAsLastSibling();
         }
 
-        firstCandy.transform.SetSiblingIndex(secondCandy.transform.GetSiblingIndex());
+        firstCandy.transform.SetSiblingIndex(scSiblingIndex);
         secondCandy.transform.SetSiblingIndex(fcSiblingIndex);
 
 
