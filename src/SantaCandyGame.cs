@@ -38,9 +38,9 @@ public class SantaCandyGame : SelbeRio.Interface.MainGameScript
             } else {
                 Transform gift = Instantiate(candyToThrow.transform, spawnPoint.position, transform.rotation);
                 if (progressBar.precentage >= 80) {
-                    gift.DOMove(bagUpPoints[Random.Range(0, bagUpPoints.Length - 1)].position, 1.5f);
+                    gift.DOMove(bagUpPoints[Random.Range(0, bagUpPoints.Length)].position, 1.5f);
                 } else {
-                    gift.DOMove(bagPoints[Random.Range(0, bagPoints.Length - 1)].position, 1.5f).OnComplete(() => Destroy(gift.gameObject));
+                    gift.DOMove(bagPoints[Random.Range(0, bagPoints.Length)].position, 1.5f).OnComplete(() => Destroy(gift.gameObject));
                 }
 
                 Instantiate(starsFX, bag.position, transform.rotation);
