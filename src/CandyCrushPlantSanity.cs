@@ -33,6 +33,14 @@ public class CandyCrushPlantSanity : MonoBehaviour {
         DoBarsTween();
 	}
 
+    void OnDestroy() {
+        waterTween.Kill();
+        sunTween.Kill();
+        airTween.Kill();
+        heatTween.Kill();
+        soilTween.Kill();
+    }
+
     private void CrushGame_MatchDone(int type, int count, CandyCrushElement element) {
         float value = (scaleIndex * (count * 2)) + (count * 2);
         UpdateBar(type, value);
