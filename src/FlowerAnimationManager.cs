@@ -50,6 +50,7 @@ public class FlowerAnimationManager : MonoBehaviour {
             
             if (Mathf.Abs(toCheck) != 1) {
                 FlowerAnim.Play("b4", 0);
+                FlowerAnim.Update(0);
                 gameIsDead = true;
                 StartCoroutine(WaitUntilFinishLastAnimation(FlowerAnim.GetCurrentAnimatorStateInfo(0).length));
                 return;

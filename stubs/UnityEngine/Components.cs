@@ -359,6 +359,9 @@ namespace UnityEngine
 
         public void Play(string stateName, int layer) { m_State = stateName; }
 
+        /// <summary>Evaluates the animator at once; here Play already takes effect when called.</summary>
+        public void Update(float deltaTime) { }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             int i = stateNames.IndexOf(m_State);
