@@ -29,6 +29,7 @@ public class CandyCrushGame : MonoBehaviour
 	private CheckDirection[] allCheckers;
 	private CheckDirection[][] groupedChekcers;
 	private bool isMixing = false;
+	private bool noMovesRaised = false;
 	private SoundManager sManager;
 	private SoundClip ExplosionFXClip;
 	private SoundClip clickFXClip;
@@ -180,16 +181,21 @@ public class CandyCrushGame : MonoBehaviour
 		checkMatches();
 		if (!hasValidMoves())
 		{
-			if(NoMoreMoves != null)
+			if(NoMoreMoves != null && !noMovesRaised)
 			{
 				NoMoreMoves();
 			}
+			noMovesRaised = true;
 			if (config.RemixOnNoMoves)
 			{
 				Debug.Break();
 				isMixing = true;
 				StartCoroutine(Remix());
 			}
+		}
+		else
+		{
+			noMovesRaised = false;
 		}
 	}
 	
@@ -208,7 +214,7 @@ public class CandyCrushGame : MonoBehaviour
 			Randomizer elementRandom = new Randomizer(allElements, false);
 			foreach (CandyCrushCell cell in grid)
 			{
-				cell.AddCandy(allElements[elementRandom.getRandom(false)]);
+				cell.AddCandy(allElements[elementRandom.getRandom(false)], false);
 			}
 			if (hasMatchOnBoard() && !config.canHaveIntialMatches)
 			{
@@ -336,7 +342,7 @@ public class CandyCrushGame : MonoBehaviour
 				cell.currentCandy.Explode();
 			}
 			Dictionary<int, int> countList = new Dictionary<int, int>();
-			CandyCrushElement representativeElement = null;
+			Dictionary<int, CandyCrushElement> representativeElements = new Dictionary<int, CandyCrushElement>();
 			foreach (CandyCrushElement element in listOfDestroyedElements)
 			{
 				if (countList.ContainsKey(element.type))
@@ -346,7 +352,7 @@ public class CandyCrushGame : MonoBehaviour
 				else
 				{
 					countList.Add(element.type, 1);
-					representativeElement = element;
+					representativeElements.Add(element.type, element);
 				}
 			}
 			foreach (int keyvalue in countList.Keys)
@@ -358,7 +364,7 @@ public class CandyCrushGame : MonoBehaviour
 				}
 				if (MatchDone != null)
 				{
-					MatchDone(keyvalue, countList[keyvalue], representativeElement);
+					MatchDone(keyvalue, countList[keyvalue], representativeElements[keyvalue]);
 				}
 			}
 		}
@@ -387,7 +393,7 @@ public class CandyCrushGame : MonoBehaviour
 
 	private bool wouldBeMatch(GridPoint position, int candyType, GridPoint ignorePosition)
 	{
-		List<CandyCrushCell> List = getLinked(position, candyType);
+		List<CandyCrushCell> List = getLinked(position, candyType, grid.getChild(ignorePosition));
 		CandyCrushCell cell = grid.getChild(ignorePosition);
 		List.Remove(cell);
 		if (List.Count >= 3)
@@ -429,7 +435,7 @@ public class CandyCrushGame : MonoBehaviour
 		return false;
 	}
 
-	private List<CandyCrushCell> getLinked(GridPoint position, int candyType)
+	private List<CandyCrushCell> getLinked(GridPoint position, int candyType, CandyCrushCell ignoreCell = null)
 	{
 		List<CandyCrushCell> List = new List<CandyCrushCell>();
 		List<CandyCrushCell> checkedCells = new List<CandyCrushCell>();
@@ -448,7 +454,7 @@ public class CandyCrushGame : MonoBehaviour
 					dontContinue = false;
 					foreach (CheckDirection checker in allCheckers)
 					{
-						var linkedCells = fillLinkedInDirection(cell.position, candyType, checker);
+						var linkedCells = fillLinkedInDirection(cell.position, candyType, checker, null, ignoreCell);
 						if (linkedCells.Count >= 2)
 						{
 							addCells.AddRange(linkedCells);
@@ -467,19 +473,19 @@ public class CandyCrushGame : MonoBehaviour
 		return List;
 	}
 	
-	private List<CandyCrushCell> fillLinkedInDirection(GridPoint position, int candyType, CheckDirection checker, List<CandyCrushCell> prevList = null)
+	private List<CandyCrushCell> fillLinkedInDirection(GridPoint position, int candyType, CheckDirection checker, List<CandyCrushCell> prevList = null, CandyCrushCell ignoreCell = null)
 	{
 		List<CandyCrushCell> checkedCells = prevList == null ? new List<CandyCrushCell>() : prevList;
 		List<CandyCrushCell> connectedCells = new List<CandyCrushCell>();
 		CandyCrushCell cell = checker(position);
-		if (cell != null && cell.HasCandy && cell.currentCandy.type == candyType && !checkedCells.Contains(cell))
+		if (cell != null && cell != ignoreCell && cell.HasCandy && cell.currentCandy.type == candyType && !checkedCells.Contains(cell))
 		{
 			connectedCells.Add(cell);
 			checkedCells.Add(cell);
 		}
 		foreach (CandyCrushCell iter in connectedCells)
 		{
-			fillLinkedInDirection(iter.position, candyType, checker, checkedCells);
+			fillLinkedInDirection(iter.position, candyType, checker, checkedCells, ignoreCell);
 		}
 		return checkedCells;
 	}
