@@ -51,5 +51,20 @@ namespace Program.Tests
             next.Play(next.addSound(Host.Clip("click"), SoundManager.SFX));
             Assert.Equal(0.25f, next.getAudibleSoundsByLayer(SoundManager.SFX)[0].ActualVolume);
         }
+
+        [Fact]
+        public void APlayedSoundIsListedOnceAndAPooledOneIsReusedWithoutDuplicates()
+        {
+            Host.Start();
+            SoundManager.reset();
+            SoundManager sm = SoundManager.getInstance();
+            SoundClip click = sm.addSound(Host.Clip("click"));
+            AudibleSound first = sm.Play(click, sm.DefaultGameObject, true);
+            Assert.Single(sm.getAudibleSounds());
+            Player.RunFor(1f);
+            Assert.Empty(sm.getAudibleSounds());
+            Assert.Same(first, sm.Play(click, sm.DefaultGameObject, true));
+            Assert.Single(sm.getAudibleSounds());
+        }
     }
 }

@@ -197,8 +197,13 @@ namespace SelbeRio.Sound
 					audibleSound.Play();
 				}
 
-				currentlyPlayingSounds.Add(audibleSound);
-				persistentAudibleList.Add(audibleSound);
+				// AudibleSound.Play has already listed it as playing, and a reused one is already pooled.
+				if(!currentlyPlayingSounds.Contains(audibleSound)) {
+					currentlyPlayingSounds.Add(audibleSound);
+				}
+				if(!persistentAudibleList.Contains(audibleSound)) {
+					persistentAudibleList.Add(audibleSound);
+				}
 				return audibleSound;
 			} else {
 				Debug.LogWarning("Cannot play " + sound.Name + " because its layer is not managed by SoundManager, returning null.");
