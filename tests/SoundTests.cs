@@ -66,5 +66,29 @@ namespace Program.Tests
             Assert.Same(first, sm.Play(click, sm.DefaultGameObject, true));
             Assert.Single(sm.getAudibleSounds());
         }
+
+        [Fact]
+        public void PlayingAgainOrMovingAPausedSoundCompletesItOnceAtItsEnd()
+        {
+            Host.Start();
+            SoundManager.reset();
+            SoundManager sm = SoundManager.getInstance();
+            AudibleSound sound = sm.Play(sm.addSound(Host.Clip("song", 1f)));
+            int completed = 0;
+            sound.SoundComplete += s => completed++;
+            Player.RunFor(0.5f);
+            sound.Play();
+            Player.RunFor(0.7f);
+            Assert.Equal(1, completed);
+
+            sound.Play();
+            sound.Pause();
+            sound.Position = 0.5f;
+            Player.RunFor(1f);
+            Assert.Equal(1, completed);
+            sound.Play();
+            Player.RunFor(0.6f);
+            Assert.Equal(2, completed);
+        }
     }
 }

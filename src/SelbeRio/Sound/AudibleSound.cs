@@ -129,8 +129,8 @@ namespace SelbeRio.Sound
 					pos = _sound.Length;
 				source.time = pos;
 
-				//---stop old coroutine and start another if there
-				if (dispatcher != null)
+				//---stop old coroutine and start another if there and the sound plays (Play starts one on resume)
+				if (dispatcher != null && source.isPlaying)
 				{
 					proccessor.StopCoroutine (dispatcher);
 					dispatcher = proccessor.StartCoroutine (dispatchCompleteEvent ());
@@ -234,6 +234,9 @@ namespace SelbeRio.Sound
 			//---Play
 			source.loop = loop;
 			source.Play ();
+			//---stop the old coroutine, if any, so only the new one completes
+			if (dispatcher != null)
+				proccessor.StopCoroutine (dispatcher);
 			dispatcher = proccessor.StartCoroutine (dispatchCompleteEvent ());
 		}
 
