@@ -90,5 +90,22 @@ namespace Program.Tests
             Player.RunFor(0.6f);
             Assert.Equal(2, completed);
         }
+
+        [Fact]
+        public void AClipLeavesItsLayerAndAPlaylistJumpsBeforeItPlays()
+        {
+            Host.Start();
+            SoundManager.reset();
+            SoundManager sm = SoundManager.getInstance();
+            SoundClip click = sm.addSound(Host.Clip("click"));
+            click.ParentLayer = null;
+            Assert.Null(click.ParentLayer);
+            Assert.False(sm.defaultLayer.hasSound(click));
+
+            SoundPlaylist playlist = sm.createPlaylist(sm.addSounds(Host.Clips("note", 2)));
+            playlist.stopAndGoto(1);
+            Assert.True(playlist.isPlaying);
+            Assert.Single(sm.getAudibleSoundByName("note1"));
+        }
     }
 }

@@ -96,7 +96,7 @@ namespace SelbeRio.Sound
 				oldLayer.sounds.Remove (this);
 			}
 
-			if (!newLayer.hasSound (this))
+			if (newLayer != null && !newLayer.hasSound (this))
 			{
 				newLayer.sounds.Add (this);
 			}

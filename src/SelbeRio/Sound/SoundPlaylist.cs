@@ -93,7 +93,9 @@ namespace SelbeRio.Sound
 
 		public void StopCurrent() {
 			_isPlaying = false;
-			_currentSound.Stop();
+			if(_currentSound != null) {
+				_currentSound.Stop();
+			}
 		}
 
 		public void Stop() {
@@ -106,7 +108,7 @@ namespace SelbeRio.Sound
 
 		public void PausePlaylist(bool pauseCurrent = true) {
 
-			if(pauseCurrent) {
+			if(pauseCurrent && _currentSound != null) {
 				_currentSound.Pause(false);
 			}
 			_isPlaying = false;
