@@ -56,6 +56,7 @@ namespace SelbeRio.Sound
 				//---cleanup preveous subscriptions
 				if (value)
 				{
+					_sound.ParentLayer.VolumeChangedEvent -= HandleVolumeChangedEvent;
 					_sound.ParentLayer.VolumeChangedEvent += HandleVolumeChangedEvent;
 				}
 				else
@@ -207,6 +208,7 @@ namespace SelbeRio.Sound
 			if (proccessor == null)
 			{
 				Debug.LogWarning ("Dew to construcor failure sound cannot play!");
+				return;
 			}
 
 			#region add to playing
