@@ -51,5 +51,61 @@ namespace Program.Tests
             next.Play(next.addSound(Host.Clip("click"), SoundManager.SFX));
             Assert.Equal(0.25f, next.getAudibleSoundsByLayer(SoundManager.SFX)[0].ActualVolume);
         }
+
+        [Fact]
+        public void APlayedSoundIsListedOnceAndAPooledOneIsReusedWithoutDuplicates()
+        {
+            Host.Start();
+            SoundManager.reset();
+            SoundManager sm = SoundManager.getInstance();
+            SoundClip click = sm.addSound(Host.Clip("click"));
+            AudibleSound first = sm.Play(click, sm.DefaultGameObject, true);
+            Assert.Single(sm.getAudibleSounds());
+            Player.RunFor(1f);
+            Assert.Empty(sm.getAudibleSounds());
+            Assert.Same(first, sm.Play(click, sm.DefaultGameObject, true));
+            Assert.Single(sm.getAudibleSounds());
+        }
+
+        [Fact]
+        public void PlayingAgainOrMovingAPausedSoundCompletesItOnceAtItsEnd()
+        {
+            Host.Start();
+            SoundManager.reset();
+            SoundManager sm = SoundManager.getInstance();
+            AudibleSound sound = sm.Play(sm.addSound(Host.Clip("song", 1f)));
+            int completed = 0;
+            sound.SoundComplete += s => completed++;
+            Player.RunFor(0.5f);
+            sound.Play();
+            Player.RunFor(0.7f);
+            Assert.Equal(1, completed);
+
+            sound.Play();
+            sound.Pause();
+            sound.Position = 0.5f;
+            Player.RunFor(1f);
+            Assert.Equal(1, completed);
+            sound.Play();
+            Player.RunFor(0.6f);
+            Assert.Equal(2, completed);
+        }
+
+        [Fact]
+        public void AClipLeavesItsLayerAndAPlaylistJumpsBeforeItPlays()
+        {
+            Host.Start();
+            SoundManager.reset();
+            SoundManager sm = SoundManager.getInstance();
+            SoundClip click = sm.addSound(Host.Clip("click"));
+            click.ParentLayer = null;
+            Assert.Null(click.ParentLayer);
+            Assert.False(sm.defaultLayer.hasSound(click));
+
+            SoundPlaylist playlist = sm.createPlaylist(sm.addSounds(Host.Clips("note", 2)));
+            playlist.stopAndGoto(1);
+            Assert.True(playlist.isPlaying);
+            Assert.Single(sm.getAudibleSoundByName("note1"));
+        }
     }
 }

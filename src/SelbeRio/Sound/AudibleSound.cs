@@ -56,6 +56,7 @@ namespace SelbeRio.Sound
 				//---cleanup preveous subscriptions
 				if (value)
 				{
+					_sound.ParentLayer.VolumeChangedEvent -= HandleVolumeChangedEvent;
 					_sound.ParentLayer.VolumeChangedEvent += HandleVolumeChangedEvent;
 				}
 				else
@@ -129,8 +130,8 @@ namespace SelbeRio.Sound
 					pos = _sound.Length;
 				source.time = pos;
 
-				//---stop old coroutine and start another if there
-				if (dispatcher != null)
+				//---stop old coroutine and start another if there and the sound plays (Play starts one on resume)
+				if (dispatcher != null && source.isPlaying)
 				{
 					proccessor.StopCoroutine (dispatcher);
 					dispatcher = proccessor.StartCoroutine (dispatchCompleteEvent ());
@@ -207,6 +208,7 @@ namespace SelbeRio.Sound
 			if (proccessor == null)
 			{
 				Debug.LogWarning ("Dew to construcor failure sound cannot play!");
+				return;
 			}
 
 			#region add to playing
@@ -234,6 +236,9 @@ namespace SelbeRio.Sound
 			//---Play
 			source.loop = loop;
 			source.Play ();
+			//---stop the old coroutine, if any, so only the new one completes
+			if (dispatcher != null)
+				proccessor.StopCoroutine (dispatcher);
 			dispatcher = proccessor.StartCoroutine (dispatchCompleteEvent ());
 		}
 
