@@ -153,13 +153,13 @@ public class OznGame : MainGameScript {
 
         yield return new WaitForSeconds(1.5f);
 
+        this.asked++;
         if (this.asked >= this.toAsk) {
             Debug.Log("END GAME GOOD!");
             this.die(1);
             yield break;
         }
 
-        this.asked++;
         this.OznSpawn();
     }
 }

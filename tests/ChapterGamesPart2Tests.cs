@@ -448,8 +448,8 @@ namespace Program.Tests
         public void OznIsWonByPickingEachRoundsFiveAndLostByOthers()
         {
             Host.ChapterGame(3, 5);
-            OznGame game = OznBoard(3, 1);
-            for (int round = 0; round <= game.toAsk; round++)
+            OznGame game = OznBoard(3, 2);
+            for (int round = 0; round < game.toAsk; round++)
             {
                 var (shown, kind) = ShownOzn();
                 Ozn[] good = shown.Where(o => o.CurrentChildIndex == kind).ToArray();
