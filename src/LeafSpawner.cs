@@ -74,6 +74,7 @@ public class LeafSpawner : MonoBehaviour
 				if(!good)
 				{
 					yield return new WaitForSeconds(GetLeafsCount() < maxLeafsCount ? 0.01f : spawnDelay);
+					continue;
 				}
 
 				rPosition = new Vector3(UnityEngine.Random.Range(RANDOM_X_LIMIT*-1, RANDOM_X_LIMIT), LEAF_SPAWN_Y, 0);
@@ -99,6 +100,7 @@ public class LeafSpawner : MonoBehaviour
 
 	private void OnLeafClick(Leaf leaf)
 	{
+		if(GameIsDead) return;
 		if(leaf.LetterIndex == 0)
 		{
 			Debug.Log("Good!");

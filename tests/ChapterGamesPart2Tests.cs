@@ -361,6 +361,16 @@ namespace Program.Tests
             Assert.Equal("c6o3b.mp4", Host.Outcome());
         }
 
+        [Fact]
+        public void LeavesNeverOutnumberTheirMaximum()
+        {
+            Host.ChapterGame(6, 3);
+            LeafGame(3);
+            int most = 0;
+            Player.RunUntil(() => (most = Math.Max(most, UnityEngine.Object.FindObjectsOfType<Leaf>().Length)) > 5, 10);
+            Assert.Equal(5, most);
+        }
+
         // ---- MouseLevelController: on each level click the object the question names ----
 
         static MouseLevelController MouseGame(int hearts)
