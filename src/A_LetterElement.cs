@@ -47,7 +47,7 @@ public class A_LetterElement : ObjectSequence
         {
             desintegrationFX.Desintegration += 0.01f * Time.deltaTime * side * 100;
 
-            if (Mathf.Abs(desintegrationFX.Desintegration - maxNumber) < 0.025f)
+            if ((desintegrationFX.Desintegration - maxNumber) * side > -0.025f)
             {
                 Debug.LogFormat("Transition end!");
                 InTransition = false;

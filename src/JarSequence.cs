@@ -29,7 +29,7 @@ public class JarSequence : ObjectSequence
         {
             integrationFX.Desintegration += 0.01f*Time.deltaTime*side*100;
 
-            if (Mathf.Abs(integrationFX.Desintegration - maxNumber) < 0.025f)
+            if ((integrationFX.Desintegration - maxNumber) * side > -0.025f)
             {
                 inTransition = false;
                 break;

@@ -123,7 +123,7 @@ public class Leaf : MonoBehaviour
         {
             desintegrationFx.Desintegration += 0.01f * Time.deltaTime * side * 100;
 
-            if (Mathf.Abs(desintegrationFx.Desintegration - maxNumber) < 0.025f)
+            if ((desintegrationFx.Desintegration - maxNumber) * side > -0.025f)
             {
                 Debug.LogFormat("Transition end!");
                 break;

@@ -70,7 +70,7 @@ public class S_Element : ObjectSequence
 		while (true)
 		{
 			desintegrationFx.Desintegration = desintegrationFx.Desintegration + (0.01f * Time.deltaTime) * side * 100;
-			if (Mathf.Abs (desintegrationFx.Desintegration - maxNumber) < 0.025f)
+			if ((desintegrationFx.Desintegration - maxNumber) * side > -0.025f)
 			{
 				Debug.LogFormat("Transition end!");
 				break;

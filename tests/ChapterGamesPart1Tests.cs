@@ -71,6 +71,19 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void LetterChooseGoesOnAfterAHitch()
+        {
+            A_LetterElement[] elements = LetterScene(1);
+            Player.RunFor(1f);
+            A_LetterElement first = elements.First(e => e.isGoodElement);
+            Host.ClickOn(first.gameObject);
+            Host.HitchNear(() => first.desintegrationFX.Desintegration, 1);
+            PlayUntilOver(() => elements.Any(e => e.InTransition) ? null
+                : elements.Where(e => e.isGoodElement && Shown(e)).Select(e => e.gameObject).FirstOrDefault());
+            Assert.Equal("c2o5g.mp4", Outcome());
+        }
+
+        [Fact]
         public void LetterChooseIsLostByClickingAPictureWithoutA()
         {
             A_LetterElement[] elements = LetterScene(1);

@@ -294,6 +294,7 @@ namespace Program.Tests
         {
             Host.ChapterGame(5, 1);
             JarFruitManager game = JarGame(3, 2, 3, 3);
+            Host.HitchNear(() => game.jarSequences[0].CurrentChild.GetComponent<_2dxFX_DesintegrationFX>().Desintegration, 0);
             foreach (int pattern in game.sequenceLevelCount)
                 for (int jar = 0; jar < 3; jar++) FillJar(game, pattern, true);
             Assert.Equal("c5o1g.mp4", Host.Outcome());
@@ -331,7 +332,7 @@ namespace Program.Tests
         }
 
         /// <summary>Waits for a leaf in view, apart from the others, whose letter is (or is not) T, and clicks it.</summary>
-        static void PickLeaf(bool t)
+        static Leaf PickLeaf(bool t)
         {
             Leaf leaf = null;
             Assert.True(Player.RunUntil(() =>
@@ -343,6 +344,7 @@ namespace Program.Tests
             }, 30));
             Host.ClickOn(leaf.gameObject);
             Assert.True(leaf.verified);
+            return leaf;
         }
 
         [Fact]
@@ -350,7 +352,10 @@ namespace Program.Tests
         {
             Host.ChapterGame(6, 3);
             LeafGameMain game = LeafGame(3);
-            for (int i = 0; i < 10; i++) PickLeaf(true);
+            Leaf first = PickLeaf(true);
+            Host.HitchNear(() => first.GetComponentInChildren<_2dxFX_DesintegrationFX>().Desintegration, 1);
+            Assert.True(Player.RunUntil(() => first == null, 1));
+            for (int i = 1; i < 10; i++) PickLeaf(true);
             Assert.Equal("c6o3g.mp4", Host.Outcome());
             Assert.Equal(3, game.lifeHud._currentLifes);
             Assert.Empty(Player.Exceptions);

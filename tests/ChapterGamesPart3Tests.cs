@@ -538,6 +538,8 @@ namespace Program.Tests
                 int vowels = ShownVowels(wands, ref last);
                 if (round == 0) Host.ClickOn(wands[vowels % 3].gameObject);
                 Host.ClickOn(wands[vowels - 1].gameObject);
+                VowelsElement word = last;
+                if (round == 0) Host.HitchNear(() => word.GetComponent<_2dxFX_DesintegrationFX>().Desintegration, 1);
             }
             Assert.Equal("c5o4g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);

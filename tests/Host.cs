@@ -263,6 +263,14 @@ namespace Program.Tests
             Assert.True(Player.RunUntil(condition, maxSeconds), "the game did not get there");
         }
 
+        /// <summary>Runs frames until a fade's value is 0.03 to 0.06 short of its end, then one frame of 0.1 s
+        /// (a hitch, as a slow machine has) that carries it past the end.</summary>
+        public static void HitchNear(Func<float> fade, float end)
+        {
+            Until(() => Math.Abs(fade() - end) > 0.03f && Math.Abs(fade() - end) < 0.06f, 10f);
+            Player.Step(0.1f);
+        }
+
         /// <summary>Runs until the video player scene loads and returns the movie queued for it.</summary>
         public static string Outcome(float maxSeconds = 60f)
         {

@@ -67,23 +67,23 @@ namespace UnityEngine
         /// <summary>A prefab: an object that stays out of the scene (no messages, not found) until instantiated.</summary>
         public static GameObject NewPrefab(string name) { return new GameObject(name, true); }
 
-        /// <summary>Runs one frame of 1/60 s.</summary>
-        public static void Step()
+        /// <summary>Runs one frame of 1/60 s, or of the given length (a slow frame, a hitch).</summary>
+        public static void Step(float seconds = FrameTime)
         {
             frame++;
-            time += FrameTime;
-            Time.s_DeltaTime = FrameTime;
+            time += seconds;
+            Time.s_DeltaTime = seconds;
             if (s_PendingScene != null) LoadPendingScene();
             RunStarts();
-            Physics2D.Simulate(FrameTime);
+            Physics2D.Simulate(seconds);
             foreach (Behaviour b in Snapshot()) if (b.m_Started && b.isActiveAndEnabled) Send(b, "FixedUpdate");
             Physics2D.SendTriggers();
             foreach (Behaviour b in Snapshot()) if (b.m_Started && b.isActiveAndEnabled) Send(b, "Update");
             RunInvokes();
             ResumeCoroutines(false);
-            AudioSource.Advance(FrameTime);
-            Video.VideoPlayer.Advance(FrameTime);
-            TweenUpdate?.Invoke(FrameTime);
+            AudioSource.Advance(seconds);
+            Video.VideoPlayer.Advance(seconds);
+            TweenUpdate?.Invoke(seconds);
             foreach (Behaviour b in Snapshot()) if (b.m_Started && b.isActiveAndEnabled) Send(b, "LateUpdate");
             s_EndOfFrame = true;
             ResumeCoroutines(true);
