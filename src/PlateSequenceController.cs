@@ -348,6 +348,7 @@ public class PlateSequenceController : MainGameScript {
 
 				if (target.name=="good_shape") {
 
+					target.GetComponent<Collider2D> ().enabled = false;
 					clapFXSoundclip.Play ();
 
 					SpriteRenderer s1 = target.GetComponent<SpriteRenderer> ();

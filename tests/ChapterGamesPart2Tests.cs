@@ -533,7 +533,7 @@ namespace Program.Tests
             return plate.CurrentChild.GetComponent<ObjectSequence>().CurrentChild.transform;
         }
 
-        /// <summary>Clicks the box whose count is the plate's missing parts, then the part that completes the plate.</summary>
+        /// <summary>Clicks the box whose count is the plate's missing parts, then the part that completes the plate, twice.</summary>
         static void CompletePlate(PlateSequenceController game, ObjectSequence plate)
         {
             Transform shape = ShownShape(plate);
@@ -547,7 +547,9 @@ namespace Program.Tests
             else
                 Assert.True(Player.RunUntil(() => (part = GameObject.FindGameObjectsWithTag("plate").Select(p => p.transform)
                     .FirstOrDefault(p => p != plate.transform && inSlot(p) && ShownShape(p.GetComponent<ObjectSequence>()).name == shape.name)) != null, 5));
-            Host.ClickOn((missing == 1 ? part : ShownShape(part.GetComponent<ObjectSequence>()).GetChild(2)).gameObject);
+            GameObject placed = (missing == 1 ? part : ShownShape(part.GetComponent<ObjectSequence>()).GetChild(2)).gameObject;
+            Host.ClickOn(placed);
+            Host.ClickOn(placed); // a second click on the part on its way counts for nothing
         }
 
         [Fact]
