@@ -18,10 +18,13 @@ public class ClickableCrate : ObjectSequence
 
     public Ease jumpType = Ease.Linear;
 
+    private bool interactable = true;
+
     public bool Interactable
 	{
 		get
 		{
+			if(!interactable) return false;
 			foreach(JarSequence jar in JarFruitManager.Instance.jarSequences)
 			{
 				if(jar.inTransition)
@@ -31,7 +34,7 @@ public class ClickableCrate : ObjectSequence
 			}
 			return true;
 		}
-		set{}
+		set{ interactable = value; }
 	}
 
     public bool isDisabled;

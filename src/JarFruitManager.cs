@@ -265,6 +265,11 @@ public class JarFruitManager : MainGameScript
         	}
         	yield return new WaitForSeconds(0.15f);
         }
+
+        foreach(ClickableCrate crate in crates)
+        {
+            crate.Interactable = true;
+        }
     }
 
     private void SetupCrates(List<int> orderList)

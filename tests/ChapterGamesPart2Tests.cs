@@ -306,6 +306,19 @@ namespace Program.Tests
             Assert.Equal("c5o1b.mp4", Host.Outcome());
         }
 
+        [Fact]
+        public void JarCratesTakeNoClicksWhileTheLevelResets()
+        {
+            Host.ChapterGame(5, 1);
+            JarFruitManager game = JarGame(3, 2, 2);
+            for (int jar = 0; jar < 3; jar++) FillJar(game, 2, true);
+            GameObject crate = game.crates.First(c => c.CurrentChildIndex == game.jarSequences[7].CurrentChildIndex).gameObject;
+            for (int i = 0; i < 100; i++) Host.ClickOn(crate); // clicks on through the level's end
+            for (int jar = 0; jar < 3; jar++) FillJar(game, 2, true);
+            Assert.Equal("c5o1g.mp4", Host.Outcome());
+            Assert.Equal(3, game.lifeHud._currentLifes);
+        }
+
         // ---- LeafGameMain: click the falling leaves that carry the letter T ----
 
         static LeafGameMain LeafGame(int hearts)
