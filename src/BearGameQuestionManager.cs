@@ -103,13 +103,12 @@ public class BearGameQuestionManager : MainGameScript {
 
     void SetCompleted() {
 
+        asked++;
         if(asked >= toAsk) {
             print("END GAME GOOD!");
             die(1);
             return;
         }
-
-        asked++;
 
         StartCoroutine(PutQuestion());
 

@@ -228,7 +228,7 @@ public class BubuKitchener_LevelGenerator : MonoBehaviour
 
         for (int i = 0; i < toAsk; i++)
         {
-            list.Add(i <= toAsk / 2 ? 1 : 0);
+            list.Add(i < toAsk / 2 ? 1 : 0);
         }
         ArrayUtils.randomizeList(ref list);
         return list;

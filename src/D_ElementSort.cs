@@ -136,6 +136,7 @@ public class D_ElementSort : MainGameScript
 		sManager.Play(sManager.getLayerByName("VOICE").getSoundByName(soundName));
 
 		bad = 0;
+		clickedSide = -1;
 	}
 
 	void D_ElementSpawner_ColliderEntered (ColliderEventSystem eventTarget, Collider2D other)

@@ -83,7 +83,7 @@ public class FishingMain : MainGameScript
         }
     }
 
-    private void FixedUpdate()
+    private void Update()
     {
         if (Input.GetMouseButtonDown(0))
         {

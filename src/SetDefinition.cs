@@ -17,7 +17,7 @@ public class SetDefinition : MonoBehaviour
     public Randomizer GoodPlaceRandomizer { get => goodPlaceRandomizer; private set => goodPlaceRandomizer = value; }
 
     [SerializeField]
-    private readonly int asksPerSet = 2;
+    private int asksPerSet = 2;
     private int asked = 0;
     public Action<int> OnAsk;
     public Action OnSetComplete;

@@ -96,6 +96,7 @@ public class Soccer_TeamMain : MainGameScript
 			TakeLife();
 		}
 		if (status == 0) return;
+		asked++;
 		if (asked >= toAsk)
 		{
 			Debug.Log("Game end done!");
@@ -103,7 +104,6 @@ public class Soccer_TeamMain : MainGameScript
 		}
 		else
 		{
-			asked++;
 			LoadTeam();
 		}
 	}

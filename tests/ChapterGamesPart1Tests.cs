@@ -127,7 +127,7 @@ namespace Program.Tests
             game._elementGoodClickClip = Host.Clip("good");
             game._elementBadClickClip = Host.Clip("bad");
             Host.Set(game, "setsSequences", sets.AddComponent<ObjectSequence>());
-            Host.Set(game, "toAsk", 1);
+            Host.Set(game, "toAsk", 2);
             return game;
         }
 
@@ -153,7 +153,7 @@ namespace Program.Tests
                 return place;
             });
             Assert.Equal("c1o2g.mp4", Outcome());
-            // toAsk 1 plays two sets of two asks.
+            // toAsk 2 plays two sets of two asks.
             Assert.Equal(4, clicked.Distinct().Count());
         }
 

@@ -296,7 +296,7 @@ namespace Program.Tests
                 g._positions = new[] { 20f, 40f }.Select(x => { var t = new GameObject("at" + x).transform; t.position = new Vector3(x, 0, 0); return t; }).ToArray();
                 g._cam = Camera.main.transform;
                 g.teamController = team;
-                g.toAsk = 1;
+                g.toAsk = 2;
             });
         }
 
