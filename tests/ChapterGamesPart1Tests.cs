@@ -71,6 +71,19 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void LetterChooseGoesOnAfterAHitch()
+        {
+            A_LetterElement[] elements = LetterScene(1);
+            Player.RunFor(1f);
+            A_LetterElement first = elements.First(e => e.isGoodElement);
+            Host.ClickOn(first.gameObject);
+            Host.HitchNear(() => first.desintegrationFX.Desintegration, 1);
+            PlayUntilOver(() => elements.Any(e => e.InTransition) ? null
+                : elements.Where(e => e.isGoodElement && Shown(e)).Select(e => e.gameObject).FirstOrDefault());
+            Assert.Equal("c2o5g.mp4", Outcome());
+        }
+
+        [Fact]
         public void LetterChooseIsLostByClickingAPictureWithoutA()
         {
             A_LetterElement[] elements = LetterScene(1);
@@ -114,7 +127,7 @@ namespace Program.Tests
             game._elementGoodClickClip = Host.Clip("good");
             game._elementBadClickClip = Host.Clip("bad");
             Host.Set(game, "setsSequences", sets.AddComponent<ObjectSequence>());
-            Host.Set(game, "toAsk", 1);
+            Host.Set(game, "toAsk", 2);
             return game;
         }
 
@@ -140,7 +153,7 @@ namespace Program.Tests
                 return place;
             });
             Assert.Equal("c1o2g.mp4", Outcome());
-            // toAsk 1 plays two sets of two asks.
+            // toAsk 2 plays two sets of two asks.
             Assert.Equal(4, clicked.Distinct().Count());
         }
 

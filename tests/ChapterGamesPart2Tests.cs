@@ -294,6 +294,7 @@ namespace Program.Tests
         {
             Host.ChapterGame(5, 1);
             JarFruitManager game = JarGame(3, 2, 3, 3);
+            Host.HitchNear(() => game.jarSequences[0].CurrentChild.GetComponent<_2dxFX_DesintegrationFX>().Desintegration, 0);
             foreach (int pattern in game.sequenceLevelCount)
                 for (int jar = 0; jar < 3; jar++) FillJar(game, pattern, true);
             Assert.Equal("c5o1g.mp4", Host.Outcome());
@@ -303,6 +304,19 @@ namespace Program.Tests
             game = JarGame(1, 2);
             FillJar(game, 2, false);
             Assert.Equal("c5o1b.mp4", Host.Outcome());
+        }
+
+        [Fact]
+        public void JarCratesTakeNoClicksWhileTheLevelResets()
+        {
+            Host.ChapterGame(5, 1);
+            JarFruitManager game = JarGame(3, 2, 2);
+            for (int jar = 0; jar < 3; jar++) FillJar(game, 2, true);
+            GameObject crate = game.crates.First(c => c.CurrentChildIndex == game.jarSequences[7].CurrentChildIndex).gameObject;
+            for (int i = 0; i < 100; i++) Host.ClickOn(crate); // clicks on through the level's end
+            for (int jar = 0; jar < 3; jar++) FillJar(game, 2, true);
+            Assert.Equal("c5o1g.mp4", Host.Outcome());
+            Assert.Equal(3, game.lifeHud._currentLifes);
         }
 
         // ---- LeafGameMain: click the falling leaves that carry the letter T ----
@@ -331,7 +345,7 @@ namespace Program.Tests
         }
 
         /// <summary>Waits for a leaf in view, apart from the others, whose letter is (or is not) T, and clicks it.</summary>
-        static void PickLeaf(bool t)
+        static Leaf PickLeaf(bool t)
         {
             Leaf leaf = null;
             Assert.True(Player.RunUntil(() =>
@@ -343,6 +357,7 @@ namespace Program.Tests
             }, 30));
             Host.ClickOn(leaf.gameObject);
             Assert.True(leaf.verified);
+            return leaf;
         }
 
         [Fact]
@@ -350,7 +365,10 @@ namespace Program.Tests
         {
             Host.ChapterGame(6, 3);
             LeafGameMain game = LeafGame(3);
-            for (int i = 0; i < 10; i++) PickLeaf(true);
+            Leaf first = PickLeaf(true);
+            Host.HitchNear(() => first.GetComponentInChildren<_2dxFX_DesintegrationFX>().Desintegration, 1);
+            Assert.True(Player.RunUntil(() => first == null, 1));
+            for (int i = 1; i < 10; i++) PickLeaf(true);
             Assert.Equal("c6o3g.mp4", Host.Outcome());
             Assert.Equal(3, game.lifeHud._currentLifes);
             Assert.Empty(Player.Exceptions);
@@ -359,6 +377,16 @@ namespace Program.Tests
             LeafGame(1);
             PickLeaf(false);
             Assert.Equal("c6o3b.mp4", Host.Outcome());
+        }
+
+        [Fact]
+        public void LeavesNeverOutnumberTheirMaximum()
+        {
+            Host.ChapterGame(6, 3);
+            LeafGame(3);
+            int most = 0;
+            Player.RunUntil(() => (most = Math.Max(most, UnityEngine.Object.FindObjectsOfType<Leaf>().Length)) > 5, 10);
+            Assert.Equal(5, most);
         }
 
         // ---- MouseLevelController: on each level click the object the question names ----
@@ -448,8 +476,8 @@ namespace Program.Tests
         public void OznIsWonByPickingEachRoundsFiveAndLostByOthers()
         {
             Host.ChapterGame(3, 5);
-            OznGame game = OznBoard(3, 1);
-            for (int round = 0; round <= game.toAsk; round++)
+            OznGame game = OznBoard(3, 2);
+            for (int round = 0; round < game.toAsk; round++)
             {
                 var (shown, kind) = ShownOzn();
                 Ozn[] good = shown.Where(o => o.CurrentChildIndex == kind).ToArray();
@@ -518,7 +546,7 @@ namespace Program.Tests
             return plate.CurrentChild.GetComponent<ObjectSequence>().CurrentChild.transform;
         }
 
-        /// <summary>Clicks the box whose count is the plate's missing parts, then the part that completes the plate.</summary>
+        /// <summary>Clicks the box whose count is the plate's missing parts, then the part that completes the plate, twice.</summary>
         static void CompletePlate(PlateSequenceController game, ObjectSequence plate)
         {
             Transform shape = ShownShape(plate);
@@ -532,7 +560,9 @@ namespace Program.Tests
             else
                 Assert.True(Player.RunUntil(() => (part = GameObject.FindGameObjectsWithTag("plate").Select(p => p.transform)
                     .FirstOrDefault(p => p != plate.transform && inSlot(p) && ShownShape(p.GetComponent<ObjectSequence>()).name == shape.name)) != null, 5));
-            Host.ClickOn((missing == 1 ? part : ShownShape(part.GetComponent<ObjectSequence>()).GetChild(2)).gameObject);
+            GameObject placed = (missing == 1 ? part : ShownShape(part.GetComponent<ObjectSequence>()).GetChild(2)).gameObject;
+            Host.ClickOn(placed);
+            Host.ClickOn(placed); // a second click on the part on its way counts for nothing
         }
 
         [Fact]

@@ -312,7 +312,7 @@ namespace Program.Tests
                 g._positions = new[] { 20f, 40f }.Select(x => { var t = new GameObject("at" + x).transform; t.position = new Vector3(x, 0, 0); return t; }).ToArray();
                 g._cam = Camera.main.transform;
                 g.teamController = team;
-                g.toAsk = 1;
+                g.toAsk = 2;
             });
         }
 
@@ -554,6 +554,8 @@ namespace Program.Tests
                 int vowels = ShownVowels(wands, ref last);
                 if (round == 0) Host.ClickOn(wands[vowels % 3].gameObject);
                 Host.ClickOn(wands[vowels - 1].gameObject);
+                VowelsElement word = last;
+                if (round == 0) Host.HitchNear(() => word.GetComponent<_2dxFX_DesintegrationFX>().Desintegration, 1);
             }
             Assert.Equal("c5o4g.mp4", Host.Outcome());
             Assert.Empty(Player.Exceptions);
