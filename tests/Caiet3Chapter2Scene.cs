@@ -1,11 +1,11 @@
-// Scene building the Workbook 3 games of part 2 share beyond Host: image sequences and voices.
+// Scene building the workbook 3 chapter 2 games share beyond Host: image sequences and voices.
 using System.Linq;
 using SelbeRio.Visual;
 using UnityEngine;
 
 namespace Program.Tests
 {
-    static class Caiet3Part2
+    static class Caiet3Chapter2Scene
     {
         /// <summary>An object holding a sprite with no collider, named as the code reads it.</summary>
         public static GameObject Image(string name, Transform parent)

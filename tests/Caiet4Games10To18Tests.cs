@@ -5,11 +5,11 @@ using MathUtil;
 using SelbeRio.Visual;
 using UnityEngine;
 using Xunit;
-using S = Program.Tests.Caiet4Part2Scene;
+using S = Program.Tests.Caiet4Games10To18Scene;
 
 namespace Program.Tests
 {
-    public class Caiet4GamesPart2Tests
+    public class Caiet4Games10To18Tests
     {
         // G10: a subtraction with crossed-out crayons; the result is typed on the keys, then checked.
         static Games.Game10.ObjectSubstractionCalcGame SubtractionScene(int hearts)

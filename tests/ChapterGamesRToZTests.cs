@@ -6,11 +6,11 @@ using SelbeRio.Visual;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using static Program.Tests.ChapterPart3Scene;
+using static Program.Tests.ChapterGamesRToZScene;
 
 namespace Program.Tests
 {
-    public class ChapterGamesPart3Tests
+    public class ChapterGamesRToZTests
     {
         // ---- R_WordMainController: click the part of the flag whose word is shown ----
 

@@ -1,4 +1,4 @@
-// Scene pieces the chapter games of part 3 share beyond Host: a match-3 board and a way to play it.
+// Scene pieces the chapter games R_Word to Zuma share beyond Host: a match-3 board and a way to play it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    static class ChapterPart3Scene
+    static class ChapterGamesRToZScene
     {
         /// <summary>A match-3 board of size×size cells filled by the default generator with candies of
         /// the given number of types.</summary>

@@ -1,9 +1,9 @@
-// Scene pieces the chapter games of part 2 share beyond Host: prefabs and empty points.
+// Scene pieces the chapter games Fishing to PlateSequence share beyond Host: prefabs and empty points.
 using UnityEngine;
 
 namespace Program.Tests
 {
-    static class ChapterPart2Scene
+    static class ChapterGamesFToPScene
     {
         /// <summary>A prefab (outside the scene) with the component added to its root.</summary>
         public static T Prefab<T>(string name, System.Action<T> setup = null) where T : Component

@@ -16,11 +16,11 @@ using MemoryCard = Games.Game3.ClickableShape;
 using SelbeRio.Visual;
 using UnityEngine;
 using Xunit;
-using static Program.Tests.Caiet4Part1Scene;
+using static Program.Tests.Caiet4Games1To9Scene;
 
 namespace Program.Tests
 {
-    public class Caiet4GamesPart1Tests
+    public class Caiet4Games1To9Tests
     {
         // G1: count the marks on the dinosaur and click the button with that number.
         static GameObject[] DinoMark(int hearts)

@@ -1,4 +1,4 @@
-// Scene building the chapter games of part 1 share beyond Host: plain sequences without colliders,
+// Scene building the chapter games A_LetterChoose to FigureStuff share beyond Host: plain sequences without colliders,
 // and playing until an outcome.
 using System;
 using UnityEngine;
@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    static class ChapterPart1Scene
+    static class ChapterGamesAToFScene
     {
         /// <summary>An ObjectSequence of plain sprites "0" … states-1 (no colliders: fewer contacts to work out).</summary>
         public static SelbeRio.Visual.ObjectSequence Plain(string name, int states, Vector3 position, Transform parent)

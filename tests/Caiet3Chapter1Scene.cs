@@ -1,11 +1,11 @@
-// Scene pieces the workbook 3 games of part 1 share beyond Host: an ear for the voice layer.
+// Scene pieces the workbook 3 chapter 1 games share beyond Host: an ear for the voice layer.
 using System.Collections.Generic;
 using SelbeRio.Sound;
 using UnityEngine;
 
 namespace Program.Tests
 {
-    static class Caiet3Part1Scene
+    static class Caiet3Chapter1Scene
     {
         /// <summary>Hears the voice layer: the name of every voice sound that starts, in order.</summary>
         public class Ear : MonoBehaviour

@@ -4,11 +4,11 @@ using SelbeRio.Common;
 using SelbeRio.Visual;
 using UnityEngine;
 using Xunit;
-using static Program.Tests.ChapterPart2Scene;
+using static Program.Tests.ChapterGamesFToPScene;
 
 namespace Program.Tests
 {
-    public class ChapterGamesPart2Tests
+    public class ChapterGamesFToPTests
     {
         // ---- FishingMain: dip the hook on the fish that carry the target letter ----
 

@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Program.Tests
 {
-    static class Caiet4Part1Scene
+    static class Caiet4Games1To9Scene
     {
         /// <summary>Clickable sprites with the given names in a row at height y, 2 units apart.</summary>
         public static GameObject[] Row(float y, params string[] names)

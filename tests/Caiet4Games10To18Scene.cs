@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Program.Tests
 {
-    static class Caiet4Part2Scene
+    static class Caiet4Games10To18Scene
     {
         public static string Won(int game) { return "c4c4o" + game + "g.mp4"; }
 

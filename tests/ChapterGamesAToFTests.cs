@@ -1,13 +1,13 @@
-// The chapter games of part 1, played to their end through the mouse as a child would.
+// The chapter games A_LetterChoose to FigureStuff, played to their end through the mouse as a child would.
 using System.Linq;
 using SelbeRio.Visual;
 using UnityEngine;
 using Xunit;
-using static Program.Tests.ChapterPart1Scene;
+using static Program.Tests.ChapterGamesAToFScene;
 
 namespace Program.Tests
 {
-    public class ChapterGamesPart1Tests
+    public class ChapterGamesAToFTests
     {
         // ---- A_LetterChoose: click every picture whose word starts with A ----
 

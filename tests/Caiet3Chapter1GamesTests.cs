@@ -8,11 +8,11 @@ using SelbeRio.Visual;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using static Program.Tests.Caiet3Part1Scene;
+using static Program.Tests.Caiet3Chapter1Scene;
 
 namespace Program.Tests
 {
-    public class Caiet3GamesPart1Tests
+    public class Caiet3Chapter1GamesTests
     {
         // ---- MusicalGame: click the instruments in the order their sounds were heard ----
 

@@ -4,11 +4,11 @@ using SelbeRio.Visual;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using static Program.Tests.Caiet3Part2;
+using static Program.Tests.Caiet3Chapter2Scene;
 
 namespace Program.Tests
 {
-    public class Caiet3GamesPart2Tests
+    public class Caiet3Chapter2GamesTests
     {
         // ---- HopscotchGame: select the squares whose pictures belong, check, Bubu hops to the next level ----
 
