@@ -87,9 +87,9 @@ namespace Program.Tests
             var go = new GameObject("spawner");
             go.SetActive(false);
             L_LetterSequenceSpawner spawner = go.AddComponent<L_LetterSequenceSpawner>();
-            var fields = typeof(L_LetterSequenceSpawner);
-            fields.GetField("clickableElements", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(spawner, new[] { basket, bubu });
-            fields.GetField("letterElementPrefab", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(spawner, element);
+            var spawnerType = typeof(L_LetterSequenceSpawner);
+            spawnerType.GetField("clickableElements", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(spawner, new[] { basket, bubu });
+            spawnerType.GetField("letterElementPrefab", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(spawner, element);
             var spawned = new List<string>();
             var answers = new List<bool>();
             bool done = false;
