@@ -81,8 +81,7 @@ public class BookManager : MonoBehaviour {
 				// video returns here.
 				BookDataHolder.lastSavedPage = currentChapterDefinition.pageIndex;
 				
-				string docName = string.Empty;
-				docName = currentChapterDefinition.documentaryName;
+				string docName = currentChapterDefinition.documentaryName;
 				
 				MovieConfig.Create(docName + ".mp4",SceneManager.GetActiveScene().name,SceneManager.GetActiveScene().name,false,true,true,false,false,MovieConfig.MovieType.NORMAL,false);
 				
