@@ -186,7 +186,7 @@ public class BubuArcherGame : MainGameScript<string> {
 
 	void DoArrowShoot(Vector3 target) {
 		arrow.transform.DOMove(target, arrowSpeed).OnComplete(delegate {
-			GameObject clone = (GameObject)Instantiate(starsFX.gameObject, target,transform.rotation);
+			GameObject clone = Instantiate(starsFX.gameObject, target,transform.rotation);
 			clone.GetComponent<ParticleSystemCleaner>().ParticleSystemDone += BubuArcherGame_ParticleSystemDone;
 
 			});

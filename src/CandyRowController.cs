@@ -70,7 +70,7 @@ public class CandyRowController : MonoBehaviour {
     {
         for (int i = 0; i < rows.Length; i++)
         {
-            CandySequence[] sequences = rows[i].GetComponentsInChildren<CandySequence>() as CandySequence[];
+            CandySequence[] sequences = rows[i].GetComponentsInChildren<CandySequence>();
 
             if (!candiesAreEquals(sequences))
                 return false;

@@ -100,7 +100,7 @@ public class D_ElementSort : MainGameScript
 
 		if(Input.GetMouseButtonDown(0))
 		{
-			Vector2 clickPos = (Vector2)Camera.main.ScreenToWorldPoint (Input.mousePosition);
+			Vector2 clickPos = Camera.main.ScreenToWorldPoint (Input.mousePosition);
 			RaycastHit2D hit = Physics2D.Raycast(clickPos, Vector2.zero);
 
 			if (hit.collider != null)

@@ -132,7 +132,7 @@ public class FoundGLetterInWord : MainGameScript<int>
 
 		bubbleSequence.CurrentChild.GetComponent<SpriteRenderer>().DOFade(1.0f, 0.0f);
 
-		ParticleSystemCleaner clone = (ParticleSystemCleaner)Instantiate(starsFX, bubbleSequence.transform.position, transform.rotation);
+		ParticleSystemCleaner clone = Instantiate(starsFX, bubbleSequence.transform.position, transform.rotation);
 		clone.GetComponent<ParticleSystemCleaner>().ParticleSystemDone += FoundGLetterInWord_ParticleSystemDone;
 
 		imagesSequence.CurrentChild.GetComponent<SpriteRenderer>().DOFade(0.0f, 1.5f).SetDelay(1);
