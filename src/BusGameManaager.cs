@@ -132,8 +132,7 @@ public class BusGameManaager : MainGameScript {
                 this.canClick = false;
                 Debug.Log("Bad click\nkids on bus: "+this.bus.kidsCount + "\nkids to be: " + this.questionRandomnes.randomRule.getLastBlock());
                 if (this.lifeHud != null) {
-                    int count = this.lifeHud.decreaseLifes();
-                    if (count <= 0) {
+                    if (this.lifeHud.decreaseLifes() <= 0) {
                         Debug.Log("END GAME BAD!");
                         this.die(0);
                     }

@@ -72,8 +72,7 @@ public class CandyCrushPlantSanity : MonoBehaviour {
     }
 
     private float GetDuration(ScalingBar bar) {
-        float duration = ((bar.precentage * decayTime / 100));
-        return duration;
+        return bar.precentage * decayTime / 100;
     }
 
     #region Bars Setters/Getters

@@ -206,9 +206,7 @@ public class FacePuzzleGame : MainGameScript
 
 		for(int i = 0;i<renderers.Count;i++)
 		{
-			SpriteRenderer tempRenderer = renderers[i];
-
-			tempRenderer.DOColor(Color.white, 0.3f).SetEase(Ease.Linear);
+			renderers[i].DOColor(Color.white, 0.3f).SetEase(Ease.Linear);
 			yield return new WaitForSeconds(0.3f);
 		}
 

@@ -48,8 +48,6 @@ public class FishSpawner : MonoBehaviour
         if (count >= maxFishOnPath)
             return;
 
-        Vector3 _target = Vector3.negativeInfinity;
-
         Vector3 spawnPosition = (Random.value >= 0.5f) ? point_A.position : point_B.position;
         CurrentSpawnedFish = Instantiate(fishPrefab, spawnPosition, transform.rotation);
 

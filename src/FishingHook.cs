@@ -51,8 +51,7 @@ public class FishingHook : MonoBehaviour
             Destroy(spawnedWave.gameObject, 0.26f);
             if (!isMoving)
             {
-                Vector3 _gotohere = new Vector3(_lastMousPos.x, transform.position.y);
-                transform.position = _gotohere;
+                transform.position = new Vector3(_lastMousPos.x, transform.position.y);
 
                 isMoving = true;
                 MoveHook();
