@@ -143,7 +143,7 @@ public class CandyCrushGame : MonoBehaviour
 		}
 	}
 
-	private void CellAnimDone(CandyCrushCell arg0)
+	private void CellAnimDone(CandyCrushCell cell)
 	{
 		updateGrid();
 	}
@@ -235,8 +235,8 @@ public class CandyCrushGame : MonoBehaviour
 		{
 			if (cell.HasCandy && cell.isReady)
 			{
-				List<CandyCrushCell> List = getLinked(cell.position, cell.currentCandy.type);
-				if (List.Count >= 3)
+				List<CandyCrushCell> linked = getLinked(cell.position, cell.currentCandy.type);
+				if (linked.Count >= 3)
 				{
 					return true;
 				}
@@ -289,42 +289,42 @@ public class CandyCrushGame : MonoBehaviour
 		List<CandyCrushCell> list = null;
 		List<List<CandyCrushCell>> lists = null;
 		List<CandyCrushCell> explodingList = null;
-		bool explodingListEmpty = false;
-		bool listEmpty = false;
+		bool hasReadyMatches = false;
+		bool hasMatches = false;
 		foreach (CandyCrushCell cell in grid)
 		{
 			if (cell.HasCandy)
 			{
-				List<CandyCrushCell> List = getLinked(cell.position, cell.currentCandy.type);
-				if (List.Count >= 3)
+				List<CandyCrushCell> linked = getLinked(cell.position, cell.currentCandy.type);
+				if (linked.Count >= 3)
 				{
-					if (!listEmpty)
+					if (!hasMatches)
 					{
-						listEmpty = true;
+						hasMatches = true;
 						list = new List<CandyCrushCell>();
 						lists = new List<List<CandyCrushCell>>();
 					}
-					list.AddRange(List);
-					lists.Add(List);
+					list.AddRange(linked);
+					lists.Add(linked);
 				}
 			}
 		}
-		if (listEmpty)
+		if (hasMatches)
 		{
 			foreach (List<CandyCrushCell> gList in lists)
 			{
 				if (isAllReady(gList))
 				{
-					if (!explodingListEmpty)
+					if (!hasReadyMatches)
 					{
-						explodingListEmpty = true;
+						hasReadyMatches = true;
 						explodingList = new List<CandyCrushCell>();
 					}
 					explodingList.AddRange(gList);
 				}
 			}
 		}
-		if (explodingListEmpty)
+		if (hasReadyMatches)
 		{
 			List<CandyCrushElement> listOfDestroyedElements = new List<CandyCrushElement>();
 			foreach (CandyCrushCell cell in explodingList)
@@ -355,7 +355,7 @@ public class CandyCrushGame : MonoBehaviour
 					representativeElements.Add(element.type, element);
 				}
 			}
-			foreach (int keyvalue in countList.Keys)
+			foreach (int candyType in countList.Keys)
 			{
 				//check if already playing this clip
 				if (!sManager.IsPlaying(ExplosionFXClip))
@@ -364,7 +364,7 @@ public class CandyCrushGame : MonoBehaviour
 				}
 				if (MatchDone != null)
 				{
-					MatchDone(keyvalue, countList[keyvalue], representativeElements[keyvalue]);
+					MatchDone(candyType, countList[candyType], representativeElements[candyType]);
 				}
 			}
 		}
@@ -393,15 +393,15 @@ public class CandyCrushGame : MonoBehaviour
 
 	private bool wouldBeMatch(GridPoint position, int candyType, GridPoint ignorePosition)
 	{
-		List<CandyCrushCell> List = getLinked(position, candyType, grid.getChild(ignorePosition));
+		List<CandyCrushCell> linked = getLinked(position, candyType, grid.getChild(ignorePosition));
 		CandyCrushCell cell = grid.getChild(ignorePosition);
-		List.Remove(cell);
-		if (List.Count >= 3)
+		linked.Remove(cell);
+		if (linked.Count >= 3)
 		{
 			bool should = true;
-			for (int i = 1; i <= Mathf.Min(List.Count, 2); i++)
+			for (int i = 1; i <= Mathf.Min(linked.Count, 2); i++)
 			{
-				if (!List[i].isReady)
+				if (!linked[i].isReady)
 				{
 					should = false;
 					break;
@@ -437,16 +437,16 @@ public class CandyCrushGame : MonoBehaviour
 
 	private List<CandyCrushCell> getLinked(GridPoint position, int candyType, CandyCrushCell ignoreCell = null)
 	{
-		List<CandyCrushCell> List = new List<CandyCrushCell>();
+		List<CandyCrushCell> linked = new List<CandyCrushCell>();
 		List<CandyCrushCell> checkedCells = new List<CandyCrushCell>();
 		List<CandyCrushCell> addCells = new List<CandyCrushCell>();
-		List.Add(grid.getChild(position));
+		linked.Add(grid.getChild(position));
 		bool dontContinue = false;
 		while (!dontContinue)
 		{
 			addCells.Clear();
 			dontContinue = true;
-			foreach (CandyCrushCell cell in List)
+			foreach (CandyCrushCell cell in linked)
 			{
 				if (dontContinue && !checkedCells.Contains(cell))
 				{
@@ -464,13 +464,13 @@ public class CandyCrushGame : MonoBehaviour
 			}
 			foreach (CandyCrushCell cell in addCells)
 			{
-				if (!List.Contains(cell))
+				if (!linked.Contains(cell))
 				{
-					List.Add(cell);
+					linked.Add(cell);
 				}
 			}
 		}
-		return List;
+		return linked;
 	}
 	
 	private List<CandyCrushCell> fillLinkedInDirection(GridPoint position, int candyType, CheckDirection checker, List<CandyCrushCell> prevList = null, CandyCrushCell ignoreCell = null)
