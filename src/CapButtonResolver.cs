@@ -32,20 +32,19 @@ public class CapButtonResolver : MonoBehaviour {
         int lastElementID = 1;
         for (int i = 0;i<validCaps.Count;i++)
         {
-            GameObject temp = validCaps[i];
-            Element e;
-            e = temp.AddComponent<Element>();
+            GameObject cap = validCaps[i];
+            Element element = cap.AddComponent<Element>();
             if (i == 0 || i % 2 == 0)
             {
-                e.type = CapElementType.LESSON;
-                e.ElementID = lastElementID;
-                temp.AddComponent<BoxCollider2D>();
+                element.type = CapElementType.LESSON;
+                element.ElementID = lastElementID;
+                cap.AddComponent<BoxCollider2D>();
             }
             else
             {
-                e.type = CapElementType.GAME;
-                e.ElementID = lastElementID;
-                temp.AddComponent<CircleCollider2D>();
+                element.type = CapElementType.GAME;
+                element.ElementID = lastElementID;
+                cap.AddComponent<CircleCollider2D>();
                 lastElementID += 1;
             }
         }
