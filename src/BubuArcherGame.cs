@@ -139,9 +139,9 @@ public class BubuArcherGame : MainGameScript<string> {
 				archer.transform.rotation = Quaternion.identity;
 
 				DoArrowShoot(worldPoint);
-				foreach (ObjectSequence target1 in archerTargets) {
-					if (target1 != target) {
-						target1.CurrentChild.GetComponent<ObjectSequence>().CurrentChild.GetComponent<SpriteRenderer>().DOFade(0.5f, 0.25f);
+				foreach (ObjectSequence otherTarget in archerTargets) {
+					if (otherTarget != target) {
+						otherTarget.CurrentChild.GetComponent<ObjectSequence>().CurrentChild.GetComponent<SpriteRenderer>().DOFade(0.5f, 0.25f);
 					}
 				}
 			}
