@@ -123,10 +123,10 @@ public class BubuJobenGame : MainGameScript<string>
                 return;
             }
 
-            int i = System.Array.IndexOf(answerButtons, target);
+            int buttonIndex = System.Array.IndexOf(answerButtons, target);
             // Check if there is a "j" in the text,
             // and if you clicked the "Just Right" button.
-            if (containsLetter(letter) && i == 0) {
+            if (containsLetter(letter) && buttonIndex == 0) {
                 canClick = false;
                 goodFXSoundClip.Play();
 
@@ -138,7 +138,7 @@ public class BubuJobenGame : MainGameScript<string>
 
                 // Check if there is a "j" in the text img,
                 // and if you clicked the "Wrong" button
-            } else if (containsLetter(letter) && i == 1) {
+            } else if (containsLetter(letter) && buttonIndex == 1) {
                 if (IsUniqueBadAnswer(spawnedImage.CurrentChild.name)) {
                     bubuHead.setCurrentChildIndex(2);
                     Debug.Log("The image contains the letter J, you selected the wrong button!");
@@ -148,7 +148,7 @@ public class BubuJobenGame : MainGameScript<string>
                 }
                 // Check whether there is no "j" in text,
                 // and you have pressed the "Just right" button
-            } else if (!containsLetter(letter) && i == 0) {
+            } else if (!containsLetter(letter) && buttonIndex == 0) {
                 if (IsUniqueBadAnswer(spawnedImage.CurrentChild.name)) {
                     bubuHead.setCurrentChildIndex(2);
                     Debug.Log("The image does not contain the letter J, you selected the wrong button!");
