@@ -146,11 +146,11 @@ public class BubuKitchener_ProductsSanityScreenChecker : MonoBehaviour
     {
         var set = Instantiate(info, plate.position, Quaternion.identity);
 
-        var setSequences = set.GetComponentsInChildren<SpriteRenderer>();
+        var spriteRenderers = set.GetComponentsInChildren<SpriteRenderer>();
 
-        foreach (var setSequence in setSequences)
+        foreach (var spriteRenderer in spriteRenderers)
         {
-            setSequence.sortingLayerName = "layer9";
+            spriteRenderer.sortingLayerName = "layer9";
         }
         
         set.transform.SetParent(plate);
