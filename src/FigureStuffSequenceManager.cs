@@ -130,8 +130,8 @@ public class FigureStuffSequenceManager : MainGameScript
 		figureSet_Sequence.setCurrentChildIndex(setSequenceRandomizer.getRandom(false));
 		figureSet_CurrentChildSequence = figureSet_Sequence.CurrentChild.GetComponent<ObjectSequence>();
 
-		Randomizer Rule = new Randomizer(figureSet_CurrentChildSequence.children, false);
-		figureSet_CurrentChildSequence.setCurrentChildIndex(Rule.getRandom(false));
+		Randomizer childRandomizer = new Randomizer(figureSet_CurrentChildSequence.children, false);
+		figureSet_CurrentChildSequence.setCurrentChildIndex(childRandomizer.getRandom(false));
 
 		figureElement = figureSet_CurrentChildSequence.CurrentChild.GetComponent<FigureElement>();
 		figureElement.OnReady += DisplayRandomFigure;
