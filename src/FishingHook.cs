@@ -45,8 +45,8 @@ public class FishingHook : MonoBehaviour
             if (HookEvent != null)
                 HookEvent("clickFXSoundclip");
 
-            Vector2 _mous_dpos = OBNORIXCam.Instance.attachedCamera.ScreenToWorldPoint(Input.mousePosition);
-            Vector3 _lastMousPos = new Vector3(_mous_dpos.x, _mous_dpos.y, 1);
+            Vector2 mousePos = OBNORIXCam.Instance.attachedCamera.ScreenToWorldPoint(Input.mousePosition);
+            Vector3 _lastMousPos = new Vector3(mousePos.x, mousePos.y, 1);
             spawnedWave = Instantiate(waveObject, _lastMousPos, Quaternion.identity);
             Destroy(spawnedWave.gameObject, 0.26f);
             if (!isMoving)
