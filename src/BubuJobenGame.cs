@@ -181,7 +181,7 @@ public class BubuJobenGame : MainGameScript<string>
             if (lifeHud.decreaseLifes() <= 0)
             {
                 canClick = false;
-                die(0);
+                die(LOSE);
                 Debug.Log("END GAME BAD!");
             }
             badFXSoundClip.Play();
@@ -195,7 +195,7 @@ public class BubuJobenGame : MainGameScript<string>
         if (asked >= toAsk)
 		{
 			Debug.Log ("END GAME GOOD!");
-			die (1);
+			die (WIN);
 			return;
 		}
 

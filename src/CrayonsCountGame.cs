@@ -110,7 +110,7 @@ public class CrayonsCountGame : MainGameScript<int>
                     if (lifeHud.decreaseLifes() <= 0)
                     {
                         Debug.Log("END GAME BAD!!");
-                        die(0);
+                        die(LOSE);
                         return;
                     }
 
@@ -143,7 +143,7 @@ public class CrayonsCountGame : MainGameScript<int>
         if (asked >= toAsk)
         {
             Debug.Log("END GAME GOOD!");
-            die(1);
+            die(WIN);
             yield break;
         }
 
