@@ -295,20 +295,20 @@ public class InterfaceActionNameParser : IInterfaceActionNameParser
            return null;
         }
 
-        CapElementType elementID;
+        CapElementType elementType;
 
         bool validInt = true;
 
-        int testID = 1;
+        int suffixLength = 1;
 
         // Example: target cap1game12 parses "2", then "12", then fails on "e12", so id is 12.
         while(validInt)
         {
             int parsedID;
 
-            validInt = int.TryParse(action.target.Substring(action.target.Length-testID),out parsedID);
+            validInt = int.TryParse(action.target.Substring(action.target.Length-suffixLength),out parsedID);
 
-            testID++;
+            suffixLength++;
 
             if(validInt == true)
             {
@@ -322,16 +322,16 @@ public class InterfaceActionNameParser : IInterfaceActionNameParser
         {
              if(action.subType == ActionSubType.PART)
              {
-                 elementID = CapElementType.LESSON;
+                 elementType = CapElementType.LESSON;
              }else{
-                 elementID = CapElementType.GAME;
+                 elementType = CapElementType.GAME;
 
              }
         }else{
-             elementID = CapElementType.GAME;
+             elementType = CapElementType.GAME;
         }
 
-        VirtualElement element = new VirtualElement(elementID,id);
+        VirtualElement element = new VirtualElement(elementType,id);
 
         return element;
     }
