@@ -176,9 +176,7 @@ public class ActionList
         /// </summary>
         public void setCurrentActionFromElement(IElement activeELement)
         {
-             int index = actions.IndexOf(getActionFromElement(activeELement));
-
-             currentIndex = index;
+             currentIndex = actions.IndexOf(getActionFromElement(activeELement));
         }
 
 
@@ -331,9 +329,7 @@ public class InterfaceActionNameParser : IInterfaceActionNameParser
              elementType = CapElementType.GAME;
         }
 
-        VirtualElement element = new VirtualElement(elementType,id);
-
-        return element;
+        return new VirtualElement(elementType,id);
     }
 }
 
