@@ -92,27 +92,27 @@ namespace SelbeRio.Interface.CapitolInterface
             // If there is no current action, the action before currentIndex is used. If neither
             // exists, the first lesson is selected, so the chapter must contain at least one
             // lesson.
-            InterfaceAction aa = ActionList.currentChapter.CurrentAction;
-            if (aa == null) {
-                aa = ActionList.currentChapter.getActionAt(ActionList.currentChapter.currentIndex - 1);
+            InterfaceAction action = ActionList.currentChapter.CurrentAction;
+            if (action == null) {
+                action = ActionList.currentChapter.getActionAt(ActionList.currentChapter.currentIndex - 1);
             }
 
-            if (aa == null) {
+            if (action == null) {
                 ActiveELement = lessonElements[0];
                 return;
             }
 
             // Non-visual actions are skipped by advancing the chapter. If NextAction returns
             // false, the method returns without selecting any element.
-            if (aa.subType == ActionSubType.NON_VISUAL && skipNoneVisual)
+            if (action.subType == ActionSubType.NON_VISUAL && skipNoneVisual)
             {
                 bool result = false;
-                while (aa.subType == ActionSubType.NON_VISUAL && !result)
+                while (action.subType == ActionSubType.NON_VISUAL && !result)
                 {
                     result = !ActionList.currentChapter.NextAction();
                     if (!result)
                     {
-                        aa = ActionList.currentChapter.CurrentAction;
+                        action = ActionList.currentChapter.CurrentAction;
                     }
                     else
                     {
@@ -125,7 +125,7 @@ namespace SelbeRio.Interface.CapitolInterface
             // action's parsed name is selected; if none matches, the selection is left unchanged.
             foreach (Element e in lessonElements)
             {
-                if (e.isSameElementMetadata(aa.parseName()))
+                if (e.isSameElementMetadata(action.parseName()))
                 {
                     ActiveELement = e;
                     return;
@@ -134,7 +134,7 @@ namespace SelbeRio.Interface.CapitolInterface
 
             foreach(Element e in gameElements)
             {
-                if (e.isSameElementMetadata(aa.parseName()))
+                if (e.isSameElementMetadata(action.parseName()))
                 {
                     ActiveELement = e;
                     return;
