@@ -166,8 +166,7 @@ namespace SelbeRio.Interface.CapitolInterface
         {
             if (type == SelbeRio.Events.MouseEventType.CLICK)
             {
-                Element e = targetObject.GetComponent<Element>();
-                ActiveELement = e;
+                ActiveELement = targetObject.GetComponent<Element>();
             }
 
             // handlePlay ignores the target and plays ActiveELement, so a double click runs
