@@ -47,21 +47,21 @@ namespace SelbeRio.Interface
             }
             else
             {
-                EventTrigger.Entry entry = new EventTrigger.Entry();
-                entry.eventID = EventTriggerType.PointerEnter;
-                EventTrigger.TriggerEvent callback = new EventTrigger.TriggerEvent();
-                entry.callback = callback;
+                EventTrigger.Entry enterEntry = new EventTrigger.Entry();
+                enterEntry.eventID = EventTriggerType.PointerEnter;
+                EventTrigger.TriggerEvent enterCallback = new EventTrigger.TriggerEvent();
+                enterEntry.callback = enterCallback;
 
-                EventTrigger.Entry entry2 = new EventTrigger.Entry();
-                entry2.eventID = EventTriggerType.PointerExit;
-                EventTrigger.TriggerEvent callback2 = new EventTrigger.TriggerEvent();
-                entry2.callback = callback2;
+                EventTrigger.Entry exitEntry = new EventTrigger.Entry();
+                exitEntry.eventID = EventTriggerType.PointerExit;
+                EventTrigger.TriggerEvent exitCallback = new EventTrigger.TriggerEvent();
+                exitEntry.callback = exitCallback;
 
-                gameObject.GetOrAddComponent<EventTrigger>().triggers.Add(entry);
-                gameObject.GetOrAddComponent<EventTrigger>().triggers.Add(entry2);
+                gameObject.GetOrAddComponent<EventTrigger>().triggers.Add(enterEntry);
+                gameObject.GetOrAddComponent<EventTrigger>().triggers.Add(exitEntry);
                 // Listeners are attached to the two entries just added.
-                callback.AddListener(mouseEnter);
-                callback2.AddListener(mouseExit);
+                enterCallback.AddListener(mouseEnter);
+                exitCallback.AddListener(mouseExit);
 
             }
 
