@@ -181,17 +181,17 @@ namespace SelbeRio.Interface.VirtualRevista
 			//--- is the game version Demo. If is, then pages after the demoMaxPage are removed
 			if (!MainInterface.ownsGame)
 			{
-				List<PageDefinition> tList = new List<PageDefinition> ();
+				List<PageDefinition> pagesToRemove = new List<PageDefinition> ();
 
 				foreach (var el in pages)
 				{
 					if (maxPageToDisplayInDemo < el.pageNumbers[0])
 					{
-						tList.Add (el);
+						pagesToRemove.Add (el);
 					}
 				}
 
-				foreach (var el in tList)
+				foreach (var el in pagesToRemove)
 				{
 					pages.Remove (el);
 				}
@@ -561,10 +561,10 @@ namespace SelbeRio.Interface.VirtualRevista
 			//---Loads 2 sprites for each page number
 			for (int i = 0; i < pageDefinition.pageNumbers.Length; i++)
 			{
-				for (int some = 1; some <= 2; some++)
+				for (int detailNumber = 1; detailNumber <= 2; detailNumber++)
 				{
 					sprites.Add (Resources.Load<Sprite> (detailLocationInResources +
-							pageDefinition.pageNumbers[i] + "_" + (some)));
+							pageDefinition.pageNumbers[i] + "_" + (detailNumber)));
 				}
 			}
 
