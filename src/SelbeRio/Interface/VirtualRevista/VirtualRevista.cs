@@ -523,8 +523,7 @@ namespace SelbeRio.Interface.VirtualRevista
 				//---load page if not already loaded
 				if (pages[i].page == null)
 				{
-					Sprite s = Resources.Load<Sprite> (doubleLocationInResources + pages[i]);
-					pages[i].page = s;
+					pages[i].page = Resources.Load<Sprite> (doubleLocationInResources + pages[i]);
 				}
 			}
 
