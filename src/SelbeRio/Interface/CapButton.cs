@@ -89,10 +89,9 @@ namespace SelbeRio.Interface
             }
             else
             {
-                MovieConfig.MovieType mtype = MovieConfig.MovieType.NORMAL;
                 // The intro movie is registered before navigation starts, so the movie screen
                 // finds it configured when it opens.
-                MovieConfig.Create("intro.mp4", "Interface", "Interface", true, true, false, false, false, mtype, false);
+                MovieConfig.Create("intro.mp4", "Interface", "Interface", true, true, false, false, false, MovieConfig.MovieType.NORMAL, false);
 
                 NavigationEventSystem.getInstance().dispatchNavivigationStartEvent(new NavigationEventParams(NavigationEventParams.EventType.START, NavigationEventParams.NavigationTargetType.MOVIE, string.Empty));
             }
