@@ -60,9 +60,9 @@ public class ActionList
 	/// <summary>
 	/// Returns the new chapter's index: the first call yields 0, the third yields 2.
 	/// </summary>
-	public static int AddCapitol(List<InterfaceAction> tempActions)
+	public static int AddCapitol(List<InterfaceAction> chapterActions)
 	{
-        chapters.Add(new ActionList(tempActions));
+        chapters.Add(new ActionList(chapterActions));
 
         return chapters.Count - 1;
 	}
