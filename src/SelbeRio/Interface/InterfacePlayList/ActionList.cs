@@ -60,9 +60,9 @@ public class ActionList
 	/// <summary>
 	/// Returns the new chapter's index: the first call yields 0, the third yields 2.
 	/// </summary>
-	public static int AddCapitol(List<InterfaceAction> tempActions)
+	public static int AddCapitol(List<InterfaceAction> chapterActions)
 	{
-        chapters.Add(new ActionList(tempActions));
+        chapters.Add(new ActionList(chapterActions));
 
         return chapters.Count - 1;
 	}
@@ -176,9 +176,7 @@ public class ActionList
         /// </summary>
         public void setCurrentActionFromElement(IElement activeELement)
         {
-             int index = actions.IndexOf(getActionFromElement(activeELement));
-
-             currentIndex = index;
+             currentIndex = actions.IndexOf(getActionFromElement(activeELement));
         }
 
 
@@ -295,20 +293,20 @@ public class InterfaceActionNameParser : IInterfaceActionNameParser
            return null;
         }
 
-        CapElementType elementID;
+        CapElementType elementType;
 
         bool validInt = true;
 
-        int testID = 1;
+        int suffixLength = 1;
 
         // Example: target cap1game12 parses "2", then "12", then fails on "e12", so id is 12.
         while(validInt)
         {
             int parsedID;
 
-            validInt = int.TryParse(action.target.Substring(action.target.Length-testID),out parsedID);
+            validInt = int.TryParse(action.target.Substring(action.target.Length-suffixLength),out parsedID);
 
-            testID++;
+            suffixLength++;
 
             if(validInt == true)
             {
@@ -322,18 +320,16 @@ public class InterfaceActionNameParser : IInterfaceActionNameParser
         {
              if(action.subType == ActionSubType.PART)
              {
-                 elementID = CapElementType.LESSON;
+                 elementType = CapElementType.LESSON;
              }else{
-                 elementID = CapElementType.GAME;
+                 elementType = CapElementType.GAME;
 
              }
         }else{
-             elementID = CapElementType.GAME;
+             elementType = CapElementType.GAME;
         }
 
-        VirtualElement element = new VirtualElement(elementID,id);
-
-        return element;
+        return new VirtualElement(elementType,id);
     }
 }
 
