@@ -181,17 +181,17 @@ namespace SelbeRio.Interface.VirtualRevista
 			//--- is the game version Demo. If is, then pages after the demoMaxPage are removed
 			if (!MainInterface.ownsGame)
 			{
-				List<PageDefinition> pagesToRemove = new List<PageDefinition> ();
+				List<PageDefinition> tList = new List<PageDefinition> ();
 
 				foreach (var el in pages)
 				{
 					if (maxPageToDisplayInDemo < el.pageNumbers[0])
 					{
-						pagesToRemove.Add (el);
+						tList.Add (el);
 					}
 				}
 
-				foreach (var el in pagesToRemove)
+				foreach (var el in tList)
 				{
 					pages.Remove (el);
 				}
