@@ -57,17 +57,17 @@ namespace SelbeRio.Visual{
 
             bool displayingNumberBiggerThanZero = false;
 			for(int i = 0; i < numbers.Length; i++) {
-				int num = int.Parse(numberText[i] + "");
+				int digit = int.Parse(numberText[i] + "");
 
                 // With AutoHideZero, 042 hides the first digit and shows 4 and 2; the child index
                 // is the digit minus spritesStartFrom.
-                if (num == 0 && !displayingNumberBiggerThanZero && AutoHideZero) {
+                if (digit == 0 && !displayingNumberBiggerThanZero && AutoHideZero) {
                     numbers[i].gameObject.SetActive(false);
 				}
 				else {
 					displayingNumberBiggerThanZero = true;
 				}
-				numbers[i].setCurrentChildIndex(num - spritesStartFrom);
+				numbers[i].setCurrentChildIndex(digit - spritesStartFrom);
 			}
 
 			// An all-zero value keeps the last digit visible so 0 still shows.
