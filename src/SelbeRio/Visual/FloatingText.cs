@@ -12,11 +12,11 @@ namespace SelbeRio.Visual {
 
         }
 
-    	public static void makeFloatingText(string text, Vector3 position, Color c, string font){
+    	public static void makeFloatingText(string text, Vector3 position, Color color, string font){
             GameObject textObj = new GameObject("floatingT");
             textObj.transform.position = position;
             TextMesh tx = textObj.AddComponent<TextMesh>();
-            tx.color = c;
+            tx.color = color;
             tx.font = Resources.Load(font, typeof(Font)) as Font;
             // Must be added before Geom.launchObj, which throws without a Rigidbody2D.
             textObj.AddComponent<Rigidbody2D>();
