@@ -56,9 +56,9 @@ namespace SelbeRio.GameUtil
 			this._isSleeping = false;
 		}
 
-		public void LookAtObject(GameObject obj)
+		public void LookAtObject(GameObject target)
 		{
-			LookAtCoord(obj.transform.position);
+			LookAtCoord(target.transform.position);
 		}
 
 		public void LookAtCoord(Vector3 targetCoord){
