@@ -7,18 +7,18 @@ namespace SelbeRio.Common
 {
 	public static class StringUtils
 	{
-		public static string resolutionToString(Resolution r)
+		public static string resolutionToString(Resolution resolution)
 		{
-			return r.width + "x" + r.height;
+			return resolution.width + "x" + resolution.height;
 		}
 
-		public static Resolution stringToResolution(string s)
+		public static Resolution stringToResolution(string text)
 		{
-			string[] parts = s.Split('x');
-			Resolution r = new Resolution();
-			r.width = int.Parse(parts[0].Trim());
-			r.height = int.Parse(parts[1].Trim());
-			return r;
+			string[] parts = text.Split('x');
+			Resolution resolution = new Resolution();
+			resolution.width = int.Parse(parts[0].Trim());
+			resolution.height = int.Parse(parts[1].Trim());
+			return resolution;
 		}
 	}
 }

@@ -13,8 +13,8 @@ namespace SelbeRio.GameUtil
 
 		public override bool Equals(object obj)
 		{
-			GridPoint p = obj as GridPoint;
-			return p != null && p.row == row && p.col == col;
+			GridPoint other = obj as GridPoint;
+			return other != null && other.row == row && other.col == col;
 		}
 
 		public override int GetHashCode()

@@ -48,8 +48,8 @@ namespace SelbeRio.Visual{
 					GameObject[] list = children;
 					savedComponents = new Component[list.Length];
 					for (int i = 0; i < list.Length; i++) {
-						Component c = list[i].GetComponent<MonoBehaviour>();
-						savedComponents[i] = c != null ? c : list[i].transform;
+						Component script = list[i].GetComponent<MonoBehaviour>();
+						savedComponents[i] = script != null ? script : list[i].transform;
 					}
 				}
 				return ref savedComponents;
