@@ -139,7 +139,7 @@ namespace Games.Game10
 
 					GoodFXSoundClip.Play();
 
-					Instantiate(starsFX, Vector3.zero, transform.rotation).ParticleSystemDone += CrayonsCalcGame_ParticleSystemDone;
+					Instantiate(starsFX, Vector3.zero, transform.rotation).ParticleSystemDone += ObjectSubstractionCalcGame_ParticleSystemDone;
 
 					for (int i = 0; i < _calc.getResult(); i++)
 					{
@@ -171,7 +171,7 @@ namespace Games.Game10
 			}
 		}
 
-		private void CrayonsCalcGame_ParticleSystemDone(ParticleSystemEvent target)
+		private void ObjectSubstractionCalcGame_ParticleSystemDone(ParticleSystemEvent target)
 		{
 			asked++;
 			if(asked>= toAsk)

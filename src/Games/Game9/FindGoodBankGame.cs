@@ -133,7 +133,7 @@ namespace Games.Game9
 					{
 						canClick=false;
 						ParticleSystemCleaner particle =Instantiate(starsFX, Vector3.zero, this.transform.rotation);
-						particle.ParticleSystemDone +=CrayonsCalcGame_ParticleSystemDone;
+						particle.ParticleSystemDone +=FindGoodBankGame_ParticleSystemDone;
 					}
 					else
 					{
@@ -156,7 +156,7 @@ namespace Games.Game9
 			}
 		}
 
-		void CrayonsCalcGame_ParticleSystemDone (ParticleSystemEvent target)
+		void FindGoodBankGame_ParticleSystemDone (ParticleSystemEvent target)
 		{
 			asked++;
 			if(asked>=toAsk)
