@@ -217,9 +217,9 @@ namespace Games.Game4 {
 
 		void Ask(){
 
-			CastleCalc toAsk = allCalcs[calcRandom.getRandom(false)];
+			CastleCalc askedCalc = allCalcs[calcRandom.getRandom(false)];
 
-			topNumber.setCurrentChildIndex(toAsk.firstTerm - 1);
+			topNumber.setCurrentChildIndex(askedCalc.firstTerm - 1);
 			bottomNumber.setCurrentChildIndex(0);
 
 			bottomNumber.gameObject.SetActive(false);
@@ -269,13 +269,13 @@ namespace Games.Game4 {
 				obj.setCurrentChildIndex(currentSimbol);
 			}
 
-			for(int o = 0; o < toAsk.firstTerm; o ++){
+			for(int o = 0; o < askedCalc.firstTerm; o ++){
 
 				upElementsShapes[o].gameObject.SetActive(true);
 
 			}
 
-			Debug.Log(toAsk.Calc);
+			Debug.Log(askedCalc.Calc);
 		}
 
 		CastleCalc[] GenerateCalcs(){

@@ -157,15 +157,15 @@ namespace Games.Game7
             }
 
             var askObj = letterPaddle.children.Where(x => x.name == askString).FirstOrDefault();
-            int toAsk = askObj.transform.GetSiblingIndex();
-            letterPaddle.setCurrentChildIndex(toAsk);
+            int askedLetterIndex = askObj.transform.GetSiblingIndex();
+            letterPaddle.setCurrentChildIndex(askedLetterIndex);
 
             Randomizer solutionRandom = new Randomizer(letterPaddle.children, false);
             Randomizer notSoltRandom = new Randomizer(answerCircle[0].GetComponentsInChildren<ObjectSequence>()[0].children, false);
-            solutionRandom.randomRule.addBlock(toAsk);
+            solutionRandom.randomRule.addBlock(askedLetterIndex);
             if (index == 31)
             {
-                solutionRandom.randomRule.addBlock(toAsk + 1);
+                solutionRandom.randomRule.addBlock(askedLetterIndex + 1);
             }
             for (int i = 0; i < answerCircle.Length; i++)
             {
