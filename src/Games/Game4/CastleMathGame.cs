@@ -144,11 +144,11 @@ namespace Games.Game4 {
 			if (type == MouseEventType.MOUSE_CLICKED && canClick) {
 			
 
-				int t1 = (int)topNumber.CurrentChildIndex + 1;//The index of a child in a sequence start from 0.
-				int t2 = (int)bottomNumber.CurrentChildIndex + 1;//The index of a child in a sequence start from 0.
-				int target_r = 10;
+				int topValue = (int)topNumber.CurrentChildIndex + 1;//The index of a child in a sequence start from 0.
+				int bottomValue = (int)bottomNumber.CurrentChildIndex + 1;//The index of a child in a sequence start from 0.
+				int targetSum = 10;
 
-				if(t1 + t2 == target_r){
+				if(topValue + bottomValue == targetSum){
 					
 					canClick = false;
 

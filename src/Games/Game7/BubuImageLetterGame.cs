@@ -145,9 +145,9 @@ namespace Games.Game7
             askString = string.Empty;
 
             char[] name = spawnedImage.CurrentChild.name.ToCharArray();
-            int[] def = new[] {15,31,32,34};
+            int[] twoLetterImages = new[] {15,31,32,34};
             int index = (int)spawnedImage.CurrentChildIndex;
-            if (Array.IndexOf(def, index) != -1)
+            if (Array.IndexOf(twoLetterImages, index) != -1)
             {
                 askString = name[0].ToString() + name[1];
             }
