@@ -27,7 +27,7 @@ namespace Scripts.InterfaceCaiet3
 			}
 			gameIsDead = true;
 			SelbeRio.Interface.DebugUtils.DebugBuildGameEndState.lastState = state;
-			int bookIndex = int.Parse(SceneManager.GetActiveScene().name.Replace("caiet", string.Empty).Split(new string[] { "game" }, System.StringSplitOptions.None)[1]);
+			int gameIndex = int.Parse(SceneManager.GetActiveScene().name.Replace("caiet", string.Empty).Split(new string[] { "game" }, System.StringSplitOptions.None)[1]);
 
 			SoundManager.getInstance().StopAll();
 
@@ -39,7 +39,7 @@ namespace Scripts.InterfaceCaiet3
 
 			int courseIndex = 3;
 			
-			string movieName ="c3c"+courseIndex+"o"+bookIndex;
+			string movieName ="c3c"+courseIndex+"o"+gameIndex;
 			
 			if(state==1)
 			{

@@ -31,7 +31,7 @@ namespace Scripts.InterfaceCaiet4
 			}
 			gameIsDead=true;
 			SelbeRio.Interface.DebugUtils.DebugBuildGameEndState.lastState = state;
-			int caiet=Int32.Parse(SceneManager.GetActiveScene().name.Replace("caiet", string.Empty).Split(new string [] { "game" }, StringSplitOptions.None)[1]);
+			int gameIndex=Int32.Parse(SceneManager.GetActiveScene().name.Replace("caiet", string.Empty).Split(new string [] { "game" }, StringSplitOptions.None)[1]);
 
 			SoundManager.getInstance ().StopAll();
 			string myEvent="gameOver";
@@ -41,7 +41,7 @@ namespace Scripts.InterfaceCaiet4
 					{ "state", state}
 				});
 			int bookIndex=4;
-			string game = "c4c" + bookIndex + "o" + caiet;
+			string game = "c4c" + bookIndex + "o" + gameIndex;
 			if(state==1)
 			{
 				game+="g";//game won
