@@ -182,8 +182,7 @@ namespace MathUtil
 					op = "/";
 					break;
 			}
-			string result = firstTerm + op + secondTerm + "=" + getResult();
-			return result;
+			return firstTerm + op + secondTerm + "=" + getResult();
 		}
 
 		/// <summary>
@@ -210,8 +209,7 @@ namespace MathUtil
 					op = "/";
 					break;
 			}
-			string result = secondTerm + op + firstTerm + "=" + getResult();
-			return result;
+			return secondTerm + op + firstTerm + "=" + getResult();
 		}
 
 		/// <summary>

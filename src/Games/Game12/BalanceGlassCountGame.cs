@@ -98,8 +98,7 @@ namespace Games.Game12 {
                 balanceGlassCountRandom.randomRule.Reset();
             }
             //Randomize questionType
-            int value = questionRandom.getRandom(false);
-            questionType = (QuestionType)value;
+            questionType = (QuestionType)questionRandom.getRandom(false);
             //Randomize glass count
             int glassCount = balanceGlassCountRandom.getRandom(false);
             switch (questionType) {

@@ -289,9 +289,7 @@ namespace Games.Game4 {
 				int first = c;
 				int second = max - c;
 
-				CastleCalc aCalc = new CastleCalc(first, second);
-
-				allCalcs[c] = aCalc;
+				allCalcs[c] = new CastleCalc(first, second);
 
 			}
 

@@ -246,8 +246,7 @@ namespace Games.Game6
                 {
                     int type = shapeRandom.getRandom(false);
                     int subtype = shapeSubtypeRandom[type].getRandom(false);
-                    string val = "" + type + "" + subtype;
-                    chain[i] = val;
+                    chain[i] = "" + type + "" + subtype;
                 }
 
                 answer = string.Join(",", chain);

@@ -34,8 +34,7 @@ namespace Scripts.InterfaceCaiet4
 			int gameIndex=Int32.Parse(SceneManager.GetActiveScene().name.Replace("caiet", string.Empty).Split(new string [] { "game" }, StringSplitOptions.None)[1]);
 
 			SoundManager.getInstance ().StopAll();
-			string myEvent="gameOver";
-			Analytics.CustomEvent(myEvent, new Dictionary<string, object>
+			Analytics.CustomEvent("gameOver", new Dictionary<string, object>
 				{
 					{ "game", SceneManager.GetActiveScene().name },
 					{ "state", state}
