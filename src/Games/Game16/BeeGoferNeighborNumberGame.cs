@@ -171,7 +171,7 @@ namespace Games.Game16
 
 			for(int i = 0; i< places_to_fill; i ++)
 			{
-				px.Add((int) pxR.getRandom());
+				px.Add(pxR.getRandom());
 			}
 
 			ArrayUtils.randomizeList(ref px);

@@ -124,7 +124,7 @@ namespace Games.Game18
 				{
 					levelRandom.randomRule.Reset();
 				}
-				currentLevelIndex = (int)levelRandom.getRandom ();
+				currentLevelIndex = levelRandom.getRandom ();
 			}
 
 			if (_grid)

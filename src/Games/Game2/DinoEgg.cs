@@ -19,7 +19,7 @@ namespace Games.Game2
 		public ObjectSequence tempSelected
 		{
 			get{
-				return CurrentChild.GetComponent<ObjectSequence>() as ObjectSequence;
+				return CurrentChild.GetComponent<ObjectSequence>();
 			}
 		}
 

@@ -202,7 +202,7 @@ namespace Games.Game5
                 if(results[i] == -1)
                 {
                     int rnd = (int) lightBulbs.Where(temp => !temp.isHidden && !results.Contains((int) temp.Number.CurrentChildIndex)).FirstOrDefault().Number.CurrentChildIndex;
-                    results[i] = (int)rnd;
+                    results[i] = rnd;
                 }
             }
 
