@@ -46,13 +46,13 @@ namespace Scripts.Games.Game11
             {
                 foreach (Transform temp in word.transform)
                 {
-                    temp.gameObject.GetOrAddComponent<MouseEventSystem>().MouseEvent += new SelbeRio.Events.GenericMouseEvent<GameObject>.MouseDelegate(this.doLetterClick);
+                    temp.gameObject.GetOrAddComponent<MouseEventSystem>().MouseEvent += this.doLetterClick;
                 }
 
                 word.transform.Find("N").GetComponent<SpriteRenderer>().color = transparent;
             }
 
-            relistenButton.AddComponent<MouseEventSystem>().MouseEvent += new SelbeRio.Events.GenericMouseEvent<GameObject>.MouseDelegate(DoRelisten);
+            relistenButton.AddComponent<MouseEventSystem>().MouseEvent += DoRelisten;
 
             this.AskQuestion();
         }

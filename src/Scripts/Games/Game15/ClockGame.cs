@@ -49,7 +49,7 @@ namespace Scripts.Games.Game15
 
             foreach (Clock clock in this.digitalClock)
             {
-                clock.gameObject.GetOrAddComponent<ClockMouseEvent>().MouseEvent += new SelbeRio.Events.GenericMouseEvent<Clock>.MouseDelegate(this.ClockGame_MouseEvent);
+                clock.gameObject.GetOrAddComponent<ClockMouseEvent>().MouseEvent += this.ClockGame_MouseEvent;
             }
         }
 
@@ -63,7 +63,7 @@ namespace Scripts.Games.Game15
                     this.canClick = false;
                     Debug.Log("Good click");
                     this.goodFXSoundClip.Play();
-                    Instantiate(this.starFX, Vector3.zero, this.transform.rotation).ParticleSystemDone += new SelbeRio.Events.ParticleSystemEvent.ParticlySystemDoneDelegate(this.ClockGame_ParticleSystemDone);
+                    Instantiate(this.starFX, Vector3.zero, this.transform.rotation).ParticleSystemDone += this.ClockGame_ParticleSystemDone;
                 }
                 else
                 {
