@@ -55,10 +55,10 @@ namespace MathUtil
 		{
 			if (type == MouseEventType.MOUSE_CLICK)
 			{
-				int num = Array.IndexOf(numberKeys, target);
+				int digit = Array.IndexOf(numberKeys, target);
 				if (MathKeyPressed != null)
 				{
-					MathKeyPressed(MathKeyType.NUMBER, num, target);
+					MathKeyPressed(MathKeyType.NUMBER, digit, target);
 				}
 			}
 		}

@@ -118,9 +118,9 @@ namespace MathUtil
 		{
 			if (!useBlinkers)
 				return;
-			foreach (Blinker b in carretBlinkers)
+			foreach (Blinker blinker in carretBlinkers)
 			{
-				b.blink = false;
+				blinker.blink = false;
 			}
 			if (currentTypingIndex < digits.Length)
 			{

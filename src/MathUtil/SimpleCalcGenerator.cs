@@ -144,7 +144,7 @@ namespace MathUtil{
 			
 			SimpleCalc calc = null;
 			
-			int dbgNumber = 0;
+			int failedTries = 0;
 			bool isValidCalc = false;
 			MathOperation op = MathOperation.ADDITION;
 			
@@ -193,12 +193,12 @@ namespace MathUtil{
 									Debug.LogError("Somethign went wrong, did trecere check for " + hasTrecere.Length + " but only " + specialTrecereCheckParams.Length + " are defined in specialTrecereCheckParams");
 									return null;
 								}else if(hasTrecere.Length < specialTrecereCheckParams.Length){ //special case 4 - 2 = 2 where we strip the initial 0 off and end up with 1 trecere while we need 2
-									List<bool> _hasTrecere = new List<bool>();
-									_hasTrecere.AddRange(hasTrecere);
-									while(_hasTrecere.Count < specialTrecereCheckParams.Length){
-										_hasTrecere.Insert(0,false);
+									List<bool> paddedTrecere = new List<bool>();
+									paddedTrecere.AddRange(hasTrecere);
+									while(paddedTrecere.Count < specialTrecereCheckParams.Length){
+										paddedTrecere.Insert(0,false);
 									}
-									hasTrecere = _hasTrecere.ToArray();
+									hasTrecere = paddedTrecere.ToArray();
 								}
 								
 								for(int i=0;i<hasTrecere.Length;i++){
@@ -221,10 +221,10 @@ namespace MathUtil{
 				}
 				
 				if(!isValidCalc){
-					dbgNumber ++;
+					failedTries ++;
 					// Impossible configurations end here with null after 1000 failed tries instead
 					// of looping forever.
-					if(dbgNumber >= MAX_GEN_ITTERATIONS){
+					if(failedTries >= MAX_GEN_ITTERATIONS){
 						Debug.LogError("MAX_GEN_ITTERATIONS reached, invalid config?");
 						return null;
 					}
@@ -290,13 +290,13 @@ namespace MathUtil{
 			// distinct values exist. The checks above reject ranges too small to supply them.
 			// Example: original 5 with offset 1 and a flipped sign gives 4.
 			while (result.Count < count) {
-				int _result = original;
+				int candidate = original;
 				int sign = signRandom.getRandom();
 				if(Random.Range(0f,1f) < 0.5f)
 					sign *= -1;
-				_result += sign;
-				if(_result >= min && _result <= max && !result.Contains(_result))
-					result.Add(_result);
+				candidate += sign;
+				if(candidate >= min && candidate <= max && !result.Contains(candidate))
+					result.Add(candidate);
 			}
 			
 			return result;

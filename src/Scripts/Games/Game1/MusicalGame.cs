@@ -388,9 +388,9 @@ namespace Scripts.Games.Game1
                     }
                 }
 
-                int getRandomNumber = instrumentRandom.getRandom(false);
-                oseq.setCurrentChildIndex(getRandomNumber);
-                previous.Add(getRandomNumber);
+                int instrumentIndex = instrumentRandom.getRandom(false);
+                oseq.setCurrentChildIndex(instrumentIndex);
+                previous.Add(instrumentIndex);
 
             }
 

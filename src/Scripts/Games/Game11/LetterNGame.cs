@@ -44,9 +44,9 @@ namespace Scripts.Games.Game11
 
             foreach (GameObject word in words.children)
             {
-                foreach (Transform temp in word.transform)
+                foreach (Transform letter in word.transform)
                 {
-                    temp.gameObject.GetOrAddComponent<MouseEventSystem>().MouseEvent += this.doLetterClick;
+                    letter.gameObject.GetOrAddComponent<MouseEventSystem>().MouseEvent += this.doLetterClick;
                 }
 
                 word.transform.Find("N").GetComponent<SpriteRenderer>().color = transparent;
