@@ -46,8 +46,8 @@ namespace Games.Game16
 			FSCreen.FadeEvent += FSCreen_FadeEvent;
 
 			numberRandom = new Randomizer(MIN, MAX);
-			foreach (ObjectSequence g in gofers)
-				g.gameObject.AddComponent<SequenceMouseEvent> ().MouseEvent += OnGoferClick;
+			foreach (ObjectSequence gofer in gofers)
+				gofer.gameObject.AddComponent<SequenceMouseEvent> ().MouseEvent += OnGoferClick;
 
 			canClick = true;
 
@@ -77,9 +77,9 @@ namespace Games.Game16
 				if (target.CurrentChildIndex == TO_FOUND)
 					return;
 
-				ObjectSequence getNumber = target.GetComponentsInChildren<ObjectSequence> () [1];
+				ObjectSequence numberSequence = target.GetComponentsInChildren<ObjectSequence> () [1];
 
-				int number = (int)getNumber.CurrentChildIndex;
+				int number = (int)numberSequence.CurrentChildIndex;
 
 				int last_block = numberRandom.randomRule.getLastBlock ();
 
@@ -98,20 +98,20 @@ namespace Games.Game16
 					{
 						canClick = false;
 						Debug.Log ("MATCH DONE!");
-						foreach(ObjectSequence g in gofers)
+						foreach(ObjectSequence gofer in gofers)
 						{
-							if(Array.IndexOf(gofers, g) != 0 && goodSelected.Contains(g) == false)
-								g.transform.DOScale(0, 0.5f);
+							if(Array.IndexOf(gofers, gofer) != 0 && goodSelected.Contains(gofer) == false)
+								gofer.transform.DOScale(0, 0.5f);
 						}
 
 						for(int i =0; i<goodSelected.Count; i++)
 						{
-							ObjectSequence s = goodSelected[i].GetComponentsInChildren<ObjectSequence>()[1];
-							goodSelected[i].transform.DOMove(neighborPositions[s.CurrentChildIndex == last_block - 1 ? 1 : 0].position,0.5f);
+							ObjectSequence goodNumber = goodSelected[i].GetComponentsInChildren<ObjectSequence>()[1];
+							goodSelected[i].transform.DOMove(neighborPositions[goodNumber.CurrentChildIndex == last_block - 1 ? 1 : 0].position,0.5f);
 						}
 
-						ParticleSystemCleaner c = Instantiate(starsFX, gofers[0].transform.position, transform.rotation);
-						c.ParticleSystemDone += BeeGoferNeighborNumberGame_ParticleSystemDone;
+						ParticleSystemCleaner particle = Instantiate(starsFX, gofers[0].transform.position, transform.rotation);
+						particle.ParticleSystemDone += BeeGoferNeighborNumberGame_ParticleSystemDone;
 					}
 
 					RegisterAnswer(true, target);
@@ -159,30 +159,30 @@ namespace Games.Game16
 
 
 			int[] neighbors = new int[]{numberRandom.randomRule.getLastBlock() - 1, numberRandom.randomRule.getLastBlock() + 1};
-			List<int> px = new List<int> ();
-			px.AddRange (neighbors);
+			List<int> goferNumbers = new List<int> ();
+			goferNumbers.AddRange (neighbors);
 
 			int places_to_fill = 3;
 
-			Randomizer pxR = new Randomizer(MIN, MAX);
-			pxR.randomRule.addBlock (neighbors [0]);
-			pxR.randomRule.addBlock (neighbors [1]);
-			pxR.randomRule.addBlock (numberRandom.randomRule.getLastBlock ());
+			Randomizer fillerRandom = new Randomizer(MIN, MAX);
+			fillerRandom.randomRule.addBlock (neighbors [0]);
+			fillerRandom.randomRule.addBlock (neighbors [1]);
+			fillerRandom.randomRule.addBlock (numberRandom.randomRule.getLastBlock ());
 
 			for(int i = 0; i< places_to_fill; i ++)
 			{
-				px.Add(pxR.getRandom());
+				goferNumbers.Add(fillerRandom.getRandom());
 			}
 
-			ArrayUtils.randomizeList(ref px);
+			ArrayUtils.randomizeList(ref goferNumbers);
 			int j = 0;
-			foreach(ObjectSequence g in gofers)
+			foreach(ObjectSequence gofer in gofers)
 			{
-				if(Array.IndexOf(gofers, g) != 0)
+				if(Array.IndexOf(gofers, gofer) != 0)
 				{
-					g.setCurrentChildIndex(1);
-					ObjectSequence number = g.GetComponentsInChildren<ObjectSequence>()[1];
-					number.setCurrentChildIndex(px[j]);
+					gofer.setCurrentChildIndex(1);
+					ObjectSequence number = gofer.GetComponentsInChildren<ObjectSequence>()[1];
+					number.setCurrentChildIndex(goferNumbers[j]);
 					j ++;
 				}
 			}

@@ -137,9 +137,9 @@ namespace Games.Game17
 		{
 			indexes = new int[Flowers.Length];
 			int i = 0;
-			foreach (GameObject o in Flowers) 
+			foreach (GameObject flower in Flowers) 
 			{
-				ObjectSequence[] sequences = o.GetComponentsInChildren<ObjectSequence> ();
+				ObjectSequence[] sequences = flower.GetComponentsInChildren<ObjectSequence> ();
 				sequences [0].setCurrentChildIndex (flowerRandom.getRandom ());
 				sequences [1].setCurrentChildIndex (shapeRandom.getRandom ());
 
@@ -167,13 +167,13 @@ namespace Games.Game17
 		{
 			shapeRandom.getRandom ();
 
-			ObjectSequence[] s = Flowers [shapeRandom.randomRule.getLastBlock()].GetComponentsInChildren<ObjectSequence> ();
-			Debug.Log ("Asking for: " + s [1].CurrentChild.name);
+			ObjectSequence[] sequences = Flowers [shapeRandom.randomRule.getLastBlock()].GetComponentsInChildren<ObjectSequence> ();
+			Debug.Log ("Asking for: " + sequences [1].CurrentChild.name);
 			askedShapeIndex = shapeRandom.randomRule.getLastBlock();
 
-			currentShape = s [1].CurrentChild.transform;
+			currentShape = sequences [1].CurrentChild.transform;
 
-			currentSongName = s [1].CurrentChild.name;
+			currentSongName = sequences [1].CurrentChild.name;
 
 			canClick = true;
 

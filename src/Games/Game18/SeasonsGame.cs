@@ -144,10 +144,10 @@ namespace Games.Game18
 						_grid[i][j].gameObject.AddComponent<WayCellMouseEventSystem>().MouseEvent += OnWayCellClick;
 				}
 			}
-			foreach(WayCell s in currentLevelWay)
+			foreach(WayCell cell in currentLevelWay)
 			{
-				s.setCurrentChildIndex(0);
-				s.used = false;
+				cell.setCurrentChildIndex(0);
+				cell.used = false;
 			}
 
 
@@ -204,9 +204,9 @@ namespace Games.Game18
 								canClick = false;
 								Debug.Log("MATCH DONE!");
 
-								foreach(ObjectSequence s in SpawnedArrows)
+								foreach(ObjectSequence placedArrow in SpawnedArrows)
 								{
-									Destroy(s.gameObject);
+									Destroy(placedArrow.gameObject);
 								}
 
 
@@ -230,8 +230,8 @@ namespace Games.Game18
 								character.transform.DOPath(path, dur, PathType.Linear, PathMode.Full3D, 10).OnComplete(delegate {
 
 									GoodFXSoundClip.Play();
-									ParticleSystemCleaner c = Instantiate(starsFX, Vector3.zero, transform.rotation);
-									c.ParticleSystemDone += SeasonsGame_ParticleSystemDone;
+									ParticleSystemCleaner particle = Instantiate(starsFX, Vector3.zero, transform.rotation);
+									particle.ParticleSystemDone += SeasonsGame_ParticleSystemDone;
 								});
 							}
 							else
@@ -295,9 +295,9 @@ namespace Games.Game18
 			nextCell = currentLevelWay [currentCellIndex + 1];
 
 			currentAskedArrowType = nextCell.cellArrowType;
-			int i = (int)nextCell.cellArrowType;
-			arrow.setCurrentChildIndex (i); 
-			SoundClips [i].Play ();
+			int arrowIndex = (int)nextCell.cellArrowType;
+			arrow.setCurrentChildIndex (arrowIndex); 
+			SoundClips [arrowIndex].Play ();
 		}
 
 		public void GetExit()
