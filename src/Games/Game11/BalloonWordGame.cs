@@ -73,9 +73,9 @@ namespace Games.Game11
 
 			ballonObjectRandom = new Randomizer(ballonPrefab.GetComponentsInChildren<ObjectSequence>()[1].children);
 
-			foreach (ObjectSequence obs in clouds)
+			foreach (ObjectSequence cloud in clouds)
 			{
-				obs.gameObject.AddComponent<SequenceMouseEvent>().MouseEvent += OnCloudClick;
+				cloud.gameObject.AddComponent<SequenceMouseEvent>().MouseEvent += OnCloudClick;
 			}
 
 			relistenButton.AddComponent<MouseEventSystem>().MouseEvent += DoRelisten;

@@ -175,9 +175,9 @@ namespace Games.Game12 {
 
         /* Helper function finds the first inactive Game object on right side of the balance */
         GameObject findInactiveGlass() {
-            foreach (GameObject obj in glasses) {
-                if (!obj.activeSelf) {
-                    return obj;
+            foreach (GameObject glass in glasses) {
+                if (!glass.activeSelf) {
+                    return glass;
                 }
             }
             return null;

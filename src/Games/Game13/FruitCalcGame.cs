@@ -139,8 +139,8 @@ namespace Games.Game13 {
             RegisterQuestion(false);
 
             //Hide all
-            foreach (FruitCalc calcs in fruitCalcs) {
-                calcs.Hide();
+            foreach (FruitCalc calc in fruitCalcs) {
+                calc.Hide();
             }
             //Prepare the calc
             int calcIndex = calcRandom.getRandom(false);
@@ -155,8 +155,8 @@ namespace Games.Game13 {
             ArrayUtils.randomizeList<int>(ref close_numbs);
             //Assign the shuffled numbers to the answer buttons
             int index = 0;
-            foreach (ObjectSequence obj in AnswerButtons) {
-                obj.setCurrentChildIndex(close_numbs[index]); //Assign the close number
+            foreach (ObjectSequence button in AnswerButtons) {
+                button.setCurrentChildIndex(close_numbs[index]); //Assign the close number
                 index++;
             }
         }

@@ -56,9 +56,9 @@ namespace Games.Game15 {
             relistenButton.AddComponent<MouseEventSystem>().MouseEvent += DoRelisten;
             paperDefaultSprites = new Sprite[papers.Length];
             int count = 0;
-            foreach (GameObject p in papers) {
-                p.gameObject.AddComponent<MouseEventSystem>().MouseEvent += OnPaperClick;
-                paperDefaultSprites[count] = p.GetComponent<SpriteRenderer>().sprite;
+            foreach (GameObject paper in papers) {
+                paper.gameObject.AddComponent<MouseEventSystem>().MouseEvent += OnPaperClick;
+                paperDefaultSprites[count] = paper.GetComponent<SpriteRenderer>().sprite;
                 count++;
             }
             ShowLevel();
@@ -129,8 +129,8 @@ namespace Games.Game15 {
 
         /* Show the level contents, initialise the letter randomizer lists and ask the first letter */
         void ShowLevel() {
-            foreach (ObjectSequence obj in letters) {
-                obj.setCurrentChildIndex(letterRandom.getRandom(false));
+            foreach (ObjectSequence letter in letters) {
+                letter.setCurrentChildIndex(letterRandom.getRandom(false));
             }
             letterRandom.randomRule.Reset(); //Reset the randomize
             GetOneLetter();

@@ -274,19 +274,19 @@ namespace Games.Game3{
 
 			}
 
-			int fc = 0;
+			int pairIndex = 0;
 
 			for (int s = 0; s < shapes.Length; s ++) {
 
 				if (System.Array.IndexOf (showFirstShapes, shapes [s]) == -1) {
 
-					shapes[s].shapeSet.setCurrentChildIndex(showFirstShapes[fc].shapeSet.CurrentChildIndex);
+					shapes[s].shapeSet.setCurrentChildIndex(showFirstShapes[pairIndex].shapeSet.CurrentChildIndex);
 					
 					ObjectSequence s_sequence = shapes[s].shapeSet.CurrentChild.GetComponent<ObjectSequence>();
 	
 					s_sequence.setCurrentChildIndex(1);
 				
-					fc++;
+					pairIndex++;
 	
 					}
 

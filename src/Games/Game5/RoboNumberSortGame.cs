@@ -201,8 +201,8 @@ namespace Games.Game5
             {
                 if(results[i] == -1)
                 {
-                    int rnd = (int) lightBulbs.Where(temp => !temp.isHidden && !results.Contains((int) temp.Number.CurrentChildIndex)).FirstOrDefault().Number.CurrentChildIndex;
-                    results[i] = rnd;
+                    int freeNumber = (int) lightBulbs.Where(temp => !temp.isHidden && !results.Contains((int) temp.Number.CurrentChildIndex)).FirstOrDefault().Number.CurrentChildIndex;
+                    results[i] = freeNumber;
                 }
             }
 

@@ -119,11 +119,11 @@ namespace Games.Game6
         {
             if (type == MouseEventType.CLICK && canClick)
             {
-                uint selectedSubType = askedShape.GetCurrentSavedComponent<ObjectSequence>().CurrentChildIndex;
-                uint selectedSubType2 = target.GetCurrentSavedComponent<ObjectSequence>().CurrentChildIndex;
+                uint askedSubType = askedShape.GetCurrentSavedComponent<ObjectSequence>().CurrentChildIndex;
+                uint selectedSubType = target.GetCurrentSavedComponent<ObjectSequence>().CurrentChildIndex;
 
                 if (askedShape.CurrentChildIndex == target.CurrentChildIndex &&
-                    selectedSubType == selectedSubType2)
+                    askedSubType == selectedSubType)
                 {
                     canClick = false;
                     Debug.Log("GOOD!");
@@ -193,9 +193,9 @@ namespace Games.Game6
 
             DrawChain(chain);
 
-            int random = chain.Length == minChainLength ? 3 : 4;
+            int firstAskable = chain.Length == minChainLength ? 3 : 4;
 
-            Randomizer questionMarkRandomizer = new Randomizer(random, 5, false);
+            Randomizer questionMarkRandomizer = new Randomizer(firstAskable, 5, false);
 
             askedShape = logicShapes[questionMarkRandomizer.getRandom(false)];
             askedShape.gameObject.SetActive(false);

@@ -79,9 +79,9 @@ namespace Games.Game9
 			}
 			if(state==FadeState.SHOW_OBJECT)
 			{
-				foreach(ObjectSequence go in Characters)
+				foreach(ObjectSequence character in Characters)
 				{
-					Destroy (go.gameObject);
+					Destroy (character.gameObject);
 				}
 				if (spawnedCharacter) {
 					Destroy (spawnedCharacter.gameObject);
