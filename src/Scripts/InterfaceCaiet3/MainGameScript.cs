@@ -41,7 +41,7 @@ namespace Scripts.InterfaceCaiet3
 			
 			string movieName ="c3c"+courseIndex+"o"+gameIndex;
 			
-			if(state==1)
+			if(state==WIN)
 			{
 				movieName += "g";
 			}

@@ -221,7 +221,7 @@ namespace Scripts.Games.Game1
                         }
                         else
                         {
-                            die(0);
+                            die(LOSE);
                             canClick = false;
                         }
                     }
@@ -253,7 +253,7 @@ namespace Scripts.Games.Game1
                 else
                 {
                     Debug.Log("end game good!");
-                    die(1);
+                    die(WIN);
                 }
             }
         }

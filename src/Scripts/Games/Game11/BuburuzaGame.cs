@@ -101,7 +101,7 @@ namespace Scripts.Games.Game11
                         {
                             canClick = false;
                             Debug.Log("end game bad");
-                            die(0);
+                            die(LOSE);
                         }
 
                     }
@@ -127,7 +127,7 @@ namespace Scripts.Games.Game11
             {
                 fScreen.KillFade(FadeState.VISIBLE, false);
                 Debug.Log("end game good");
-                die(1);
+                die(WIN);
             }
         }
 

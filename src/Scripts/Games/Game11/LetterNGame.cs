@@ -106,7 +106,7 @@ namespace Scripts.Games.Game11
                         {
                             Debug.Log("end game bad!");
                             this.canClick = false;
-                            this.die(0);
+                            this.die(LOSE);
                         }
                     }
                 }
@@ -125,7 +125,7 @@ namespace Scripts.Games.Game11
             else
             {
                 Debug.Log("end game good!");
-                this.die(1);
+                this.die(WIN);
             }
         }
 

@@ -76,7 +76,7 @@ namespace Scripts.Games.Game15
                             Debug.Log("Bad click");
                         } else
                         {
-                            this.die(0);
+                            this.die(LOSE);
                         }
                         this.badFXSoundClip.Play();
                     }
@@ -98,7 +98,7 @@ namespace Scripts.Games.Game15
             if (this.asked >= this.toAsk)
             {
                 this.fScreen.KillFade(FadeState.VISIBLE, false);
-                this.die(1);
+                this.die(WIN);
             }
             else
             {
