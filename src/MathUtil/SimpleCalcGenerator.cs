@@ -283,18 +283,18 @@ namespace MathUtil{
 			
 			List<int> result = new List<int>();
 			
-			Randomizer signRandom = new Randomizer(1,count);
+			Randomizer offsetRandom = new Randomizer(1,count);
 			
-			// Each pass adds a randomly signed offset from signRandom to original and keeps the
+			// Each pass adds a randomly signed offset from offsetRandom to original and keeps the
 			// value only if it lies within min..max and is new, so the loop ends once count
 			// distinct values exist. The checks above reject ranges too small to supply them.
 			// Example: original 5 with offset 1 and a flipped sign gives 4.
 			while (result.Count < count) {
 				int candidate = original;
-				int sign = signRandom.getRandom();
+				int offset = offsetRandom.getRandom();
 				if(Random.Range(0f,1f) < 0.5f)
-					sign *= -1;
-				candidate += sign;
+					offset *= -1;
+				candidate += offset;
 				if(candidate >= min && candidate <= max && !result.Contains(candidate))
 					result.Add(candidate);
 			}
