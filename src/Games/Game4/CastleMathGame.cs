@@ -144,11 +144,11 @@ namespace Games.Game4 {
 			if (type == MouseEventType.MOUSE_CLICKED && canClick) {
 			
 
-				int t1 = (int)topNumber.CurrentChildIndex + 1;//The index of a child in a sequence start from 0.
-				int t2 = (int)bottomNumber.CurrentChildIndex + 1;//The index of a child in a sequence start from 0.
-				int target_r = 10;
+				int topValue = (int)topNumber.CurrentChildIndex + 1;//The index of a child in a sequence start from 0.
+				int bottomValue = (int)bottomNumber.CurrentChildIndex + 1;//The index of a child in a sequence start from 0.
+				int targetSum = 10;
 
-				if(t1 + t2 == target_r){
+				if(topValue + bottomValue == targetSum){
 					
 					canClick = false;
 
@@ -217,9 +217,9 @@ namespace Games.Game4 {
 
 		void Ask(){
 
-			CastleCalc toAsk = allCalcs[calcRandom.getRandom(false)];
+			CastleCalc askedCalc = allCalcs[calcRandom.getRandom(false)];
 
-			topNumber.setCurrentChildIndex(toAsk.firstTerm - 1);
+			topNumber.setCurrentChildIndex(askedCalc.firstTerm - 1);
 			bottomNumber.setCurrentChildIndex(0);
 
 			bottomNumber.gameObject.SetActive(false);
@@ -269,13 +269,13 @@ namespace Games.Game4 {
 				obj.setCurrentChildIndex(currentSimbol);
 			}
 
-			for(int o = 0; o < toAsk.firstTerm; o ++){
+			for(int o = 0; o < askedCalc.firstTerm; o ++){
 
 				upElementsShapes[o].gameObject.SetActive(true);
 
 			}
 
-			Debug.Log(toAsk.Calc);
+			Debug.Log(askedCalc.Calc);
 		}
 
 		CastleCalc[] GenerateCalcs(){
@@ -289,9 +289,7 @@ namespace Games.Game4 {
 				int first = c;
 				int second = max - c;
 
-				CastleCalc aCalc = new CastleCalc(first, second);
-
-				allCalcs[c] = aCalc;
+				allCalcs[c] = new CastleCalc(first, second);
 
 			}
 

@@ -31,17 +31,16 @@ namespace Scripts.InterfaceCaiet4
 			}
 			gameIsDead=true;
 			SelbeRio.Interface.DebugUtils.DebugBuildGameEndState.lastState = state;
-			int caiet=Int32.Parse(SceneManager.GetActiveScene().name.Replace("caiet", string.Empty).Split(new string [] { "game" }, StringSplitOptions.None)[1]);
+			int gameIndex=Int32.Parse(SceneManager.GetActiveScene().name.Replace("caiet", string.Empty).Split(new string [] { "game" }, StringSplitOptions.None)[1]);
 
 			SoundManager.getInstance ().StopAll();
-			string myEvent="gameOver";
-			Analytics.CustomEvent(myEvent, new Dictionary<string, object>
+			Analytics.CustomEvent("gameOver", new Dictionary<string, object>
 				{
 					{ "game", SceneManager.GetActiveScene().name },
 					{ "state", state}
 				});
 			int bookIndex=4;
-			string game = "c4c" + bookIndex + "o" + caiet;
+			string game = "c4c" + bookIndex + "o" + gameIndex;
 			if(state==1)
 			{
 				game+="g";//game won

@@ -44,15 +44,15 @@ namespace Scripts.Games.Game11
 
             foreach (GameObject word in words.children)
             {
-                foreach (Transform temp in word.transform)
+                foreach (Transform letter in word.transform)
                 {
-                    temp.gameObject.GetOrAddComponent<MouseEventSystem>().MouseEvent += new SelbeRio.Events.GenericMouseEvent<GameObject>.MouseDelegate(this.doLetterClick);
+                    letter.gameObject.GetOrAddComponent<MouseEventSystem>().MouseEvent += this.doLetterClick;
                 }
 
                 word.transform.Find("N").GetComponent<SpriteRenderer>().color = transparent;
             }
 
-            relistenButton.AddComponent<MouseEventSystem>().MouseEvent += new SelbeRio.Events.GenericMouseEvent<GameObject>.MouseDelegate(DoRelisten);
+            relistenButton.AddComponent<MouseEventSystem>().MouseEvent += DoRelisten;
 
             this.AskQuestion();
         }
@@ -106,7 +106,7 @@ namespace Scripts.Games.Game11
                         {
                             Debug.Log("end game bad!");
                             this.canClick = false;
-                            this.die(0);
+                            this.die(LOSE);
                         }
                     }
                 }
@@ -125,7 +125,7 @@ namespace Scripts.Games.Game11
             else
             {
                 Debug.Log("end game good!");
-                this.die(1);
+                this.die(WIN);
             }
         }
 

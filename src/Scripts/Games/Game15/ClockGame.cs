@@ -49,7 +49,7 @@ namespace Scripts.Games.Game15
 
             foreach (Clock clock in this.digitalClock)
             {
-                clock.gameObject.GetOrAddComponent<ClockMouseEvent>().MouseEvent += new SelbeRio.Events.GenericMouseEvent<Clock>.MouseDelegate(this.ClockGame_MouseEvent);
+                clock.gameObject.GetOrAddComponent<ClockMouseEvent>().MouseEvent += this.ClockGame_MouseEvent;
             }
         }
 
@@ -63,7 +63,7 @@ namespace Scripts.Games.Game15
                     this.canClick = false;
                     Debug.Log("Good click");
                     this.goodFXSoundClip.Play();
-                    Instantiate(this.starFX, Vector3.zero, this.transform.rotation).ParticleSystemDone += new SelbeRio.Events.ParticleSystemEvent.ParticlySystemDoneDelegate(this.ClockGame_ParticleSystemDone);
+                    Instantiate(this.starFX, Vector3.zero, this.transform.rotation).ParticleSystemDone += this.ClockGame_ParticleSystemDone;
                 }
                 else
                 {
@@ -76,7 +76,7 @@ namespace Scripts.Games.Game15
                             Debug.Log("Bad click");
                         } else
                         {
-                            this.die(0);
+                            this.die(LOSE);
                         }
                         this.badFXSoundClip.Play();
                     }
@@ -98,7 +98,7 @@ namespace Scripts.Games.Game15
             if (this.asked >= this.toAsk)
             {
                 this.fScreen.KillFade(FadeState.VISIBLE, false);
-                this.die(1);
+                this.die(WIN);
             }
             else
             {
