@@ -39,13 +39,13 @@ public class MouseLevel : MonoBehaviour
         }
     }
 
-    private void OnObjectClick(ClickableObject r_target)
+    private void OnObjectClick(ClickableObject target)
     {
-        bool flag = r_target.AssignedString.Equals(currentQuestion);
+        bool isRight = target.AssignedString.Equals(currentQuestion);
 
-        OnElementClick?.Invoke(flag);
+        OnElementClick?.Invoke(isRight);
 
-        if (flag)
+        if (isRight)
         {
             Debug.LogFormat("Good!");
 
@@ -53,7 +53,7 @@ public class MouseLevel : MonoBehaviour
             Instantiate(starsFX, this.transform.position, Quaternion.identity).ParticleSystemDone += MouseLevel_ParticleSystemDone;
         }
 
-        r_target.HandleResult(flag);
+        target.HandleResult(isRight);
     }
 
     public void EnableEvents(bool interactable)
