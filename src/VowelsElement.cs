@@ -34,8 +34,8 @@ public class VowelsElement : ObjectSequence
         
         foreach (_2dxFX_DesintegrationFX t in fx)
         {
-            bool flag= ++idx == count;
-            StartCoroutine(DoFXIntegration(1, t, flag));
+            bool isLast= ++idx == count;
+            StartCoroutine(DoFXIntegration(1, t, isLast));
         }
         particle.SetActive(false);
     }
