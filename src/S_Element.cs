@@ -85,11 +85,11 @@ public class S_Element : ObjectSequence
 	{
 		if (targetCollider.tag == "wall")
 		{
-			S_Crate food = targetCollider.transform.parent.GetComponent<S_Crate> ();
-			if (food.isOpen && food.CrateLetter == this.AtachedLetter)
+			S_Crate crate = targetCollider.transform.parent.GetComponent<S_Crate> ();
+			if (crate.isOpen && crate.CrateLetter == this.AtachedLetter)
 			{
-				food.Interactable = false;
-				DoLastAction (food, true);
+				crate.Interactable = false;
+				DoLastAction (crate, true);
 			}
 		}
 	}
