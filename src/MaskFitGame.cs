@@ -107,16 +107,16 @@ public class MaskFitGame : MainGameScript<GameObject>
             if (foundShapes.Contains(target))
                 return;
 
-            ObjectSequence target1 = null;
+            ObjectSequence leftShape = null;
             foreach(ObjectSequence sq in leftMaskShapesSequence)
             {
                 if (sq.name == target.transform.parent.name)
-                    target1 = sq;
+                    leftShape = sq;
             }
 
-            if (target1.CurrentChild.GetComponent<SpriteRenderer>().color.a == 0)
+            if (leftShape.CurrentChild.GetComponent<SpriteRenderer>().color.a == 0)
 			{
-                target1.CurrentChild.GetComponent<SpriteRenderer>().DOFade(1, 0.25f);
+                leftShape.CurrentChild.GetComponent<SpriteRenderer>().DOFade(1, 0.25f);
 
                 ShowStar(foundShapes.Count - 1, target);
 
