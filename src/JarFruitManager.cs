@@ -105,8 +105,8 @@ public class JarFruitManager : MainGameScript
 	IEnumerator IntegrateAsync(JarSequence askedJarSequence)
 	{
 		yield return new WaitForEndOfFrame();
-		_2dxFX_DesintegrationFX integrationFX_1 = askedJarSequence.transform.GetChild(askedJarSequence.transform.childCount-1).GetComponent<_2dxFX_DesintegrationFX>();
-        askedJarSequence.Desintegrate(integrationFX_1);
+		_2dxFX_DesintegrationFX overlayFX = askedJarSequence.transform.GetChild(askedJarSequence.transform.childCount-1).GetComponent<_2dxFX_DesintegrationFX>();
+        askedJarSequence.Desintegrate(overlayFX);
         
 		yield return new WaitForEndOfFrame();
 		_2dxFX_DesintegrationFX integrationFX = askedJarSequence.CurrentChild.GetComponent<_2dxFX_DesintegrationFX>();
