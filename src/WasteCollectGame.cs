@@ -220,14 +220,14 @@ public class WasteCollectGame : MainGameScript<string>
             ObjectSequence[] wasteTypes = waste.GetComponentsInChildren<ObjectSequence>(true);
             ObjectSequence wasteCurrentChild = waste.CurrentChild.GetComponent<ObjectSequence>();
 
-            int type1 = System.Array.IndexOf(wasteTypes, wasteCurrentChild) - 1;
+            int wasteType = System.Array.IndexOf(wasteTypes, wasteCurrentChild) - 1;
 
             clickFXSoundClip.Play();
             lastTarget = null;
 
             if (selectedType == -1)
             {
-                selectedType = type1;
+                selectedType = wasteType;
             }
 
             if (!selectedWaste.Contains(waste))
@@ -235,7 +235,7 @@ public class WasteCollectGame : MainGameScript<string>
                 selectedWaste.Add(waste);
                 DisplayOutline(true, true, waste);
 
-                if (type1 == selectedType)
+                if (wasteType == selectedType)
                 {
                     starIndex++;
 
@@ -251,7 +251,7 @@ public class WasteCollectGame : MainGameScript<string>
                 selectedWaste.Remove(waste);
                 DisplayOutline(true, false, waste);
 
-                if (type1 == selectedType)
+                if (wasteType == selectedType)
                 {
                     if (starIndex < 0) { starIndex = 0; }
                     DisplayStars(0);
