@@ -45,7 +45,7 @@ public class HopscotchLevel : ObjectSequence
         {
             foreach (ObjectSequence squareStuff in SavedComponents)
             {
-                squareStuff.gameObject.AddComponent<SequenceMouseEvent>().MouseEvent += new SelbeRio.Events.GenericMouseEvent<ObjectSequence>.MouseDelegate(OnSquareStuffClick);
+                squareStuff.gameObject.AddComponent<SequenceMouseEvent>().MouseEvent += OnSquareStuffClick;
             }
 
             squareRenderers = new SpriteRenderer[SavedComponents.Length];
@@ -55,7 +55,7 @@ public class HopscotchLevel : ObjectSequence
                 squareRenderers[i] = SavedComponents[i].GetComponent<SpriteRenderer>();
             }
 
-            checkButton.GetOrAddComponent<MouseEventSystem>().MouseEvent += new SelbeRio.Events.GenericMouseEvent<GameObject>.MouseDelegate(DoCheck);
+            checkButton.GetOrAddComponent<MouseEventSystem>().MouseEvent += DoCheck;
             MouseEventProccessor.Instance.captureMouseMouveEvents = true;
 
             defaultY = transform.GetChild(0).transform.position.y;

@@ -51,7 +51,7 @@ public class WasteCollectGame : MainGameScript<string>
 
         foreach (GameObject answer in answers)
         {
-            answer.AddComponent<MouseEventSystem>().MouseEvent += new SelbeRio.Events.GenericMouseEvent<GameObject>.MouseDelegate(OnAnswerClick);
+            answer.AddComponent<MouseEventSystem>().MouseEvent += OnAnswerClick;
         }
 
         MouseEventProccessor.Instance.captureMouseMouveEvents = true;
@@ -206,7 +206,7 @@ public class WasteCollectGame : MainGameScript<string>
 
             ObjectSequence secondObjSeq = waste.CurrentChild.GetComponent<ObjectSequence>();
             secondObjSeq.setRandomCurrentChildIndex();
-            secondObjSeq.CurrentChild.AddComponent<MouseEventSystem>().MouseEvent += new SelbeRio.Events.GenericMouseEvent<GameObject>.MouseDelegate(OnWasteClick);
+            secondObjSeq.CurrentChild.AddComponent<MouseEventSystem>().MouseEvent += OnWasteClick;
         }
 
         selectedWaste = new List<ObjectSequence>();
