@@ -115,8 +115,7 @@ public class ImagesWithLetterFGame : MainGameScript<int> {
 
 	void OnGoodClick() {
 		canClick = false;
-		ParticleSystemCleaner clone = (ParticleSystemCleaner) Instantiate(starsFX, spawnedImage.transform.position, transform.rotation);
-		clone.ParticleSystemDone += ImagesWithLetterFGame_ParticleSystemDone;
+		Instantiate(starsFX, spawnedImage.transform.position, transform.rotation).ParticleSystemDone += ImagesWithLetterFGame_ParticleSystemDone;
 
 		spawnedImage.CurrentChild.GetComponent<SpriteRenderer>().DOFade(0.0f, 2.0f);
 
@@ -179,7 +178,7 @@ public class ImagesWithLetterFGame : MainGameScript<int> {
 
 			t.OnComplete(() =>
 				{
-					spawnedImage = (ObjectSequence)Instantiate(imageSequencePrefab, spawnPosition.position, transform.rotation);
+					spawnedImage = Instantiate(imageSequencePrefab, spawnPosition.position, transform.rotation);
         
       
 

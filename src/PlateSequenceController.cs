@@ -142,7 +142,7 @@ public class PlateSequenceController : MainGameScript {
 		}
 		
 
-		spawnedPlate = Instantiate (platePrefab,new Vector3 (0,spawn_Y,0),Quaternion.identity) as ObjectSequence;
+		spawnedPlate = Instantiate (platePrefab,new Vector3 (0,spawn_Y,0),Quaternion.identity);
 
 		
 		spawnedPlate.setCurrentChildIndex (plateGroupRandomnes.getRandom ());
@@ -213,11 +213,11 @@ public class PlateSequenceController : MainGameScript {
 			
 
 
-			ObjectSequence plate_0 = Instantiate (spawnedPlate,target.position,this.transform.rotation) as ObjectSequence;
+			ObjectSequence plate_0 = Instantiate (spawnedPlate,target.position,this.transform.rotation);
 
 			plate_0.transform.localScale = new Vector3(1,-1,1);
 
-			ObjectSequence plate_1 = Instantiate (spawnedPlate,target.position,this.transform.rotation) as ObjectSequence;
+			ObjectSequence plate_1 = Instantiate (spawnedPlate,target.position,this.transform.rotation);
 
 			plate_1.transform.localScale = new Vector3(1,-1,1);
 
@@ -295,7 +295,7 @@ public class PlateSequenceController : MainGameScript {
 			
 			for (int i = 0; i < spawnTimes; i++) {
 				
-				spawnedPartShapes.Add(Instantiate (randomSpawnedChild.transform.GetChild(randomnes.getRandom()), target.transform.position, Quaternion.identity) as Transform);
+				spawnedPartShapes.Add(Instantiate (randomSpawnedChild.transform.GetChild(randomnes.getRandom()), target.transform.position, Quaternion.identity));
 				
 				
 				spawnedPartShapes.Last().name = "bad_shape";
@@ -453,9 +453,7 @@ public class PlateSequenceController : MainGameScript {
 				
 				
 				
-				ParticleSystemCleaner pTmp = Instantiate (starsFX, spawnedPlate.transform.position, Quaternion.identity) as ParticleSystemCleaner;
-
-				pTmp.ParticleSystemDone+=PlateSequenceController_ParticleSystemDone;
+				Instantiate (starsFX, spawnedPlate.transform.position, Quaternion.identity).ParticleSystemDone+=PlateSequenceController_ParticleSystemDone;
 				
 
 				goodFXSoundclip.Play ();
@@ -466,9 +464,7 @@ public class PlateSequenceController : MainGameScript {
 			
 			
 			
-			ParticleSystemCleaner pTmp = Instantiate (starsFX, spawnedPlate.transform.position, Quaternion.identity) as ParticleSystemCleaner;
-
-			pTmp.ParticleSystemDone+=PlateSequenceController_ParticleSystemDone;
+			Instantiate (starsFX, spawnedPlate.transform.position, Quaternion.identity).ParticleSystemDone+=PlateSequenceController_ParticleSystemDone;
 			
 			goodFXSoundclip.Play ();
 			

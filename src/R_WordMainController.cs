@@ -71,9 +71,7 @@ public class R_WordMainController : MainGameScript {
 
 			goodFXSoundclip.Play ();
 		
-			ParticleSystemCleaner pTmp = Instantiate (starsParticleFX [index], new Vector3 (0, 0, 0), Quaternion.identity) as ParticleSystemCleaner;
-
-			pTmp.ParticleSystemDone += R_WordMainController_ParticleSystemDone;
+			Instantiate (starsParticleFX [index], new Vector3 (0, 0, 0), Quaternion.identity).ParticleSystemDone += R_WordMainController_ParticleSystemDone;
 
 		}else {
 

@@ -59,7 +59,7 @@ public class VowelsSpawner : MonoBehaviour
         Vector3 spawnPos = new Vector3(ELEMENT_SPAWN_X, ELEMENT_SPAWN_Y, 0);
         Vector3 screenPos = new Vector3(ELEMENT_SPAWN_X, ELEMENT_SCREEN_Y, 0);
         
-        vowelsElement = Instantiate(vowelsElementPrefab, spawnPos, Quaternion.identity) as VowelsElement;
+        vowelsElement = Instantiate(vowelsElementPrefab, spawnPos, Quaternion.identity);
         
         if(vowelsElementRandomizer == null)
 		{
