@@ -213,47 +213,47 @@ public class PlateSequenceController : MainGameScript {
 			
 
 
-			ObjectSequence plate_0 = Instantiate (spawnedPlate,target.position,this.transform.rotation);
+			ObjectSequence goodPlate = Instantiate (spawnedPlate,target.position,this.transform.rotation);
 
-			plate_0.transform.localScale = new Vector3(1,-1,1);
+			goodPlate.transform.localScale = new Vector3(1,-1,1);
 
-			ObjectSequence plate_1 = Instantiate (spawnedPlate,target.position,this.transform.rotation);
+			ObjectSequence badPlate = Instantiate (spawnedPlate,target.position,this.transform.rotation);
 
-			plate_1.transform.localScale = new Vector3(1,-1,1);
+			badPlate.transform.localScale = new Vector3(1,-1,1);
 
-			plate_0.gameObject.GetComponent<DOTweenAnimation>().DOKill();
-			plate_1.gameObject.GetComponent<DOTweenAnimation>().DOKill();
+			goodPlate.gameObject.GetComponent<DOTweenAnimation>().DOKill();
+			badPlate.gameObject.GetComponent<DOTweenAnimation>().DOKill();
 
 			
-			Randomizer shapeRandomnes = new Randomizer (plate_0.CurrentChild.GetComponent<ObjectSequence>().children);
+			Randomizer shapeRandomnes = new Randomizer (goodPlate.CurrentChild.GetComponent<ObjectSequence>().children);
 			
-			shapeRandomnes.randomRule.addBlock((int)plate_0.CurrentChild.GetComponent<ObjectSequence>().CurrentChildIndex);
+			shapeRandomnes.randomRule.addBlock((int)goodPlate.CurrentChild.GetComponent<ObjectSequence>().CurrentChildIndex);
 
-			plate_1.CurrentChild.GetComponent<ObjectSequence>().setCurrentChildIndex(shapeRandomnes.getRandom());
-
-
+			badPlate.CurrentChild.GetComponent<ObjectSequence>().setCurrentChildIndex(shapeRandomnes.getRandom());
 
 
-			for (int i = 0; i < plate_1.CurrentChild.GetComponent<ObjectSequence>().CurrentChild.transform.childCount; i++) {
+
+
+			for (int i = 0; i < badPlate.CurrentChild.GetComponent<ObjectSequence>().CurrentChild.transform.childCount; i++) {
 				
-				GameObject shape_1,shape_2;
+				GameObject badShape,goodShape;
 
-				shape_1 = plate_1.CurrentChild.GetComponent<ObjectSequence>().CurrentChild.transform.GetChild(i).gameObject;
-				shape_2 = plate_0.CurrentChild.GetComponent<ObjectSequence>().CurrentChild.transform.GetChild(i).gameObject;
+				badShape = badPlate.CurrentChild.GetComponent<ObjectSequence>().CurrentChild.transform.GetChild(i).gameObject;
+				goodShape = goodPlate.CurrentChild.GetComponent<ObjectSequence>().CurrentChild.transform.GetChild(i).gameObject;
 
 
-				shape_2.name = "goodShapePart";
+				goodShape.name = "goodShapePart";
 
 
 				if(i<2){
-					shape_1.SetActive(false);
+					badShape.SetActive(false);
 				}else {
 
-					shape_1.AddComponent<PolygonCollider2D>();
-					shape_1.gameObject.AddComponent<MouseEventSystem>().MouseEvent+=OnShapePartClick;
+					badShape.AddComponent<PolygonCollider2D>();
+					badShape.gameObject.AddComponent<MouseEventSystem>().MouseEvent+=OnShapePartClick;
 
-					shape_2.AddComponent<PolygonCollider2D>();
-					shape_2.gameObject.AddComponent<MouseEventSystem>().MouseEvent+=OnShapePartClick;
+					goodShape.AddComponent<PolygonCollider2D>();
+					goodShape.gameObject.AddComponent<MouseEventSystem>().MouseEvent+=OnShapePartClick;
 
 				}
 				
@@ -267,8 +267,8 @@ public class PlateSequenceController : MainGameScript {
 
 			ArrayUtils.randomize(ref pos);
 
-			plate_0.transform.DOMove(pos[0].position,0.5f);
-			plate_1.transform.DOMove(pos[1].position,0.5f);
+			goodPlate.transform.DOMove(pos[0].position,0.5f);
+			badPlate.transform.DOMove(pos[1].position,0.5f);
 
 
 			
@@ -351,8 +351,8 @@ public class PlateSequenceController : MainGameScript {
 					target.GetComponent<Collider2D> ().enabled = false;
 					clapFXSoundclip.Play ();
 
-					SpriteRenderer s1 = target.GetComponent<SpriteRenderer> ();
-					s1.sortingOrder += layerIndex;
+					SpriteRenderer sprite = target.GetComponent<SpriteRenderer> ();
+					sprite.sortingOrder += layerIndex;
 					layerIndex++;
 										
 					target.transform.DOLocalMove (inactiveShapes.Count == 2? startShapePositions [0]: startShapePositions [1], 0.5f).OnComplete(()=> {
@@ -366,8 +366,8 @@ public class PlateSequenceController : MainGameScript {
 
 					clapFXSoundclip.Play ();
 					
-					SpriteRenderer s1 = target.GetComponent<SpriteRenderer> ();
-					s1.sortingOrder += layerIndex;
+					SpriteRenderer sprite = target.GetComponent<SpriteRenderer> ();
+					sprite.sortingOrder += layerIndex;
 					layerIndex++;
 										
 					target.transform.DOLocalMove (startShapePositions [1], 0.5f).OnComplete(()=> {
@@ -496,9 +496,9 @@ public class PlateSequenceController : MainGameScript {
 		
 		
 		
-		DOTweenAnimation tw = spawnedPlate.GetComponent<DOTweenAnimation> ();
-		tw.DOPlayBackwards ();
-		yield return tw.tween.WaitForCompletion ();
+		DOTweenAnimation plateAnimation = spawnedPlate.GetComponent<DOTweenAnimation> ();
+		plateAnimation.DOPlayBackwards ();
+		yield return plateAnimation.tween.WaitForCompletion ();
 		
 		Debug.Log ("Load new plate");
 		
