@@ -169,14 +169,14 @@ public class ImagesWithLetterFGame : MainGameScript<int> {
 			return;
 		}
 
-		Tween t = DOTween.TweensById("PITCHER")[0];
+		Tween pitcherTween = DOTween.TweensById("PITCHER")[0];
 
-		if (t != null)
+		if (pitcherTween != null)
 		{
-			t.Rewind(true);
-			t.PlayForward();
+			pitcherTween.Rewind(true);
+			pitcherTween.PlayForward();
 
-			t.OnComplete(() =>
+			pitcherTween.OnComplete(() =>
 				{
 					spawnedImage = Instantiate(imageSequencePrefab, spawnPosition.position, transform.rotation);
         
