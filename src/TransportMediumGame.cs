@@ -72,13 +72,13 @@ public class TransportMediumGame : SelbeRio.Interface.MainGameScript {
     private void AnswerClicked(GameObject target, MouseEventType type) {
 
         if (type == MouseEventType.CLICK && canClick) {
-            GameObject[] t = (target.transform.parent == arrowHolder) ? arrows : mediums;
-            int ind = System.Array.IndexOf(t, target);
-            if (ind == currentVehicle.CurrentVehicleTypeIndex) {
+            GameObject[] choices = (target.transform.parent == arrowHolder) ? arrows : mediums;
+            int answerIndex = System.Array.IndexOf(choices, target);
+            if (answerIndex == currentVehicle.CurrentVehicleTypeIndex) {
                 goodFXSoundClip.Play();
                 Debug.Log("good click");
-                currentVehicle.MoveToFinalPosition(vehicleMidTargets[ind].position, answeredCount[ind]);
-                answeredCount[ind]++;
+                currentVehicle.MoveToFinalPosition(vehicleMidTargets[answerIndex].position, answeredCount[answerIndex]);
+                answeredCount[answerIndex]++;
                 bubuHead.setCurrentChildIndex(1);
                 canClick = false;
             } else {
