@@ -117,7 +117,7 @@ public class TradesGame : MainGameScript<string>
                 Debug.Log("Great!");
                 RegisterAnswer(true, spawnedImage.CurrentChild.name);
                 Instantiate(starsFX, imageSequence.transform.position,
-                    transform.rotation).ParticleSystemDone += BubuJobenGame_ParticleSystemDone;
+                    transform.rotation).ParticleSystemDone += TradesGame_ParticleSystemDone;
             }
             else if (ContainsLetter(letter) && target_index == 1)
             {
@@ -148,7 +148,7 @@ public class TradesGame : MainGameScript<string>
                 RegisterAnswer(true, spawnedImage.CurrentChild.name);
 
                 Instantiate(starsFX, imageSequence.transform.position,
-                    transform.rotation).ParticleSystemDone += BubuJobenGame_ParticleSystemDone;
+                    transform.rotation).ParticleSystemDone += TradesGame_ParticleSystemDone;
             }
         }
     }
@@ -169,7 +169,7 @@ public class TradesGame : MainGameScript<string>
     }
 
 
-    void BubuJobenGame_ParticleSystemDone(ParticleSystemEvent target)
+    void TradesGame_ParticleSystemDone(ParticleSystemEvent target)
     {
         asked++;
 

@@ -115,7 +115,7 @@ public class UIAnimalLetter : MainGameScript<string>
               
                 RegisterAnswer(true, spawnedImage.CurrentChild.name);
                 Instantiate(starsFX, imageSequence.transform.position,
-                    transform.rotation).ParticleSystemDone += BubuJobenGame_ParticleSystemDone;
+                    transform.rotation).ParticleSystemDone += UIAnimalLetter_ParticleSystemDone;
             }
             else if (ContainsLetter(letter) && target_index == 1)
             {
@@ -146,7 +146,7 @@ public class UIAnimalLetter : MainGameScript<string>
                 RegisterAnswer(true, spawnedImage.CurrentChild.name);
 
                 Instantiate(starsFX, imageSequence.transform.position,
-                    transform.rotation).ParticleSystemDone += BubuJobenGame_ParticleSystemDone;
+                    transform.rotation).ParticleSystemDone += UIAnimalLetter_ParticleSystemDone;
             }
         }
     }
@@ -169,7 +169,7 @@ public class UIAnimalLetter : MainGameScript<string>
     }
 
 
-    void BubuJobenGame_ParticleSystemDone(ParticleSystemEvent target)
+    void UIAnimalLetter_ParticleSystemDone(ParticleSystemEvent target)
     {
         asked++;
 
