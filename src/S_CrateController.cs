@@ -26,16 +26,16 @@ public class S_CrateController : MonoBehaviour
 	{
 		S_Element mainElement = FindObjectOfType<S_ElementSpawner> ().SpawnedElement;
 
-		Randomizer rand0 = new Randomizer(Crates);
+		Randomizer requiredCrateRandom = new Randomizer(Crates);
 		
-		_crates[rand0.getRandom ()].AssignLetter (this._requiredLetterIndex);
+		_crates[requiredCrateRandom.getRandom ()].AssignLetter (this._requiredLetterIndex);
 		
-		Randomizer rand1 = new Randomizer(Crates);
-		rand1.randomRule.addBlock(rand0.randomRule.getLastBlock());
+		Randomizer elementCrateRandom = new Randomizer(Crates);
+		elementCrateRandom.randomRule.addBlock(requiredCrateRandom.randomRule.getLastBlock());
 
 		if (mainElement.CurrentChildIndex != this._requiredLetterIndex)
 		{
-			_crates[rand1.getRandom ()].AssignLetter((int)mainElement.CurrentChildIndex);
+			_crates[elementCrateRandom.getRandom ()].AssignLetter((int)mainElement.CurrentChildIndex);
 		}
 		
 		Randomizer letterRadom = new Randomizer(Crates[0].CrateLettersArray);
@@ -50,8 +50,8 @@ public class S_CrateController : MonoBehaviour
 			crate.OnCrateClickAction += OnCrateClick;
 			crate.Interactable = true;
 			crate.CloseAtachedDoor ();
-			if (index == rand0.randomRule.getLastBlock () ||
-			    index == rand1.randomRule.getLastBlock ())
+			if (index == requiredCrateRandom.randomRule.getLastBlock () ||
+			    index == elementCrateRandom.randomRule.getLastBlock ())
 			{
 				continue;
 			}
@@ -74,12 +74,12 @@ public class S_CrateController : MonoBehaviour
 	
 	#region callbacks
 
-	private void OnCrateClick (S_Crate _crate, int state)
+	private void OnCrateClick (S_Crate clickedCrate, int state)
 	{
 		OnCrateClickEvent?.Invoke();
 		foreach (var crate in Crates)
 		{
-			if (crate != _crate)
+			if (crate != clickedCrate)
 			{
 				crate.CloseAtachedDoor ();
 			}
