@@ -47,13 +47,13 @@ public class S_ElementSpawner : MonoBehaviour {
 	}
 
 	int[] SetArrayElements (string letter){
-		List<int> l = new List<int>();
+		List<int> indices = new List<int>();
 		for (int i = 0; i < referenceElements.Length; i++) {
 			if (referenceElements[i].AtachedLetter.Equals(letter))
-				l.Add(i);
+				indices.Add(i);
 		}
 
-		return l.ToArray();
+		return indices.ToArray();
 	}
 
 	private IEnumerator DoElementSpawn() {
@@ -102,12 +102,12 @@ public class S_ElementSpawner : MonoBehaviour {
 	}
 
 	private List<string> GetRandomElements() {
-		string[] randomizer = crateController.Crates [0].CrateLettersArray;
-		List<string> temp = new List<string> ();
+		string[] letters = crateController.Crates [0].CrateLettersArray;
+		List<string> elements = new List<string> ();
 		for (int i = 0; i < 4; i++) {
-			ArrayUtils.randomize (ref randomizer);
-			temp.AddRange (randomizer);
+			ArrayUtils.randomize (ref letters);
+			elements.AddRange (letters);
 		}
-		return temp;
+		return elements;
 	}
 }
