@@ -56,9 +56,9 @@ public class I_ConnectionPoint : MonoBehaviour {
 	{
 		int i = 0;
 		foreach (I_ArrowSequence arrow in _referenceArrows) {
-			SpriteRenderer [] lS = arrow.GetComponentsInChildren<SpriteRenderer> ();
-			foreach (SpriteRenderer sR in lS)
-				sR.DOFade (1, _fadeDuration).SetDelay (_apearDelay);
+			SpriteRenderer [] sprites = arrow.GetComponentsInChildren<SpriteRenderer> ();
+			foreach (SpriteRenderer sprite in sprites)
+				sprite.DOFade (1, _fadeDuration).SetDelay (_apearDelay);
 			Vector3 [] wayPoints = new Vector3[] {transform.position, _referencePositions[i].position};
 			arrow.transform.DOPath (wayPoints, _moveDuration, PathType.CatmullRom, PathMode.TopDown2D, 10, null).SetEase (moveType).SetDelay(_apearDelay).SetLookAt(0.01f);
 			i++;
@@ -108,18 +108,18 @@ public class I_ConnectionPoint : MonoBehaviour {
 	void DeactivateEvents (I_ArrowSequence _arrow = null, I_ArrowSequence[] _arrows = null)
 	{
 		if (_arrow != null) {
-			SpriteRenderer [] lS = _arrow.GetComponentsInChildren<SpriteRenderer> ();
-			foreach (SpriteRenderer sR in lS)
-				sR.DOFade (0, _fadeDuration).SetDelay (_apearDelay);
+			SpriteRenderer [] sprites = _arrow.GetComponentsInChildren<SpriteRenderer> ();
+			foreach (SpriteRenderer sprite in sprites)
+				sprite.DOFade (0, _fadeDuration).SetDelay (_apearDelay);
 			
 			_arrow.GetComponent<I_ArrowMouseEventSystem>().MouseEvent -= OnArrowClick;
 		}
 
 		if (_arrows != null) {
 			foreach (I_ArrowSequence arrow in _arrows) {
-				SpriteRenderer [] lS = arrow.GetComponentsInChildren<SpriteRenderer> ();
-				foreach (SpriteRenderer sR in lS)
-					sR.DOFade (0, _fadeDuration).SetDelay (_apearDelay);
+				SpriteRenderer [] sprites = arrow.GetComponentsInChildren<SpriteRenderer> ();
+				foreach (SpriteRenderer sprite in sprites)
+					sprite.DOFade (0, _fadeDuration).SetDelay (_apearDelay);
 				
 				arrow.GetComponent<I_ArrowMouseEventSystem>().MouseEvent -= OnArrowClick;
 			}
