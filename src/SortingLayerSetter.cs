@@ -13,13 +13,13 @@ public int sortingOrder = 0;
 
 public void setSortingLayer () {
 	Debug.Log("Update layers called!");
-	var sprites = GetComponentsInChildren<Transform>(true);
+	var transforms = GetComponentsInChildren<Transform>(true);
 	
-	foreach(var tr in sprites){
-		var mr = tr.GetComponent<SpriteRenderer>();
-		if(mr){
-			mr.sortingLayerName = layerName;
-			mr.sortingOrder = sortingOrder;
+	foreach(var tr in transforms){
+		var sprite = tr.GetComponent<SpriteRenderer>();
+		if(sprite){
+			sprite.sortingLayerName = layerName;
+			sprite.sortingOrder = sortingOrder;
 		}
 	}
 }
