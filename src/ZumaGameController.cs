@@ -190,9 +190,9 @@ public class ZumaGameController : MainGameScript
 
     bool firFull()
     {
-        foreach (ObjectSequence obj in firObjects)
+        foreach (ObjectSequence firObject in firObjects)
         {
-            if (!obj.gameObject.activeSelf)
+            if (!firObject.gameObject.activeSelf)
                 return false;
         }
 
