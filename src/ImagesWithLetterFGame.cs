@@ -115,8 +115,7 @@ public class ImagesWithLetterFGame : MainGameScript<int> {
 
 	void OnGoodClick() {
 		canClick = false;
-		ParticleSystemCleaner clone = (ParticleSystemCleaner) Instantiate(starsFX, spawnedImage.transform.position, transform.rotation);
-		clone.ParticleSystemDone += ImagesWithLetterFGame_ParticleSystemDone;
+		Instantiate(starsFX, spawnedImage.transform.position, transform.rotation).ParticleSystemDone += ImagesWithLetterFGame_ParticleSystemDone;
 
 		spawnedImage.CurrentChild.GetComponent<SpriteRenderer>().DOFade(0.0f, 2.0f);
 
@@ -170,16 +169,16 @@ public class ImagesWithLetterFGame : MainGameScript<int> {
 			return;
 		}
 
-		Tween t = DOTween.TweensById("PITCHER")[0];
+		Tween pitcherTween = DOTween.TweensById("PITCHER")[0];
 
-		if (t != null)
+		if (pitcherTween != null)
 		{
-			t.Rewind(true);
-			t.PlayForward();
+			pitcherTween.Rewind(true);
+			pitcherTween.PlayForward();
 
-			t.OnComplete(() =>
+			pitcherTween.OnComplete(() =>
 				{
-					spawnedImage = (ObjectSequence)Instantiate(imageSequencePrefab, spawnPosition.position, transform.rotation);
+					spawnedImage = Instantiate(imageSequencePrefab, spawnPosition.position, transform.rotation);
         
       
 
