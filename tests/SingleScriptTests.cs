@@ -1,3 +1,5 @@
+// Scripts that each run on their own, outside a whole game: the scrolling background, FlappyChar,
+// the debug scene button and the letter spawner that feeds Bubu.
 using System.Collections.Generic;
 using SelbeRio.Characters;
 using SelbeRio.Common;
@@ -12,7 +14,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    public class LeftoverTests
+    public class SingleScriptTests
     {
         [Fact]
         public void TheBackgroundScrollsLeftAndWrapsAfterOneTile()
