@@ -54,9 +54,9 @@ public class MouseLook : MonoBehaviour
         _isSleeping = false;
     }
 
-    public void LookAtObject(GameObject obj)
+    public void LookAtObject(GameObject target)
     {
-        LookAtCoord(obj.transform.position);
+        LookAtCoord(target.transform.position);
     }
 
     public void LookAtCoord(Vector3 targetCoord)
